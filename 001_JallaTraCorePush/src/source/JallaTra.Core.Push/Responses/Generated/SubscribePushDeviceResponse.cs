@@ -1,0 +1,7 @@
+namespace JallaTra.Core.Push
+{
+    public class SubscribePushDeviceResponse
+    {
+        public string SubscriptionIdentifier { get; set; }
+    }
+}

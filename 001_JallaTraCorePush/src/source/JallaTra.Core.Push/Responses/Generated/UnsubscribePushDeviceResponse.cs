@@ -1,0 +1,7 @@
+namespace JallaTra.Core.Push
+{
+    public class UnsubscribePushDeviceResponse
+    {
+        public bool Success { get; set; }
+    }
+}

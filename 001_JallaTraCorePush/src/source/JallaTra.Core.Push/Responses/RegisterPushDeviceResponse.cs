@@ -1,0 +1,7 @@
+namespace JallaTra.Core.Push
+{
+    public class RegisterPushDeviceResponse
+    {
+        public string DeviceIdentifier { get; set; }
+    }
+}

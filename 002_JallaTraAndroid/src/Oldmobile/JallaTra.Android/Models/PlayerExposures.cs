@@ -1,0 +1,12 @@
+using System;
+using System.Collections.Generic;
+using Android.Widget;
+using JallaTra.Core.Models;
+
+namespace JallaTra.Android.Models
+{
+    public class PlayerExposures : Java.Lang.Object
+    {
+        public List<IProjection> playerExposures;
+    }
+}

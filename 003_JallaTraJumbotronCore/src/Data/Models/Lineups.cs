@@ -1,0 +1,5 @@
+using JallaTra.Core.Models;
+
+namespace JallaTra.Core.Data.Models
+{
+}

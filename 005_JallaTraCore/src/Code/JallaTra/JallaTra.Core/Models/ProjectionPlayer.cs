@@ -1,0 +1,20 @@
+using System;
+
+namespace JallaTra.Core.Models {
+	public class ProjectionPlayer : ModelObject, IProjectionPlayer, IModelObject, IEquatable<IModelObject> {
+		
+		#region Properties
+		
+		public string id { get; set; }
+		public string rg_id { get; set; }
+		public string first_name { get; set; }
+		public string last_name { get; set; }
+		public string team_id { get; set; }
+		public string sport_id { get; set; }
+		public string hand { get; set; }
+		public string position { get; set; }
+		public string xml_id { get; set; }
+		public string rg_team_id { get; set; }
+		#endregion
+	}
+}

@@ -1,0 +1,8 @@
+namespace JallaTra.Core.Models
+{
+    public class Stat : ModelObject, IStat
+    {
+        public string name { get; set; }
+        public string value { get; set; }
+    }
+}

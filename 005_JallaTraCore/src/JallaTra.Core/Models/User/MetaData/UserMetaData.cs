@@ -1,0 +1,7 @@
+namespace JallaTra.Core.Models
+{
+    public class UserMetaData
+    {
+        public UserMetaDataUser User { get; set; }
+    }
+}

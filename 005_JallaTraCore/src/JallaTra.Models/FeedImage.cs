@@ -1,0 +1,10 @@
+namespace JallaTra.Core.Models
+{
+    public class FeedImage : ModelObject, IFeedImage
+    {
+        public FeedImage(){ }
+
+        public string url { get; set; }
+        public string link { get; set; }
+    }
+}
