@@ -141,7 +141,7 @@ namespace JallaTra.Core.Data
             return req;
         }
 
-        public Task<EBBetData> getBets(string path, string date, bool isResolved = false, int? page = null, string type = null, bool lockbets=false, bool all=false, string range=null, string sport=null){
+        public Task<EBBetData> getBets(string path, string date=null, bool isResolved = false, int? page = null, string type = null, bool lockbets=false, bool all=false, string range=null, string sport=null){
             return ProjectionsTestClient.GetAsync<JsonResponse<EBBetData>>(buildBetsUrl(path, date, isResolved, page, type, lockbets, all, range, sport)).ContinueWith(task => task.Result.Data);
         }
 

@@ -895,7 +895,7 @@ namespace JallaTra.Core.Data
                 {
                     if (arg != null)
                     {
-                        ProjectionSlate schedule = arg.schedule;
+                        ProjectionSchedule schedule = arg.schedule;
                         if ((schedule != null ? schedule.rg_id : (string)null) != null)
                             return object.Equals((object)((object)arg != null ? arg.schedule?.rg_id : (string)null), (object)g.Key);
                     }
@@ -1909,7 +1909,7 @@ namespace JallaTra.Core.Data
                 {
                     LBPlayer lbPlayer = new LBPlayer();
                     lbPlayer.fpts = proj.fpts;
-                    lbPlayer.id = !proj.isShowdown ? (object)proj.player.id : proj.showdownid + proj.showdownType.ToLower();
+                    lbPlayer.id = !proj.isShowdown ? proj.player.id : proj.showdownid + proj.showdownType.ToLower();
                     lbPlayer.rgPlayerId = proj.player.rg_id != null ? proj.player.rg_id : proj.player.id;
                     if ((int)thisSport.Id == 2)
                         lbPlayer.isMlb = true;

@@ -226,7 +226,7 @@ namespace JallaTra.Core.Data
         }
         public bool hasMainproductBySite(int site_id){
             
-            foreach (ISport sport in this.RGPremiumSports)
+            foreach (ISport sport in RGPremiumSports)
             {
                 bool result = checkForProductIdBySiteAndSport(site_id, (int)sport.Id);
                 if (result)

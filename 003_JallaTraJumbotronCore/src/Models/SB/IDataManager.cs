@@ -434,7 +434,7 @@ namespace JallaTra.Core.Data
 
         private Task<bool> getDynamicSites()
         {
-            return JallaTraApiClient.GetAsync<ModelListResponse<ISite>>(new HttpRequest("sites/all/active")).ContinueWith<bool>(onActiveSitesLoaded);
+            return JallaTraApiClient.GetAsync<ModelListResponse<ISite>>(new HttpRequest("sites/all/active")).ContinueWith<bool>(ProcessSitesJsonObjects);
         }
 
         public HttpRequest buildAlertsUrl(HttpRequest request, int currentpage, string tag, string limit)
@@ -472,7 +472,7 @@ namespace JallaTra.Core.Data
 
         private Task<bool> getIncentives()
         {
-            return JallaTraApiClient.GetAsync<ModelListResponse<Product>>(new HttpRequest("products/all/incentives")).ContinueWith<bool>(onIncentivesLoaded);
+            return JallaTraApiClient.GetAsync<ModelListResponse<Product>>(new HttpRequest("products/all/incentives")).ContinueWith<bool>(ProcessIncentives);
         }
 
         public HttpRequest buildGridJsonUrl(HttpRequest request, string site)

@@ -168,7 +168,7 @@ namespace JallaTra.Core.Data
             LineupNoteRequest request = new LineupNoteRequest();
 
             return await S3Client.GetAsync<JsonResponse<LineupNote>>(request)
-                .ContinueWith(cp); 
+                .ContinueWith(ProcessLineupNote); 
         }
 
         //copying this method in player/stats classes so that we don't have to worry about lack of params hanging around

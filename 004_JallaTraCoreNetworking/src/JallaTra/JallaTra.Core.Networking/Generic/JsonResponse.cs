@@ -38,6 +38,12 @@ namespace JallaTra.Core.Networking.Generic
             }
         }
 
+        // the body under the names other versions of the DataManager read it by
+        public TResponseBody Data => ResponseBody;
+        public TResponseBody ResponseObject => ResponseBody;
+        public JsonResponse<TResponseBody> Response => this;
+        public TResponseBody Content => ResponseBody;
+
         static JsonResponse()
         {
             JsonResponse<TResponseBody>.JsonSerializerSettings = new JsonSerializerSettings

@@ -69,5 +69,13 @@ namespace JallaTra.Core.Models {
 		public Dictionary<string, long> salary_caps { get; set; }
 		public Dictionary<string, Dictionary<string, List<string>>> sportPositions { get; set; }
 		#endregion
+
+		// the older sportsbook-style initialiser names
+		public long id { get => Id; set => Id = value; }
+		public string sportsbookName { get => Name; set => Name = value; }
+		public string longName { get; set; }
+		public string attribution { get; set; }
+
+		public enum SiteTypes { FanDuel = 2, DraftKings = 20, Yahoo = 50, DraftCity = 71 }
 	}
 }

@@ -15,5 +15,13 @@ namespace JallaTra.Core.Models {
         public long Bets { get; set; }
         public bool isGeneric { get; set; }
         #endregion
+
+        // the older initialiser names
+        public long sportId { get => Id; set => Id = value; }
+        public string sportFeedName { get => Name; set => Name = value; }
+        public string sportShortName { get; set; }
+        public string sportLongName { get; set; }
+
+        public enum SportTypes { NFL = 1, MLB = 2, NBA = 3, NHL = 4, NASCAR = 5, PGA = 6, CFB = 7, CBB = 8, Soccer = 9, MMA = 10 }
     }
 }
