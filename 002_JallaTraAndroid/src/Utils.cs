@@ -11,7 +11,7 @@ using AndroidX.Core.Content;
 using AndroidX.Navigation;
 using Newtonsoft.Json;
 using JallaTra.Android;
-using JallaTra.Android.DataManager;
+using static JallaTra.Android.DataManager;
 using JallaTra.Core.Models;
 using Xamarin.Essentials;
 using static Android.OS.Build;
@@ -71,7 +71,7 @@ namespace SharedQB
             };
 
             var j = JsonConvert.SerializeObject(postBody, DefaultSerializerSettings);
-            using (var httpClient = new HttpClient())
+            using (var httpClient = new System.Net.Http.HttpClient())
             {
                 try
                 { 

@@ -23,6 +23,14 @@ namespace JallaTra.Api
 				{
 					site_id = (int)s["id"], sport_id = int.Parse(p.Name),
 					slates = new[] { new { type = "classic", slots = p.Value.Select(x => new { posName = (string)x, posOpts = GeneratorRoutes.Options((string)x) }) } }
+				})),
+				// the same definitions keyed site -> sport -> slate type, with the salary cap (LBSlateDefinitionsObject, read by LineupHQ)
+				sites = d.Slate["sites"].ToDictionary(s => s["id"].ToString(), s => ((JObject)s["positions"]).Properties().ToDictionary(p => p.Name, p => new
+				{
+					id = int.Parse(p.Name), types = new Dictionary<string, object> { ["classic"] = new
+					{
+						salaryCap = (long?)s["salary_caps"]?[p.Name] ?? 0, slots = p.Value.Select(x => new { posName = (string)x, posOpts = GeneratorRoutes.Options((string)x) })
+					} }
 				}))
 			}));
 			yield return new Route(Feeds, "GET", @"v1\.00/cvr/([^/]+)/(\w+)/(\w+)/tier(\d+)\.json", (r, m) => Cvr(d, m.Groups[2].Value, m.Groups[3].Value, int.Parse(m.Groups[4].Value)));
@@ -68,6 +76,19 @@ namespace JallaTra.Api
 			});
 			yield return new Route(Web, "GET", @"featured/category/([\w-]+)\.rss", (r, m) => Articles(d, r, m.Groups[1].Value));
 			yield return new Route(Web, "GET", @"podcasts\.rss", (r, m) => Podcasts(d, r));
+			yield return new Route(Web, "GET", @"audio/(\d+)\.mp3", (r, m) =>
+			{
+				var p = d.Content["podcasts"].FirstOrDefault(x => x["id"].ToString() == m.Groups[1].Value);
+				return p == null ? Reply.NotFound("episode") : Reply.Text("ID3 " + p["title"] + "\n", "audio/mpeg");
+			});
+			yield return new Route(Any, "GET", @"notes/note_live_schedule", (r, m) => Reply.Json(new
+			{
+				data = new { message = d.Content["shows"].ToDictionary(s => (string)s["key"], s => new
+				{
+					site = "jallatra", sport = "all", premium = s["product_id"] != null ? "1" : "0", podcast = (string)s["title"], hosts = (string)s["hosts"],
+					time = NextAiring(s).ToString("ddd h tt", System.Globalization.CultureInfo.InvariantCulture)
+				}) }
+			}));
 		}
 
 		/// <summary>The one classic slate of a site and sport: the sport's next games; its id is site * 100 + sport.</summary>
@@ -185,6 +206,16 @@ namespace JallaTra.Api
 			});
 		}
 
+		/// <summary>The next start of a live show from its week days and start hour (local time).</summary>
+		static DateTime NextAiring(JToken show)
+		{
+			var t = DateTime.Today.AddHours((int)show["from"]);
+			while (t.AddHours((int)show["to"] - (int)show["from"]) <= DateTime.Now || !show["days"].Any(x => (int)x == (int)t.DayOfWeek)) t = t.AddDays(1);
+			return t;
+		}
+
+		static string Slug(object title) => System.Text.RegularExpressions.Regex.Replace(title.ToString().ToLowerInvariant(), "[^a-z0-9]+", "-").Trim('-');
+
 		static string X(object s) => SecurityElement.Escape(s?.ToString() ?? "");
 
 		static Reply Rss(string title, IEnumerable<string> items) => Reply.Text(
@@ -207,7 +238,7 @@ namespace JallaTra.Api
 			var premium = r.Q("premium") == "1";
 			return Rss(premium ? "JallaTra Premium Podcasts" : "JallaTra Podcasts",
 				Page(r, d.Content["podcasts"].Where(p => (p["product_id"] != null) == premium).OrderBy(p => (double)p["hours_ago"])).Select(p =>
-					$"<item><title>{X(p["title"])}</title><link>https://podcasts.example/episodes/{p["id"]}</link><pubDate>{Store.HoursAgo(p):R}</pubDate>" +
+					$"<item><title>{X(p["title"])}</title><link>https://podcasts.example/episodes/{Slug(p["title"])}-{p["id"]}</link><pubDate>{Store.HoursAgo(p):R}</pubDate>" +
 					$"<description>{X(p["description"])}</description><jallatra:id>{p["id"]}</jallatra:id><itunes:duration>{p["duration"]}</itunes:duration>" +
 					(p["core"] != null ? $"<jallatra:core>{((bool)p["core"] ? "true" : "false")}</jallatra:core>" : "") +
 					(p["product_id"] != null ? $"<jallatra:product_id>{p["product_id"]}</jallatra:product_id>" : "") +

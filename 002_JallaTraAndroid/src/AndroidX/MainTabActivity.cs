@@ -45,7 +45,7 @@ namespace JallaTra.Android
         Theme = "@style/Theme.AppBase", 
         WindowSoftInputMode = global::Android.Views.SoftInput.AdjustPan, 
         LaunchMode = LaunchMode.SingleTop)]
-    public class MainTabActivity : AndroidX.AppCompat.App.AppCompatActivity {
+    public partial class MainTabActivity : AndroidX.AppCompat.App.AppCompatActivity {
 
         public static int OLD_FILE_CHOOSER_CALLED = 1;
         public static int FILE_CHOOSER_CALLED = 2;
@@ -334,9 +334,9 @@ namespace JallaTra.Android
             base.OnActivityResult(requestCode, resultCode, data);
         }
 
-        protected override void OnCreate(Bundle bundle)
+        protected override void OnCreate(Bundle b)
         {
-            base.OnCreate(bundle);
+            base.OnCreate(b);
 
             FirebaseApp.InitializeApp(this);
             SetContentView(Resource.Layout.activity_main_tab);

@@ -21,16 +21,7 @@ using Java.Lang;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using JallaTra.Android.Classes.Fragments.Login;
-using JallaTra.Android.Managers;
-using JallaTra.Android.SportFragments;
-using JallaTra.Android.SportFragments.Baseball.Lineups;
-using JallaTra.Android.SportFragments.Golf;
-using JallaTra.Android.SportFragments.Golf.Lineups;
-using JallaTra.Android.SportFragments.Lineups;
-using JallaTra.Android.SportFragments.Podcasts;
-using JallaTra.Android.SportFragments.Premium;
 using JallaTra.Core.Models;
-using JallaTra.Core.Networking.Managers;
 using JallaTra.Core.Data;
 using Net = System.Net;
 
@@ -324,7 +315,7 @@ namespace JallaTra.Android
             }
 
             // setup the slide-out navigation menu
-            SideMenuFragment = (JallaTra.Android.SportFragments.SideMenuFragment)SupportFragmentManager.FindFragmentById(Resource.Id.leftDrawerFrameLayout);
+            SideMenuFragment = (JallaTra.Android.SideMenuFragment)SupportFragmentManager.FindFragmentById(Resource.Id.leftDrawerFrameLayout);
             SideMenuFragment.MenuItemClicked += OnMenuItemClicked;
             SupportFragmentManager.BackStackChanged += OnBackStackChanged;
             SideMenuFragment?.View?.SetBackgroundColor(global::Android.Graphics.Color.White);

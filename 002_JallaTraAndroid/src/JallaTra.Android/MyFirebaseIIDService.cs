@@ -5,9 +5,9 @@ using Android.Runtime;
 using Android.Util;
 using Firebase.Iid;
 using Firebase.Messaging;
-using JallaTra.Android.Managers;
-using JallaTra.Core.Networking.Push;
-using JallaTra.Core.Networking.Managers;
+//using JallaTra.Android.Managers;
+//using JallaTra.Core.Networking.Push;
+//using JallaTra.Core.Networking.Managers;
 
 namespace JallaTra.Android
 {

@@ -77,8 +77,8 @@ namespace JallaTra.Android
                                 }
                                 else
                                 {
-                                    Intent PremiumUpsellActivity = new Intent(this, typeof(PremiumUpsellActivity));
-                                    StartActivity(PremiumUpsellActivity);
+                                    Intent premiumUpsellActivity = new Intent(this, typeof(PremiumUpsellActivity));
+                                    StartActivity(premiumUpsellActivity);
                                     Finish();
                                     return;
                                 }

@@ -112,20 +112,20 @@ namespace JallaTra.Android
                         if (DataManager.Manager.thisUser != null && DataManager.Manager.hasAnyIncentives())
                             Picasso.With(alertHolder.headshot.Context)
                                 .Load(getImageUrl(mAlerts[position].players[0]?.xml_id, sport))
-                                .Placeholder(ContextCompat.GetDrawable(Application.Context, Jallatra.Android.Resource.Drawable.default_player))
+                                .Placeholder(ContextCompat.GetDrawable(Application.Context, JallaTra.Android.Resource.Drawable.default_player))
                                 .Into(alertHolder.headshot);
                         else
-                            alertHolder.headshot.SetImageDrawable(ContextCompat.GetDrawable(Application.Context, Jallatra.Android.Resource.Drawable.default_player));
+                            alertHolder.headshot.SetImageDrawable(ContextCompat.GetDrawable(Application.Context, JallaTra.Android.Resource.Drawable.default_player));
                     }
                     else
                         Picasso.With(alertHolder.headshot.Context)
                                 .Load(getImageUrl(mAlerts[position].players[0]?.xml_id, sport))
-                                .Placeholder(ContextCompat.GetDrawable(Application.Context, Jallatra.Android.Resource.Drawable.default_player))
+                                .Placeholder(ContextCompat.GetDrawable(Application.Context, JallaTra.Android.Resource.Drawable.default_player))
                                 .Into(alertHolder.headshot);
                 }
                 else
                 {
-                    alertHolder.headshot.SetImageDrawable(ContextCompat.GetDrawable(Application.Context, Jallatra.Android.Resource.Drawable.default_player));
+                    alertHolder.headshot.SetImageDrawable(ContextCompat.GetDrawable(Application.Context, JallaTra.Android.Resource.Drawable.default_player));
                 }
             }
             else if (mAlerts[position].title != null)
@@ -394,9 +394,9 @@ namespace JallaTra.Android
                 alertHolder.projectionsLayout.SetVisibility(ViewStates.Gone);
 
 
-                alertHolder.name.SetTextColor(ColorHelper.GetColor(mActivity, Jallatra.Android.Resource.Color.colorSecondaryVariant));
+                alertHolder.name.SetTextColor(ColorHelper.GetColor(mActivity, JallaTra.Android.Resource.Color.colorSecondaryVariant));
                 alertHolder.name.SetTypeface(alertHolder.name.Typeface, TypefaceStyle.Bold);
-                alertHolder.playerLayout.SetBackgroundColor(ColorHelper.GetColor(mActivity, Jallatra.Android.Resource.Color.colorOnBackground));
+                alertHolder.playerLayout.SetBackgroundColor(ColorHelper.GetColor(mActivity, JallaTra.Android.Resource.Color.colorOnBackground));
 
                 alertHolder.title.SetTextSize(global::Android.Util.ComplexUnitType.Sp, 18f);
                 alertHolder.title.SetTypeface(alertHolder.name.Typeface, TypefaceStyle.Bold);
@@ -408,7 +408,7 @@ namespace JallaTra.Android
 
                 if (!DataManager.Manager.hasAnyIncentives() && mAlerts[position].product_id != null)
                 {
-                    alertHolder.headshot.SetImageResource(Jallatra.Android.Resource.Drawable.disabled_premium_takes_thumb);
+                    alertHolder.headshot.SetImageResource(JallaTra.Android.Resource.Drawable.disabled_premium_takes_thumb);
                     alertHolder.headshot.Background = null;
                     alertHolder.priorityImage.SetBackgroundColor(Color.Rgb(169, 143, 79));
                     alertHolder.name.Text = "Go Premium to Unlock";
@@ -441,7 +441,7 @@ namespace JallaTra.Android
         public override RecyclerView.ViewHolder OnCreateViewHolder(ViewGroup parent, int viewType)
         {
             View itemView = LayoutInflater.From(parent.Context).
-                        Inflate(Jallatra.Android.Resource.Layout.alert_item, parent, false);
+                        Inflate(JallaTra.Android.Resource.Layout.alert_item, parent, false);
 
             return new AlertViewHolder(itemView, mActivity);
         }
@@ -473,7 +473,7 @@ namespace JallaTra.Android
             builder.SetMessage("This is a premium feature. Please login to access, or click Learn More to gain access.");
             builder.SetPositiveButton("Login", (a, b) => {
                 EventLogger.Logger.logEvent("alert_page_premium_alert_login_clicked");
-                Navigation.FindNavController(activity, Jallatra.Android.Resource.Id.host_fragment).Navigate(Jallatra.Android.Resource.Id.nav_login);
+                Navigation.FindNavController(activity, JallaTra.Android.Resource.Id.nav_host_fragment).Navigate(JallaTra.Android.Resource.Id.nav_login);
             });
             builder.SetNegativeButton("cancel", (sender, args) => {
                 EventLogger.Logger.logEvent("alert_page_premium_alert_cancel_clicked");

@@ -16,7 +16,7 @@ using Android.Text.Format;
 
 namespace JallaTra.Android
 {
-	public class ProjectedOwnershipCellHolder : BaseModelListCellHolder<IProjection>
+	public class ProjectedOwnershipCellHolder : BaseModelListCellHolder<ILegacyProjection>
 	{
 		public ProjectedOwnershipListAdapter listAdapter { get; set; }
 
@@ -39,7 +39,7 @@ namespace JallaTra.Android
 			PrepareForReuse();
 		}
 
-		public override void UpdateWithItem(IProjection model)
+		public override void UpdateWithItem(ILegacyProjection model)
 		{
 			base.UpdateWithItem(model);
 

@@ -16,7 +16,7 @@ using static Android.Content.PM.ActivityInfo;
 
 namespace JallaTra.Android
 {
-	public class ProjectedOwnershipListAdapter : BaseModelListAdapter<IProjection, ProjectedOwnershipCellHolder>
+	public class ProjectedOwnershipListAdapter : BaseModelListAdapter<ILegacyProjection, ProjectedOwnershipCellHolder>
 	{
 		public ProjectedOwnershipListFragment listActivity;
 		public Activity activity { get; set; }
@@ -31,7 +31,7 @@ namespace JallaTra.Android
 		{
 		}
 
-		public override void ConfigureCell(ProjectedOwnershipCellHolder cell, IProjection model, int position)
+		public override void ConfigureCell(ProjectedOwnershipCellHolder cell, ILegacyProjection model, int position)
 		{
 			cell.listAdapter = this;
 			cell.listPosition = position;

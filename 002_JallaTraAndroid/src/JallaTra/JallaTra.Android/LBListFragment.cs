@@ -3,13 +3,11 @@ using System.Linq;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using JallaTra.Models.DataManager;
 using System.Collections.Generic;
 using System.Timers;
 using System.Threading.Tasks;
 using Android.App;
 using Newtonsoft.Json;
-using JallaTra.Models;
 using JallaTra.Core.Models;
 using Android.Content;
 using Android.Graphics;
@@ -414,7 +412,7 @@ namespace JallaTra.Android
             if (!nextFragment.IsAdded)
             {
                 var transaction = Activity.SupportFragmentManager.BeginTransaction();
-                transaction.Replace(Resource.Id.frag_quickbuild_drop, nextFragment, "projview");
+                transaction.Replace(Resource.Id.holderLayout, nextFragment, "projview");
                 transaction.AddToBackStack(null);
                 transaction.CommitAllowingStateLoss();
             }
@@ -439,7 +437,7 @@ namespace JallaTra.Android
             if (!nextFragment.IsAdded)
             {
                 var transaction = Activity.SupportFragmentManager.BeginTransaction();
-                transaction.Replace(Resource.Id.frag_quickbuild_drop, nextFragment, "projview");
+                transaction.Replace(Resource.Id.holderLayout, nextFragment, "projview");
                 transaction.AddToBackStack(null);
                 transaction.CommitAllowingStateLoss();
             }
@@ -717,7 +715,7 @@ namespace JallaTra.Android
             System.Threading.Tasks.Task<List<IProjection>> all_projections =
             System.Threading.Tasks.Task.Run<List<IProjection>>(new Func<System.Threading.Tasks.Task<List<IProjection>>>(() =>
             {
-                return DataManager.Manager.GetAllProjectionsForSport(null);
+                return ProjectionsForSite(null);
             }));
 
             this.optimalList = all_projections.Result;

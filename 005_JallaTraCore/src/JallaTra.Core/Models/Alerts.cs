@@ -23,6 +23,16 @@ namespace JallaTra.Core.Models
         public string source_url { get; set; }
         public List<PlayerAlert> players { get; set; }
         public bool isSearch { get; set; }
+        public string product_id { get; set; }
+        public string parsed_analysis { get; set; }
+        public AlertUser user { get; set; }
+    }
+
+    public class AlertUser
+    {
+        public long id { get; set; }
+        public string username { get; set; }
+        public string name { get; set; }
     }
 
     public class PlayerAlert
@@ -32,6 +42,39 @@ namespace JallaTra.Core.Models
         public string xml_id { get; set; }
         public string sport_id { get; set; }
         public TeamInfo team { get; set; }
+        public long id { get; set; }
+        public List<AlertProjectedStat> projected_stats { get; set; }
+
+        AlertProjectedStat GetStat(long site_id)
+        {
+            return projected_stats?.Find(s => s.site_id == site_id);
+        }
+
+        public float getProjection(long site_id)
+        {
+            return (float)(GetStat(site_id)?.fpts ?? 0);
+        }
+
+        public float getPtsPerSalary(long site_id)
+        {
+            var salary = GetStat(site_id)?.salary ?? 0;
+            if (salary <= 0)
+                return 0;
+            return (float)(getProjection(site_id) / (site_id == 50 ? salary : salary / 1000f));
+        }
+
+        public string GetSalaryString(long site_id)
+        {
+            var salary = GetStat(site_id)?.salary;
+            return salary != null ? "$" + (salary.Value / 1000).ToString("0.#") + "K" : "";
+        }
+    }
+
+    public class AlertProjectedStat
+    {
+        public long site_id { get; set; }
+        public double fpts { get; set; }
+        public double salary { get; set; }
     }
 
     public class TeamInfo

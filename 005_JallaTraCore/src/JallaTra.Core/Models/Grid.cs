@@ -49,6 +49,26 @@ namespace JallaTra.Core.Models
     {
         public string link { get; set; }
         public string metadata { get; set; }
+        public string title { get; set; }
+        public string parsed_text { get; set; }
+        public string parsed_teaser { get; set; }
+        public long? product_id { get; set; }
+        public string published_at { get; set; }
+        public string created_at { get; set; }
+        public string updated_at { get; set; }
+        public string author_name { get; set; }
+        public long author_id { get; set; }
+        public PostUser user { get; set; }
+        public int post_type_id { get; set; }
+        public string youtube_video_id { get; set; }
+        public string vimeo_video_id { get; set; }
+    }
+
+    public class PostUser
+    {
+        public string name { get; set; }
+        public string username { get; set; }
+        public string twitter_username { get; set; }
     }
 
     public class PostObject

@@ -12,8 +12,6 @@ using AndroidX.AppCompat.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using Newtonsoft.Json.Linq;
-using JallaTra.Android.Helpers;
-using JallaTra.Android.Repos;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;

@@ -23,8 +23,6 @@ using Google.Android.Material.Snackbar;
 using Java.Util;
 using Newtonsoft.Json.Linq;
 using JallaTra.Android.Classes.Fragments;
-using JallaTra.Android.Helpers;
-using JallaTra.Android.Repos;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;

@@ -8,7 +8,7 @@ using AndroidX.RecyclerView.Widget;
 using Bumptech.Glide;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
-using DataManager = JallaTra.Android.Classes.Common.DataManager;
+//using DataManager = JallaTra.Android.Classes.Common.DataManager;
 using Toolbar = AndroidX.AppCompat.Widget.Toolbar;
 
 namespace JallaTra.Android.Classes.Fragments.PlayerProjections

@@ -2,7 +2,7 @@ using System;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using JallaTra.Android.Classes.Fragments.Podcasts;
+using JallaTra.Android.Classes.UI.Podcasts;
 using JallaTra.Core.Data;
 
 namespace JallaTra.Android

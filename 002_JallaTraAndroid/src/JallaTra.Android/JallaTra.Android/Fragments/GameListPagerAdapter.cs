@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using AndroidX.Fragment.App;
 using AndroidX.ViewPager.Widget;
 using JallaTra.Android.Classes.Utils;
-using JallaTra.Android.Fragments.GameDetails;
 using JallaTra.Core.Models;
 
 namespace JallaTra.Android

@@ -61,7 +61,7 @@ namespace JallaTra.Android
                         var slotList = slots.Where(arg => arg.posName.Equals(thisSlot.positionName)).ToList();
                         if (slotList.Count > 0)
                         {
-                            thisSlot.positionOptions = slotList[0].posOpts;
+                            thisSlot.positionOptions = slotList[0].posOpts.ToList();
                             if (projection != null)
                             {
                                 //only one pos opp should intersect at one time

@@ -87,7 +87,57 @@ namespace JallaTra.Core.Models
     public interface IProjectionStats { }
     public interface IProjectionOppPitcher { }
     public interface IProjectionBattingOrder { }
-    public interface ILegacyProjection { }
+    // The shape of the projections DataManager.GetAllProjectionsForSport returns (LegacyProjection), as the app reads them.
+    public interface ILegacyProjection
+    {
+        long id { get; set; }
+        long showdownid { get; set; }
+        bool isShowdown { get; set; }
+        bool isShowdownStar { get; set; }
+        bool isShowdownPro { get; set; }
+        string showdownType { get; set; }
+        string schedule_id { get; set; }
+        string player_id { get; set; }
+        string deviation { get; set; }
+        ProjectionOppPitcher pitcher { get; set; }
+        LegacyProjectionSchedule schedule { get; set; }
+        LegacyProjectionPlayer player { get; set; }
+        ProjectionBattingOrder batting_order { get; set; }
+        Dictionary<string, Dictionary<string, object>> stats { get; set; }
+        Dictionary<string, double> fpts { get; set; }
+        Dictionary<string, string> ownership { get; set; }
+        Dictionary<string, EcrObject> ecr { get; set; }
+        Dictionary<string, object> vegas { get; set; }
+        IList<Stat> last_two_seasons { get; set; }
+        IList<Stat> allStats { get; set; }
+        int minLiked { get; set; }
+        int maxLiked { get; set; }
+        bool hasChangedMax { get; set; }
+        int percentExposure { get; set; }
+        int lineupCount { get; set; }
+        double cvr { get; set; }
+        Weather weather { get; set; }
+        double? floor { get; set; }
+        double? ceiling { get; set; }
+        float ptsPerSalary { get; set; }
+        float projection { get; set; }
+        float? deviationFloat { get; set; }
+        string ProfileSlug { get; }
+        void loadStats();
+        float getBestEcr(long site_id);
+        void AddEcr(long site_id);
+        string getTeamHashTag();
+        string getOpponentHashTag();
+        float getPtsPerSalary(long site_id, string slate = null);
+        float getProjection(long site_id);
+        float getRGValue(long site_id, long sport_id, string slate = null);
+        float getOwnership(long site_id);
+        float getEcr(long tier, long site_id);
+        float? getDeviationFloat(long site_id);
+        double? getFloor(long site_id);
+        double? getCeiling(long site_id);
+        string getProfileSlug();
+    }
     public interface ILegacyProjectionPlayer { }
     public interface ILegacyProjectionSchedule { }
 
@@ -108,6 +158,7 @@ namespace JallaTra.Core.Models
 
     public interface ITeam
     {
+        long Id { get; }
         string Hashtag { get; }
         string ZipCode { get; }
         long SportId { get; }
@@ -132,6 +183,10 @@ namespace JallaTra.Core.Models
         string LastName { get; set; }
         ISalary GetSalary(long siteId);
         string GetPositionString(long siteId);
+        string Hand { get; }
+        string Position { get; }
+        string ProfileSlug { get; }
+        string GetSalaryString(long siteId);
     }
 
     public interface ISalary
@@ -144,6 +199,7 @@ namespace JallaTra.Core.Models
     public interface IGameWeather
     {
         double Precipitation { get; set; }
+        double Temp { get; set; }
     }
 
     public interface IGameVegas
@@ -155,8 +211,16 @@ namespace JallaTra.Core.Models
     public interface IGameWeatherWind { }
     public interface IGameVegasMoneyline { }
     public interface IGameVegasSpread { }
-    public interface IGameVegasTotal { }
-    public interface IGameVegasTeamTotal { }
+    public interface IGameVegasTotal
+    {
+        double TotalPoints { get; }
+    }
+
+    public interface IGameVegasTeamTotal
+    {
+        double team_total_visiting { get; }
+        double team_total_home { get; }
+    }
 
     public interface IStat
     {
@@ -169,6 +233,7 @@ namespace JallaTra.Core.Models
         ITeam Team { get; }
         long SportId { get; }
         string OpposingPitcherShortName { get; }
+        ILineupPlayer OpposingPitcher { get; }
     }
 
     public interface ILBResult

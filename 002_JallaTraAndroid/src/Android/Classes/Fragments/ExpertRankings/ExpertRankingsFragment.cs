@@ -32,7 +32,7 @@ namespace JallaTra.Android.Classes.Fragments.ExpertRankings
             tabLayout = view.FindViewById<TabLayout>(Resource.Id.tabLayout);
             rankingsLabel = view.FindViewById<TextView>(Resource.Id.rankingsLabel);
             playerLabel = view.FindViewById<TextView>(Resource.Id.playerLabel);
-            bottomNavigationView = Activity?.FindViewById<BottomNavigationView>(Resource.Id.bottom_nav);
+            bottomNavigationView = Activity?.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation);
 
             rankingsLabel.Text = DataManager.Manager.PreferredSport.Hashtag.ToUpper() + " - " + DataManager.Manager.PreferredSite.Name + " Rankings";
             pagerAdapter = new ExpertRankingsPagerAdapter(ChildFragmentManager);

@@ -17,8 +17,13 @@ namespace JallaTra.Android.Classes.Fragments.GamesList
     {
         List<IGame> mGames;
 
+        public List<IProjection> projections;
+
         public GameRecyclerAdapter(List<IGame> games) {
             mGames = games;
+        }
+
+        public GameRecyclerAdapter(global::Android.App.Activity activity, List<IGame> games) : this(games) {
         }
 
         public override void OnBindViewHolder(RecyclerView.ViewHolder holder, int position) {

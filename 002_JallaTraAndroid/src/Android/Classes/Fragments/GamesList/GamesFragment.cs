@@ -9,7 +9,6 @@ using Google.Android.Material.BottomNavigation;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using System.Linq;
-using EventLogger = JallaTra.Core.Data.EventLogger;
 
 namespace JallaTra.Android.Classes.Fragments.GamesList
 {
@@ -98,7 +97,7 @@ namespace JallaTra.Android.Classes.Fragments.GamesList
         public override void OnResume()
         {
             base.OnResume();
-            JallaTra.Core.Data.EventLogger.Logger.setCurrentScreen(Activity, "GamesPage");
+            EventLogger.Logger.setCurrentScreen(Activity, "GamesPage");
             navController = AndroidX.Navigation.Navigation.FindNavController(Activity, Resource.Id.content);
             var bottomNavigationView = Activity?.FindViewById<BottomNavigationView>(Resource.Id.bottom_nav);
 

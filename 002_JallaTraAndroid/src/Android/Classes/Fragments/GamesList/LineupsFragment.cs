@@ -5,7 +5,6 @@ using AndroidX.Navigation;
 using AndroidX.Navigation.UI;
 using Google.Android.Material.BottomNavigation;
 using JallaTra.Core.Data;
-using EventLogger = JallaTra.Core.Data.EventLogger;
 using Fragment = AndroidX.Fragment.App.Fragment;
 
 namespace JallaTra.Android.Classes.Fragments.GamesList

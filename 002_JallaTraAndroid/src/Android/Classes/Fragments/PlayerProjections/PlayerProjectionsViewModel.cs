@@ -4,7 +4,7 @@ using System.Linq;
 using Android.Util;
 using AndroidX.Lifecycle;
 using Java.Lang;
-using JallaTra.Android.Classes.DialogFragments.Helpers;
+//using JallaTra.Android.Classes.DialogFragments.Helpers;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using Xamarin.Essentials;
@@ -16,7 +16,7 @@ using Long = Java.Lang.Long;
 
 namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 {
-    public class PlayerProjectionsViewModel : ViewModel
+    public class PlayerProjectionsViewModel : AndroidX.Lifecycle.ViewModel
     {
         public MutableLiveData playerProjections = new MutableLiveData();
         public MutableLiveData sportId = new MutableLiveData(new Long(DataManager.Manager.PreferredSport.Id));

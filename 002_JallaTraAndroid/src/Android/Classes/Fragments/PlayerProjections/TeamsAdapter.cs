@@ -6,7 +6,7 @@ using Android.Util;
 using Android.Views;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
-using JallaTra.Android.Classes.DialogFragments.Helpers;
+//using JallaTra.Android.Classes.DialogFragments.Helpers;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using Exception = System.Exception;

@@ -9,7 +9,6 @@ using JallaTra.Android.Classes.Fragments.Premium;
 using JallaTra.Android.Classes.Utils;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
-using JallaTra.Core.Models.ErrorHandling;
 using JallaTra.Core.Networking;
 using Activity = Android.App.Activity;
 
@@ -33,7 +32,7 @@ public class ProjectedOwnershipParentFragment : Fragment
     public override void OnViewCreated(View view, Bundle savedInstanceState)
     {
         base.OnViewCreated(view, savedInstanceState);
-        bottomNavigationView = Activity.FindViewById<BottomNavigationView>(Resource.Id.bottomNavigationView);
+        bottomNavigationView = Activity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation);
         viewPager = view.FindViewById<ViewPager>(Resource.Id.view_pager);
         tabLayout = view.FindViewById<TabLayout>(Resource.Id.tab_layout);
         pownHeader = view.FindViewById<TextView>(Resource.Id.pown_header);

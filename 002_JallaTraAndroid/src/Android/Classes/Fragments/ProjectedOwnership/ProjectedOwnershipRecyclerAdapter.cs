@@ -2,11 +2,8 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using JallaTra.Android.Classes.Fragments.Premium.NBA;
 using JallaTra.Core.Models;
-using JallaTra.Core.Models.ErrorHandling;
 using JallaTra.Core.Networking;
-using JallaTra.Core.Storage;
 using IProjection = JallaTra.Core.Models.IProjection;
 
 namespace JallaTra.Android.Classes.Fragments.ProjectedOwnership;

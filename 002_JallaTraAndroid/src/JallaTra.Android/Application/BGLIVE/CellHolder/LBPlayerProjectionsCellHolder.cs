@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using Android.App;
 using Android.Graphics;
 using Android.OS;
+using Android.Util;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Core.Content;
@@ -267,7 +268,7 @@ namespace JallaTra.Android
                 else
                 {
                     var trans = listAdapter.listActivity.Activity.SupportFragmentManager.BeginTransaction();
-                    trans.Replace(Resource.Id.contentFrame, listAdapter.listActivity.lblist);
+                    trans.Replace(Resource.Id.holderLayout, listAdapter.listActivity.lblist);
                     trans.CommitAllowingStateLoss();
                 }
             }
@@ -327,7 +328,7 @@ namespace JallaTra.Android
             if (order.Equals(projPtsString))
             {
                 double val = 0;
-                model.fpts.TryGetValue(currentSiteID.ToString(), out val);
+                val = model.fpts;
                     
                 var new_text = "Proj " + val.ToString("0.00");
                 return new_text;
@@ -344,7 +345,7 @@ namespace JallaTra.Android
                 if (listAdapter.sortingStat >= model.last_two_seasons.Count)
                 {
                     double val = 0;
-                    model.fpts.TryGetValue(currentSiteID.ToString(), out val);
+                    val = model.fpts;
                     var new_text = "Proj " + val.ToString("0.00");
                     return new_text;
                 } else
@@ -355,7 +356,7 @@ namespace JallaTra.Android
             else
             {
                 double val = 0;
-                model.fpts.TryGetValue(currentSiteID.ToString(), out val);
+                val = model.fpts;
                 var new_text = "Proj " + val.ToString("0.00");
                 return new_text;
                 
@@ -601,7 +602,7 @@ namespace JallaTra.Android
                     position3Label.Text = "Pt/$/K";
                     position1Value.Text = model.schedule.GetSalaryString(currentSiteID);
                     double val2 = 0;
-                    model.fpts.TryGetValue(currentSiteID.ToString(), out val2);
+                    val2 = model.fpts;
                     position2Value.Text = val2.ToString("0.00");
                     var val_pt_salary = model.getPtsPerSalary(currentSiteID);
                     position3Value.Text = val_pt_salary.ToString("0.00");

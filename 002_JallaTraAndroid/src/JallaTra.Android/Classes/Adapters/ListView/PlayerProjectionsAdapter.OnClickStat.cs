@@ -18,11 +18,11 @@ namespace JallaTra.Android
         int parentViewPosition;
         StatRecyclerViewAdapter childAdapter;
         PlayerProjectionsFragment fragment;
-        List<IProjection> projections;
+        List<ILegacyProjection> projections;
 
 
         public OnClickStat(PlayerProjectionsAdapter parentAdapter, IStat stat, StatRecyclerViewHolder vh,
-            int position, int parentViewPosition, StatRecyclerViewAdapter childAdapter, PlayerProjectionsFragment fragment, List<IProjection> projections)
+            int position, int parentViewPosition, StatRecyclerViewAdapter childAdapter, PlayerProjectionsFragment fragment, List<ILegacyProjection> projections)
         {
             this.parentAdapter = parentAdapter;
             this.parentViewPosition = parentViewPosition;

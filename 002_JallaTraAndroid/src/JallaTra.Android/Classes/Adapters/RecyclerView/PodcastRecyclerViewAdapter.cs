@@ -11,7 +11,7 @@ using JallaTra.Core.Models;
 using AndroidX.Fragment.App;
 using AndroidX.RecyclerView.Widget;
 using JallaTra.Android.Classes.Fragments.HomePage;
-using JallaTra.Android.Classes.Fragments.Podcasts;
+using JallaTra.Android.Classes.UI.Podcasts;
 using AndroidX.Navigation;
 using JallaTra.Android.Classes.Transformations;
 using Square.Picasso;

@@ -31,7 +31,7 @@ namespace JallaTra.Android
             };
         }
 
-        void loadTool(IOffer offer)
+        void loadTool(Offer offer)
         {
             Bundle args = new Bundle();
             long sportId = this.mSportId;

@@ -6,14 +6,12 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using Square.Picasso;
-using JallaTra.Android.Classes.Activities.RotoShop;
 using JallaTra.Core.Networking;
 
 using Newtonsoft.Json;
 using JallaTra.Android.Classes.Transformations;
 using JallaTra.Core.Models;
 using System.Collections.Generic;
-using DataManager;
 
 namespace JallaTra.Android.Classes.Fragments.HomePage
 {

@@ -18,10 +18,8 @@ using AndroidX.Fragment.App;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
 using JallaTra.Android.Classes;
-using JallaTra.Android.Classes.Fragments.PushSettings;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
-using JallaTra.Core.Models.Interfaces;
 using JallaTra.Core.Networking;
 using JallaTra.Core.Networking.Generic;
 using JallaTra.Core.Networking.Interfaces;
@@ -81,14 +79,14 @@ namespace JallaTra.Android.Classes.Fragments.Login
 			Button button = (Button)view.FindViewById(Resource.Id.login_button);
 			button.Click += (sender, e) =>
 			{
-				JallaTra.Core.Push.EventLogger.Logger.logEvent("login_page_login_clicked");
+				EventLogger.Logger.logEvent("login_page_login_clicked");
 				login(username.Text, password.Text);
 			};
 
 			Button registerButton = (Button)view.FindViewById(Resource.Id.login_register_button);
 			registerButton.Click += (sender, e) =>
 				  {
-					  Core.Push.EventLogger.Logger.logEvent("login_page_create_account_clicked");
+					  EventLogger.Logger.logEvent("login_page_create_account_clicked");
 					  registerView.SetVisibility(ViewStates.Visible);
 					  loginLayout.SetVisibility(ViewStates.Gone);
 			     };
@@ -97,7 +95,7 @@ namespace JallaTra.Android.Classes.Fragments.Login
 		public override void OnResume()
 		{
 			base.OnResume();
-			JallaTra.Core.Push.EventLogger.Logger.setCurrentScreen(Activity, "LoginPage");
+			EventLogger.Logger.setCurrentScreen(Activity, "LoginPage");
 		}
 
 		public void showTerms()
@@ -167,7 +165,7 @@ namespace JallaTra.Android.Classes.Fragments.Login
 					this.SettingsManager.Write("USERNAME", username);
 					this.SettingsManager.Write("PASSWORD", password);
 
-					JallaTra.Core.Push.EventLogger.Logger.logEvent("login_page_login_success");
+					EventLogger.Logger.logEvent("login_page_login_success");
 					Crashlytics.Crashlytics.SetUserIdentifier(DataManager.Manager.thisUser.data.results.id.ToString());
 					Activity?.OnBackPressed();
 
@@ -205,7 +203,7 @@ namespace JallaTra.Android.Classes.Fragments.Login
 		private void ShowLoginErrorDialog(string message)
 		{
 
-			JallaTra.Core.Push.EventLogger.Logger.logEvent("login_page_login_error");
+			EventLogger.Logger.logEvent("login_page_login_error");
 
 			Activity?.RunOnUiThread(() =>
 			{
@@ -300,7 +298,7 @@ namespace JallaTra.Android.Classes.Fragments.Login
 
 					if (result.Contains("error"))
 					{
-						JallaTra.Core.Push.EventLogger.Logger.logEvent("login_page_register_error");
+						EventLogger.Logger.logEvent("login_page_register_error");
 						return false;
 					}
 
@@ -311,7 +309,7 @@ namespace JallaTra.Android.Classes.Fragments.Login
 					this.SettingsManager.Write("USERNAME", username_text);
 					this.SettingsManager.Write("PASSWORD", password_text);
 
-					JallaTra.Core.Push.EventLogger.Logger.logEvent("login_page_register_success");
+					EventLogger.Logger.logEvent("login_page_register_success");
 					await login(username_text, password_text);
 
 					return true;
@@ -359,7 +357,7 @@ namespace JallaTra.Android.Classes.Fragments.Login
 
 			registerButton.Click += (sender, e) =>
 			{
-				JallaTra.Core.Push.EventLogger.Logger.logEvent("login_page_register_clicked");
+				EventLogger.Logger.logEvent("login_page_register_clicked");
 				register(username.Text, email.Text, password.Text, repeat.Text);
 			};
 

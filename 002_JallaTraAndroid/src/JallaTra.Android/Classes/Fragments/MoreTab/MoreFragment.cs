@@ -6,7 +6,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Widget;
 using AndroidX.Fragment.App;
-using DataManager;
 using JallaTra.Android.Classes.Utils;
 using JallaTra.Core;
 using JallaTra.Core.Models;
@@ -305,7 +304,7 @@ namespace JallaTra.Android.Classes.Fragments.MoreTab
                   EventLogger.Logger.logEvent("quickbuild_main_unlock_clicked", null, null);
                   LHQPurchaseFragment frag = LHQPurchaseFragment.NewInstance(false, false);
                   FragmentTransaction trans = this.Activity.SupportFragmentManager.BeginTransaction();
-                  trans.Replace(Resource.Id.main_frame, frag);
+                  trans.Replace(Resource.Id.nav_host_fragment, frag);
                   trans.AddToBackStack(null);
                   trans.Commit();
                 });

@@ -17,7 +17,7 @@ using AndroidX.Fragment.App;
 using AndroidX.Navigation;
 using AndroidX.RecyclerView.Widget;
 using Newtonsoft.Json;
-using JallaTra.Android.Classes.Main;
+//using JallaTra.Android.Classes.Main;
 using JallaTra.Core.Models;
 
 namespace JallaTra.Android.Classes.Fragments.PlayerProjections
@@ -29,8 +29,8 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
         private ProgressBar mProgressBar;
         private RecyclerView mRecyclerView;
         private PlayerProjectionsAdapter mAdapter;
-        private List<IProjection> mOptimalList;
-        private List<IProjection> mAllProjections;
+        private List<ILegacyProjection> mOptimalList;
+        private List<ILegacyProjection> mAllProjections;
         private float mMinSalary;
         private float mMaxSalary;
         private ICollection<string> mStatsFilter;
@@ -171,7 +171,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 mProgressBar.Visibility = ViewStates.Visible;
             });
 
-            mAllProjections = new List<IProjection>();
+            mAllProjections = new List<ILegacyProjection>();
 
             return DataManager.Manager.GetAllProjectionsForSport(DataManager.Manager.GetSport(mSportId)).ContinueWith((task) =>
             {
@@ -192,14 +192,14 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             });
         }
 
-        public void setupProjections(System.Threading.Tasks.Task<List<IProjection>> task, bool hasProduct)
+        public void setupProjections(System.Threading.Tasks.Task<List<ILegacyProjection>> task, bool hasProduct)
         {
             mMaxSalary = 0f;
             mMinSalary = 100000000f;
             mAllProjections = task.Result;
-            List<IProjection> tempCopy = mAllProjections.ToArray().ToList();
-            List<IProjection> deleteList = new List<IProjection>();
-            foreach (IProjection entry in tempCopy)
+            List<ILegacyProjection> tempCopy = mAllProjections.ToArray().ToList();
+            List<ILegacyProjection> deleteList = new List<ILegacyProjection>();
+            foreach (ILegacyProjection entry in tempCopy)
             {
                 if (entry == null)
                 {
@@ -251,7 +251,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 mGameList.Add(pg);
             }
 
-            foreach (IProjection entry in deleteList)
+            foreach (ILegacyProjection entry in deleteList)
             {
                 tempCopy.Remove(entry);
             }
@@ -388,7 +388,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             mAdapter.NotifyDataSetChanged();
         }
 
-        private List<IProjection> GetFilteredProjections()
+        private List<ILegacyProjection> GetFilteredProjections()
         {
 
             mOptimalList = mAllProjections;
@@ -403,7 +403,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 
         public void UpdateFilter()
         {
-            List<List<IProjection>> tempList = new List<List<IProjection>>();
+            List<List<ILegacyProjection>> tempList = new List<List<ILegacyProjection>>();
 
             Log.Debug(Class.SimpleName, "tempList count: " + tempList.Count);
 
@@ -417,7 +417,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                     {
                         Log.Debug(Class.SimpleName, "site ID: " + mSiteId);
                         Log.Debug(Class.SimpleName, "including: " + filterIter);
-                        List<IProjection> partial = mOptimalList.Where(proj => proj.schedule.GetPositionString(mSiteId).Contains(filterIter)).ToList();
+                        List<ILegacyProjection> partial = mOptimalList.Where(proj => proj.schedule.GetPositionString(mSiteId).Contains(filterIter)).ToList();
                         if (partial.Count == 0)
                             continue;
                         Log.Debug(Class.SimpleName, "partial list count: " + partial.Count);
@@ -427,12 +427,12 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 }
             }
 
-            List<IProjection> myList = new List<IProjection>();
+            List<ILegacyProjection> myList = new List<ILegacyProjection>();
 
             if (tempList.Count > 0)
             {
                 Log.Debug(Class.SimpleName, "myList count:" + myList.Count);
-                foreach (List<IProjection> entry in tempList)
+                foreach (List<ILegacyProjection> entry in tempList)
                 {
                     myList.AddRange(entry);
                 }
@@ -453,9 +453,9 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 
             if (tempList.Count > 0)
             {
-                foreach (List<IProjection> projectionList in tempList)
+                foreach (List<ILegacyProjection> projectionList in tempList)
                 {
-                    foreach (IProjection proj in projectionList)
+                    foreach (ILegacyProjection proj in projectionList)
                     {
                         myList.Remove(proj);
                     }
@@ -467,9 +467,9 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             if (tempList.Count > 0)
             {
                 Log.Debug(Class.SimpleName, "tempList Count: " + tempList.Count);
-                foreach (List<IProjection> projectionList in tempList)
+                foreach (List<ILegacyProjection> projectionList in tempList)
                 {
-                    foreach (IProjection proj in projectionList)
+                    foreach (ILegacyProjection proj in projectionList)
                     {
                         myList.Remove(proj);
                     }
@@ -485,9 +485,9 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             myList = myList.Where(proj => proj.schedule.GetSalaryFloat(mSiteId) <= mMaxSalary && proj.schedule.GetSalaryFloat(mSiteId) >= mMinSalary).ToList();
 
             Log.Debug(Class.SimpleName, "myList count:" + myList.Count);
-            List<IProjection> listToRemove = new List<IProjection>();
+            List<ILegacyProjection> listToRemove = new List<ILegacyProjection>();
 
-            foreach (IProjection entry in myList)
+            foreach (ILegacyProjection entry in myList)
             {
                 string teamHashtag = entry.getTeamHashTag();
                 if (mTeamsToRemoveFilter.Contains(teamHashtag))
@@ -496,7 +496,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 }
             }
 
-            foreach (IProjection remove in listToRemove)
+            foreach (ILegacyProjection remove in listToRemove)
             {
                 myList.Remove(remove);
             }
@@ -748,7 +748,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
         private void useExpertProjections(int post_id)
         {
 
-            List<IProjection> filteredList = GetFilteredProjections();
+            List<ILegacyProjection> filteredList = GetFilteredProjections();
 
             List<String> projectionList = new List<String>();
             List<String> projectionListDK = new List<String>();
@@ -802,7 +802,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                         if (temp.Count > DataManager.Manager.fdProjSlot[sportSlot])
                         {
                             string playerID = temp[DataManager.Manager.playerIDSlot[sportSlot]];
-                            List<IProjection> list = filteredList.Where(proj2 => proj2.player_id.Equals(playerID)).ToList();
+                            List<ILegacyProjection> list = filteredList.Where(proj2 => proj2.player_id.Equals(playerID)).ToList();
                             if (list.Count > 0)
                             {
                                 list[0].fpts.Remove("2");
@@ -817,7 +817,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                         if (temp.Count > DataManager.Manager.dkProjSlot[sportSlot])
                         {
                             string playerID = temp[DataManager.Manager.playerIDSlot[sportSlot]];
-                            List<IProjection> list = filteredList.Where(proj2 => proj2.player_id.Equals(playerID)).ToList();
+                            List<ILegacyProjection> list = filteredList.Where(proj2 => proj2.player_id.Equals(playerID)).ToList();
                             if (list.Count > 0)
                             {
                                 list[0].fpts.Remove("20");
@@ -833,7 +833,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                         if (temp.Count > DataManager.Manager.fdraftProjSlot[sportSlot])
                         {
                             string playerID = temp[DataManager.Manager.playerIDSlot[sportSlot]];
-                            List<IProjection> list = filteredList.Where(proj2 => proj2.player_id.Equals(playerID)).ToList();
+                            List<ILegacyProjection> list = filteredList.Where(proj2 => proj2.player_id.Equals(playerID)).ToList();
                             if (list.Count > 0)
                             {
                                 list[0].fpts.Remove("2");

@@ -21,13 +21,13 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Newtonsoft.Json.Serialization;
 using JallaTra.Core;
-using JallaTra.Core.Constants;
+//using JallaTra.Core.Constants;
 using JallaTra.Core.Data;
-using JallaTra.Core.Helpers;
+//using JallaTra.Core.Helpers;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
-using JallaTra.Core.NotificationServices;
-using JallaTra.Core.NotificationServices.Notifications;
+//using JallaTra.Core.NotificationServices;
+//using JallaTra.Core.NotificationServices.Notifications;
 using JallaTra.Core.Push;
 using Square.Picasso;
 using System;
@@ -101,10 +101,10 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 
         private string sendStatGroup;
 
-        private List<IProjection> mProjList;
+        private List<ILegacyProjection> mProjList;
         private IProjectionSalary mSalary;
 
-        public PlayerProjectionsSettingsFragment(List<IProjection> projections)
+        public PlayerProjectionsSettingsFragment(List<ILegacyProjection> projections)
         {
             mProjList = projections;
         }
@@ -348,15 +348,15 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
         private Task GetAllProjections()
         {
             Activity.RunOnUiThread(() => mProgressBar.Visibility = ViewStates.Visible);
-            mProjList = new List<IProjection>();
+            mProjList = new List<ILegacyProjection>();
             return DataManager.Manager.GetAllProjectionsForSport(null).ContinueWith(task =>
             {
                 bool requestEcrData = Core.Data.DataManager.Manager.checkForProductIdBySiteAndSport((int)DataManager.Manager.PreferredSite.Id, (int)DataManager.Manager.PreferredSport.Id, true);
                 mMaxSalary = 0;
                 mMinSalary = 99999999;
                 mProjList = task.Result;
-                List<IProjection> projToShow = mProjList.ToList();
-                List<IProjection> projToHide = new List<IProjection>();
+                List<ILegacyProjection> projToShow = mProjList.ToList();
+                List<ILegacyProjection> projToHide = new List<ILegacyProjection>();
                 foreach (var proj in projToShow)
                 {
                     if (proj == null)
@@ -821,10 +821,10 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             prefEditor.PutStringSet("statsFilters", s).Apply();
         }
 
-        public static float GetMinSalary(List<IProjection> proj)
+        public static float GetMinSalary(List<ILegacyProjection> proj)
         {
             float min = 10000000;
-            foreach (IProjection p in proj)
+            foreach (ILegacyProjection p in proj)
             {
                 var s = p.schedule.GetSalary(DataManager.Manager.PreferredSite.Id);
                 if (s != null && float.Parse(s.salary) < min && float.Parse(s.salary) > 0)
@@ -836,11 +836,11 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             return (min);
         }
 
-        public static float GetMaxSalary(List<IProjection> proj)
+        public static float GetMaxSalary(List<ILegacyProjection> proj)
         {
             float max = 0;
             long siteId = DataManager.Manager.PreferredSite.Id;
-            foreach (IProjection p in proj)
+            foreach (ILegacyProjection p in proj)
             {
                 if (p.schedule.GetSalary(siteId) != null)
                 {

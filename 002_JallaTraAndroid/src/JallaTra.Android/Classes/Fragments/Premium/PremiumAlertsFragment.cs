@@ -44,7 +44,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
         public override void OnResume()
         {
             base.OnResume();
-            navController = Navigation.FindNavController(Activity, Resource.Id.lhq_x_fragment);
+            navController = Navigation.FindNavController(Activity, Resource.Id.nav_host_fragment);
             alertsShortcut.SetOnClickListener(this);
             viewModel.alerts.Observe(this, this);
         }
@@ -56,7 +56,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
         }
 
         void SetupRecycler(List<Result> alerts) {
-            adapter.SetAlerts(alerts);
+            adapter.UpdateData(alerts);
         }
 
         public void OnChanged(Java.Lang.Object p0) {

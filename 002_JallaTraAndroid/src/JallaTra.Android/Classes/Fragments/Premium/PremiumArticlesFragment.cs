@@ -51,7 +51,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
         public override void OnResume()
         {
             base.OnResume();
-            navController = Navigation.FindNavController(Activity, Resource.Id.lhq_x_fragment);
+            navController = Navigation.FindNavController(Activity, Resource.Id.nav_host_fragment);
             articlesHeader.Text = $"Latest {viewModel?.sport?.Hashtag?.ToUpper()} Articles";
             articlesShortcut.SetOnClickListener(this);
             viewModel.articles.Observe(this, this);

@@ -8,7 +8,6 @@ using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using Java.Util;
 using JallaTra.Android.Classes;
-using JallaTra.Android.Classes.Adapters;
 using JallaTra.Core.Data;
 using View = Android.Views.View;
 using ViewGroup = Android.Views.ViewGroup;

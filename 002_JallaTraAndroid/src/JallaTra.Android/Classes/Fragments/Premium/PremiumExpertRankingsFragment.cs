@@ -59,7 +59,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium {
 
         public override void OnResume() {
             base.OnResume();
-            navController = Navigation.FindNavController(Activity, Resource.Id.lhq_x_fragment);
+            navController = Navigation.FindNavController(Activity, Resource.Id.nav_host_fragment);
             viewModel.positions.Observe(this, this);
             viewModel.topExpertRankings.Observe(this, this);
             cvrShortcut.SetOnClickListener(this);

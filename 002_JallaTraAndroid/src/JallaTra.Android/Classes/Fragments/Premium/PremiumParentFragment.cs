@@ -12,7 +12,7 @@ using Google.Android.Material.BottomNavigation;
 using Google.Android.Material.Tabs;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
-using JallaTra.Core.Models.Interfaces;
+//using JallaTra.Core.Models.Interfaces;
 
 namespace JallaTra.Android.Classes.Fragments.Premium
 {
@@ -51,7 +51,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
 
 			DataManager.Manager.removeSport(DataManager.Manager.SPORTS_CARDS_SPORT);
 			DataManager.Manager.removeSport(DataManager.Manager.ESPORTS_SPORT);
-			var bottomNavigation = Activity.FindViewById<BottomNavigationView>(Resource.Id.botnav);
+			var bottomNavigation = Activity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation);
 			bottomNavigation.Visibility = ViewStates.Visible;
 			var bundle = new Bundle();
 			bundle.PutStringArrayList("PRODUCT_IDS", Constants.GetMainAppProductIds());
@@ -60,7 +60,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
          if (DataManager.Manager.thisUser == null)
 			{
 
-				JallaTra.Core.Push.AnalyticsManager.Manager.SendEvent("UIActions", "android_premium_upsell_login_page_message_shown");
+				AnalyticsManager.Manager.SendEvent("UIActions", "android_premium_upsell_login_page_message_shown");
 				Navigation.FindNavController(View).Navigate(Resource.Id.action_premiumparentfragment_to_premiumloginfragment, bundle);
 			}
 
@@ -75,7 +75,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
 			// User has no active memberships
 			else
 			{
-				JallaTra.Core.Push.AnalyticsManager.Manager.SendEvent("UIActions", "android_premium_upsell_no_access_page_message_shown");
+				AnalyticsManager.Manager.SendEvent("UIActions", "android_premium_upsell_no_access_page_message_shown");
 				Navigation.FindNavController(View).Navigate(Resource.Id.action_premiumparentfragment_to_premiumloginfragment, bundle);
 			}
 		}

@@ -4,10 +4,8 @@ using Android.Graphics;
 using Android.Text;
 using Android.Views;
 using AndroidX.RecyclerView.Widget;
-using JallaTra.Android.Classes.Adapters;
 using JallaTra.Android;
 using JallaTra.Core.Models;
-using JallaTra.Android.Classes.Misc;
 using JallaTra.Core.Data;
 
 namespace JallaTra.Android.Classes.Fragments.Premium {

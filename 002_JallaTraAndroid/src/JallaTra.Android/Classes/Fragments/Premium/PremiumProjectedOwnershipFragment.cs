@@ -36,7 +36,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium {
         public override void OnResume() {
             base.OnResume();
             projectedOwnershipShortcut.Text = "See All Projected Ownership";
-            navController = Navigation.FindNavController(Activity, JallaTra.Android.Resource.Id.navigation_host_fragment);
+            navController = Navigation.FindNavController(Activity, JallaTra.Android.Resource.Id.nav_host_fragment);
             viewModel.topProjectedOwnership.Observe(this, this);
             projectedOwnershipShortcut.SetOnClickListener(this);
         }

@@ -41,7 +41,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium {
 
         public override void OnResume() {
             base.OnResume();
-            navController = Navigation.FindNavController(Activity, JallaTra.Android.Resource.Id.navigation_host_fragment);
+            navController = Navigation.FindNavController(Activity, JallaTra.Android.Resource.Id.nav_host_fragment);
             viewModel.topSmash.Observe(this, this);
             projectedOwnershipShortcut.SetOnClickListener(this);
         }

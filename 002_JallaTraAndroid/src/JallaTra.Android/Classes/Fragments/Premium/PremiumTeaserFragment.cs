@@ -4,7 +4,6 @@ using Android.Widget;
 using AndroidX.Fragment.App;
 using AndroidX.Navigation;
 using Google.Android.Material.BottomNavigation;
-using JallaTra.Android.Providers;
 
 namespace JallaTra.Android.Classes.Fragments.Premium
 {
@@ -26,14 +25,14 @@ namespace JallaTra.Android.Classes.Fragments.Premium
                 extras.PutBoolean("IS_MULTI_KEY", LHQManager.isMultiBuilder);
                 var navController = Navigation.FindNavController(View);
                 navController.Navigate(Resource.Id.fragment_premium_upsell, extras);
-                Activity.FindViewById<BottomNavigationView>(Resource.Id.main_nav).Visibility = ViewStates.Gone;
+                Activity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation).Visibility = ViewStates.Gone;
             };
         }
 
         public override void OnResume() {
             base.OnResume();
 
-            Activity.FindViewById<BottomNavigationView>(Resource.Id.main_nav).Visibility = ViewStates.Visible;
+            Activity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation).Visibility = ViewStates.Visible;
         }
     }
 }

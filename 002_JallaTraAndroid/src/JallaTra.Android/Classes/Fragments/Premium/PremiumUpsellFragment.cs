@@ -13,18 +13,8 @@ using AndroidX.Core.Content;
 using Fragment = AndroidX.Fragment.App.Fragment;
 using Android.App;
 using Google.Android.Material.BottomNavigation;
-using JallaTra.Android.Classes.Activities;
-using JallaTra.Android.Classes.Handlers;
-using JallaTra.Android.Constants;
-using JallaTra.Android.Managers;
-using JallaTra.Android.Web;
 using JallaTra.Android.Billing;
-using JallaTra.Android.Models.Events.Common;
-using JallaTra.Android.Providers;
-using JallaTra.Android.Services;
-using JallaTra.Core.Login;
 using JallaTra.Core.Models;
-using JallaTra.Models.Users.Login;
 using Square.Picasso;
 using Exception = System.Exception;
 using File = Java.IO.File;
@@ -197,7 +187,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
                 EventLogger.Logger.setCurrentScreen(Activity, "StandalonePremiumSalesPage");
             }
             else {
-                Activity.FindViewById<BottomNavigationView>(Resource.Id.main_nav).Visibility = ViewStates.Gone;
+                Activity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation).Visibility = ViewStates.Gone;
                 EventLogger.Logger.setCurrentScreen(Activity, "PremiumSalesPage");
             }
             SetPrices();
@@ -224,7 +214,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
         {
             var intent = new Intent(Activity, typeof(WebViewActivity));
             intent.SetFlags(ActivityFlags.NewTask);
-            intent.PutExtra(Constants.Constants.DataKeys.Intent.WebView.Url, url);
+            intent.PutExtra(Constants.DataKeys.Intent.WebView.Url, url);
             StartActivity(intent);
         }
 

@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.RecyclerView.Widget;
 using JallaTra.Android.Classes;
-using JallaTra.Android.Classes.Adapters;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 

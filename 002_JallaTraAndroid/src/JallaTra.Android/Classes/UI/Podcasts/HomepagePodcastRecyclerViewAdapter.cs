@@ -142,7 +142,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
             int position;
             HomepagePodcastRecyclerViewAdapter adapter;
             Fragment fragment;
-            MainActivity activity;
+            Activity activity;
 
             public OnClickPodcast(HomepagePodcastRecyclerViewAdapter adapter, Fragment podcastFragment, int position)
             {
@@ -150,7 +150,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
                 this.adapter = adapter;
                 if (podcastFragment is Classes.Fragments.HomePage.SingleSportHomeFragment)
                 {
-                    activity = podcastFragment.Activity as MainActivity;
+                    activity = podcastFragment.Activity;
                 }
             }
             public void OnClick(View v)

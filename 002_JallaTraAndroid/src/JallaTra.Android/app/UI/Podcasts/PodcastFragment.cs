@@ -74,7 +74,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
         private const string liveUrl = "http://edge.mixlr.com/channel/dgdlh";
         private ProgressBar mProgressBar;
         private PodcastViewModel viewModel;
-        private IFeedItem mFeedItem = new FeedItem();
+        private IFeedItem mFeedItem;
         private RecyclerView scheduledPodcastRecycler;
         private UpcomingPodcastAdapter upcomingPodcastAdapter;
         private LinearLayoutManager upcomingPodcastLayoutManager;
@@ -426,7 +426,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
 
         private GrindersLiveFeed getOnAirPremiumCheck()
         {
-            var webRequest = (HttpWebRequest)WebRequest.Create(DataManager.Manager.baseURL + "live-status.json");
+            var webRequest = (HttpWebRequest)WebRequest.Create(baseUrl + "live-status.json");
             webRequest.ContentType = "application/json";
             webRequest.Method = "GET";
 

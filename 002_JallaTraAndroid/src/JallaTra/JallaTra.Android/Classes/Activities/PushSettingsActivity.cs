@@ -8,7 +8,6 @@ using Android.Preferences;
 using JallaTra.Core.Push;
 using static JallaTra.Core.Data.ISettingsManager;
 using JallaTra.Core.Data;
-using JallaTra.Core.Managers;
 
 namespace JallaTra.Android
 {

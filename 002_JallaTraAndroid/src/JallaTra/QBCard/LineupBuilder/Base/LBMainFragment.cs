@@ -226,7 +226,7 @@ namespace JallaTra.Android
                    
                    try
                    {
-                       objValues = JsonConvert.DeserializeObject<Dictionary<string, object>>(((Newtonsoft.Json.Linq.JObject)(Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(str, msgType)).GetValue("data").GetValue("message").ToString(), DefaultSerializerSettings);
+                       objValues = JsonConvert.DeserializeObject<Dictionary<string, object>>(((Newtonsoft.Json.Linq.JObject)(Newtonsoft.Json.Linq.JObject)JsonConvert.DeserializeObject(str, msgType)).GetValue("data")["message"].ToString(), DefaultSerializerSettings);
                    }
                    catch(Exception ex)
                    {

@@ -230,12 +230,12 @@ namespace JallaTra.Android
         }
         void Optimize()
         {
-            string json = LHQManager.Manager.formatOptimal(DataManager.Manager.PreferredSport, DataManager.Manager.PreferredSite, 0, 1, false);
+            string json = LHQManager.Manager.formatOptimal((Sport)DataManager.Manager.PreferredSport, (Site)DataManager.Manager.PreferredSite, 0, 1, false);
             GetOptimalLineup(json);
         }
         void Randomize()
         {
-            string json = LHQManager.Manager.formatOptimal(DataManager.Manager.PreferredSport, DataManager.Manager.PreferredSite, 100, 1, false);
+            string json = LHQManager.Manager.formatOptimal((Sport)DataManager.Manager.PreferredSport, (Site)DataManager.Manager.PreferredSite, 100, 1, false);
             GetOptimalLineup(json);
         }
         public async void GetOptimalLineup(string json)
@@ -296,11 +296,11 @@ namespace JallaTra.Android
                     List<IProjection> all_projections;
                     if (!LHQManager.Manager.hasMultiplier)
                     {
-                        all_projections = LHQManager.Manager.optimalList.Where(proj => proj.id.ToString().Equals(pos.player)).ToList();
+                        all_projections = LHQManager.Manager.optimalList.Where(proj => proj.player.id.ToString().Equals(pos.player)).ToList();
                     }
                     else
                     {
-                        all_projections = LHQManager.Manager.optimalList.Where(proj => proj.id.ToString().Equals(pos.player)).ToList();
+                        all_projections = LHQManager.Manager.optimalList.Where(proj => proj.player.id.ToString().Equals(pos.player)).ToList();
                         all_projections.AddRange(LHQManager.Manager.optimalList.Where(proj2 => proj2.isShowdown == true
                                                                                        && pos.player.Equals(proj2.showdownid.ToString() + proj2.showdownType.ToLower())).ToList());
                     }

@@ -52,7 +52,7 @@ namespace JallaTra.Android
             if (intent == null ) { return; }
             Bundle bundle = intent.Extras;
             if (bundle == null) { return; }
-            optimalList = Application.optimalList;
+            optimalList = LHQManager.Manager.optimalList;
             
             if (bundle.ContainsKey (Constants.DataKeys.Intent.LineupBuilder.LBStringId))
             {

@@ -131,7 +131,7 @@ namespace JallaTra.Android
                         }
                         else if (offer.type.Equals("article"))
                         {
-                            var intIDL = Java.Lang.Long.GetLong(post_id);
+                            var intIDL = Java.Lang.Long.ValueOf(post_id);
                             clickIntent = CreateArticleIntent((long)intIDL);
                         }
                         else if (offer.type.Equals("tool"))
@@ -208,7 +208,7 @@ namespace JallaTra.Android
                     }
                     else if (type.Equals("article"))
                     {
-                        var intIDL = Java.Lang.Long.GetLong(post_id);
+                        var intIDL = Java.Lang.Long.ValueOf(post_id);
                         clickIntent = CreateArticleIntent((long)intIDL);
                     }
                     else if (type.Equals("tool"))

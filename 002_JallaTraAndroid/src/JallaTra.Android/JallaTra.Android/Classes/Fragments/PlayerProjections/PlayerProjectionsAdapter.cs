@@ -17,7 +17,7 @@ namespace JallaTra.Android
 {
     public class PlayerProjectionsAdapter : RecyclerView.Adapter
     {
-        public List<IProjection> mProjections;
+        public List<ILegacyProjection> mProjections;
         public RecyclerView mRecyclerView;
         private ISharedPreferences mPreferences;
         private List<IStat> mStats;
@@ -33,7 +33,7 @@ namespace JallaTra.Android
         private RecyclerView.LayoutManager mLayoutManager;
         private PlayerProjectionsFragment fragment;
         
-        public PlayerProjectionsAdapter(List<IProjection> projections, RecyclerView recyclerView, PlayerProjectionsFragment fragment)
+        public PlayerProjectionsAdapter(List<ILegacyProjection> projections, RecyclerView recyclerView, PlayerProjectionsFragment fragment)
         {
             this.mProjections = projections.OrderByDescending(o => o.getPtsPerSalary(DataManager.Manager.PreferredSite.Id)).ToList();
             this.fragment = fragment;
@@ -47,7 +47,7 @@ namespace JallaTra.Android
 
         }
 
-        public PlayerProjectionsAdapter(List<IProjection> projections, RecyclerView recyclerView, int sortId, int sortPosition, PlayerProjectionsFragment fragment, List<IStat> stats)
+        public PlayerProjectionsAdapter(List<ILegacyProjection> projections, RecyclerView recyclerView, int sortId, int sortPosition, PlayerProjectionsFragment fragment, List<IStat> stats)
         {
             this.sortId = sortId;
             this.fragment = fragment;
@@ -305,7 +305,7 @@ namespace JallaTra.Android
 
         }
 
-        private string GetOpponent(IProjection proj)
+        private string GetOpponent(ILegacyProjection proj)
         {
             ProjectionTeam awayTeam = proj.schedule.team_away;
             ProjectionTeam homeTeam = proj.schedule.team_home;
@@ -326,7 +326,7 @@ namespace JallaTra.Android
             return opponent;
         }
 
-        private string GetHomeTeamName(IProjection proj)
+        private string GetHomeTeamName(ILegacyProjection proj)
         {
             ProjectionTeam awayTeam = proj.schedule.team_away;
             ProjectionTeam homeTeam = proj.schedule.team_home;
@@ -343,7 +343,7 @@ namespace JallaTra.Android
             return opponent;
         }
 
-        public void UpdateData(List<IProjection> projections)
+        public void UpdateData(List<ILegacyProjection> projections)
         {
             mProjections = projections;
             NotifyDataSetChanged();

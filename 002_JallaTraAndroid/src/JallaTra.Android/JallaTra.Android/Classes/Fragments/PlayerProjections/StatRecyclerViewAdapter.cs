@@ -22,11 +22,11 @@ namespace JallaTra.Android
         ISharedPreferences Preferences = global::Android.Preferences.
             PreferenceManager.GetDefaultSharedPreferences(global::Android.App.Application.Context);
         private PlayerProjectionsFragment mFragment;
-        private List<IProjection> projections;
+        private List<ILegacyProjection> projections;
 
 
 
-        public StatRecyclerViewAdapter(IProjection projection, PlayerProjectionsAdapter parentAdapter, int parentViewPosition, PlayerProjectionsFragment fragment, List<IProjection> projections)
+        public StatRecyclerViewAdapter(ILegacyProjection projection, PlayerProjectionsAdapter parentAdapter, int parentViewPosition, PlayerProjectionsFragment fragment, List<ILegacyProjection> projections)
         {
             this.mFragment = fragment;
             this.parentAdapter = parentAdapter;

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using JallaTra.Core.Managers;
 using AndroidX.Fragment.App;
 
 namespace JallaTra.Android

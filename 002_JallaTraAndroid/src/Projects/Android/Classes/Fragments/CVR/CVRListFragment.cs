@@ -13,13 +13,13 @@ using Android.Widget;
 using AndroidX.Core.Widget;
 using AndroidX.Fragment.App;
 using Newtonsoft.Json.Linq;
-using JallaTra.Android.Adapters;
-using JallaTra.Android.Classes.Activities.CVR;
+//using JallaTra.Android.Adapters;
+//using JallaTra.Android.Classes.Activities.CVR;
 using JallaTra.Core;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using Rankings = JallaTra.Core.Models.Rankings;
-using Settings = JallaTra.Core.Data.Settings;
+//using Settings = JallaTra.Core.Data.Settings;
 
 namespace JallaTra.Android.Classes.Fragments.CVR
 {
@@ -40,7 +40,7 @@ namespace JallaTra.Android.Classes.Fragments.CVR
 		public Dictionary<string, List<Rankings>> expertDict;
 		public Dictionary<string, List<Rankings>> expertDict2;
 		public Dictionary<string, List<Rankings>> expertDict3;
-		public List<IProjection> myOptimalList;
+		public List<ILegacyProjection> myOptimalList;
 		public LinearLayout tierLayout;
 		public TextView last_updated;
 		public Dictionary<string, List<Rankings>> currentExpertDict;
@@ -216,10 +216,10 @@ namespace JallaTra.Android.Classes.Fragments.CVR
 		{
 			this.progressBar.Visibility = ViewStates.Visible;
 
-			var projs = new List<IProjection>();
+			var projs = new List<ILegacyProjection>();
 			projs = Task.Run(() => DataManager.Manager.GetAllProjectionsForSport(null)).Result;
 
-			this.myOptimalList = this.cleanOptimal(projs.ToList<IProjection>());
+			this.myOptimalList = this.cleanOptimal(projs.ToList<ILegacyProjection>());
 
 			this.getCVR()
 				.ContinueWith((Task temp) =>
@@ -407,9 +407,9 @@ namespace JallaTra.Android.Classes.Fragments.CVR
 			return rankingDict;
 		}
 
-		private List<IProjection> cleanOptimal(List<IProjection> list)
+		private List<ILegacyProjection> cleanOptimal(List<ILegacyProjection> list)
 		{
-			var myRemoval = new List<IProjection>();
+			var myRemoval = new List<ILegacyProjection>();
 			var site_id = DataManager.Manager.PreferredSite.Id;
 			foreach (var obj in list)
 			{
@@ -443,10 +443,10 @@ namespace JallaTra.Android.Classes.Fragments.CVR
 
 		private void getProjectionsAndCVR()
 		{
-			var projs = new List<IProjection>();
+			var projs = new List<ILegacyProjection>();
 			projs = Task.Run(() => DataManager.Manager.GetAllProjectionsForSport(null)).Result;
 
-			this.myOptimalList = this.cleanOptimal(projs.ToList<IProjection>());
+			this.myOptimalList = this.cleanOptimal(projs.ToList<ILegacyProjection>());
 
 			this.getCVR()
 				.ContinueWith((Task temp) =>

@@ -12,7 +12,7 @@ using AndroidX.AppCompat.App;
 using Google.Android.Material.Tabs;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
-using JallaTra.Core.Models.Utility;
+//using JallaTra.Core.Models.Utility;
 using JallaTra.Core.Networking;
 
 namespace JallaTra.Android.Classes.Fragments.PlayerProjections
@@ -44,7 +44,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             premiumFragmentHolder = view.FindViewById<FrameLayout>(Resource.Id.premium_projection_fragment_holder);
             mSportsTabs = view.FindViewById<TabLayout>(Resource.Id.sports_tabs);
 
-            bottomNavigationView = Activity.FindViewById<Google.Android.Material.BottomNavigation.BottomNavigationView>(Resource.Id.main_navigation);
+            bottomNavigationView = Activity.FindViewById<Google.Android.Material.BottomNavigation.BottomNavigationView>(Resource.Id.bottom_navigation);
             bottomNavigationView.Visibility = ViewStates.Gone;
 
             EventLogger.Logger.logEvent("_projections_page_loaded", null, null);

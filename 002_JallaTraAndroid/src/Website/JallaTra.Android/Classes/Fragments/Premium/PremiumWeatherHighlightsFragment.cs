@@ -16,8 +16,6 @@ using JallaTra.Core.Networking;
 using JallaTra.Core.Push;
 using SharedQB;
 using AndroidX.Navigation;
-using JallaTra.Core.Models.Utility;
-using JallaTra.Android.Classes.Dialogs.PremiumDialog;
 using JallaTra.Android.Classes.Fragments.PlayerProjections;
 using Color = Android.Graphics.Color;
 using Exception = System.Exception;
@@ -25,7 +23,6 @@ using Object = Java.Lang.Object;
 using Type = System.Type;
 using Uri = Android.Net.Uri;
 using View = Android.Views.View;
-using JallaTra.Core.Models.Responses;
 using OnClickListener = Android.Content.IDialogInterfaceOnClickListener;
 using Android.Util;
 
@@ -60,7 +57,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
         public override void OnResume()
         {
             base.OnResume();
-            navController = Navigation.FindNavController(Activity, Resource.Id.weatherhighlight_nav);
+            navController = Navigation.FindNavController(Activity, Resource.Id.nav_host_fragment);
             viewModel.weatherReport.Observe(this, this);
             weatherShortCut.SetOnClickListener(this);
         }

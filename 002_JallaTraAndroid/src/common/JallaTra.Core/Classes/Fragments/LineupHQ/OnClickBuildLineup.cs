@@ -3,12 +3,9 @@ using Android.Content;
 using Android.Views;
 using Android.OS;
 using JallaTra.Android.LHQ;
-using JallaTra.Core.Classes.Adapters;
 using Android.Net;
 using JallaTra.Core.Models;
-using JallaTra.Core.Managers;
 using AndroidX.Navigation;
-using JallaTra.Android.Droid;
 using Uri = Android.Net.Uri;
 
 namespace JallaTra.Android.Classes.Fragments.LineupHQ

@@ -4,10 +4,10 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Android.OS;
-using JallaTra.Core.Managers;
-using JallaTra.Core.Managers.Sites;
-using JallaTra.Core.Classes.Fragments;
-using JallaTra.Core.Classes.Views;
+//using JallaTra.Core.Managers;
+//using JallaTra.Core.Managers.Sites;
+//using JallaTra.Core.Classes.Fragments;
+//using JallaTra.Core.Classes.Views;
 using JallaTra.Core.Models;
 using Newtonsoft.Json;
 using Square.Picasso;
@@ -17,16 +17,16 @@ using Android.App;
 using Android.Content.PM;
 using Android.Text;
 using Android.Widget;
-using JallaTra.Android.Resources.drawable;
+//using JallaTra.Android.Resources.drawable;
 using Android.Graphics;
 
 namespace JallaTra.Android.Classes.Fragments.ProjectedOwnership
 {
-    public class ProjectedOwnershipListFragment : BaseModelListFragment<IProjection, ProjectedOwnershipCellHolder, ProjectedOwnershipListAdapter>
+    public class ProjectedOwnershipListFragment : BaseModelListFragment<ILegacyProjection, ProjectedOwnershipCellHolder, ProjectedOwnershipListAdapter>
     {
         public const string P_OWN_SPORT_KEY = "P_OWN_SPORT_KEY";
 
-        public List<IProjection> myOptimalList;
+        public List<ILegacyProjection> myOptimalList;
         public string current_position;
         private long mSportId;
         private LinearLayout positionLayout { get; set; }
@@ -149,7 +149,7 @@ namespace JallaTra.Android.Classes.Fragments.ProjectedOwnership
 
         private void getProjectedOwnership()
         {
-            List<IProjection> projList = new List<IProjection>();
+            List<ILegacyProjection> projList = new List<ILegacyProjection>();
             projList = Task.Run(() => 
             {
                 return DataManager.Manager.GetAllProjectionsForSport(DataManager.Manager.GetSport(mSportId));
@@ -167,7 +167,7 @@ namespace JallaTra.Android.Classes.Fragments.ProjectedOwnership
 
         private void setupTable()
         {
-            List<IProjection> projList = new List<IProjection>();
+            List<ILegacyProjection> projList = new List<ILegacyProjection>();
             if (myOptimalList == null)
             {
                 return;
@@ -187,13 +187,13 @@ namespace JallaTra.Android.Classes.Fragments.ProjectedOwnership
             ListAdapter.ModelObjects = projList.ToList();
         }
 
-        private List<IProjection> cleanOptimal(List<IProjection> list)
+        private List<ILegacyProjection> cleanOptimal(List<ILegacyProjection> list)
         {
 
-            List<IProjection> nullProjections = new List<IProjection>();
+            List<ILegacyProjection> nullProjections = new List<ILegacyProjection>();
             long siteId = DataManager.Manager.PreferredSite.Id;
 
-            foreach (IProjection projection in list)
+            foreach (ILegacyProjection projection in list)
             {
 
                 if (projection == null)
@@ -222,7 +222,7 @@ namespace JallaTra.Android.Classes.Fragments.ProjectedOwnership
                 }
             }
 
-            foreach (IProjection projection in nullProjections)
+            foreach (ILegacyProjection projection in nullProjections)
             {
                 list.Remove(projection);
             }

@@ -65,7 +65,7 @@ namespace JallaTra.Android
                 {
                     EventLogger.Logger.logEvent("lineup_page_premium_alert_login_clicked", null, null);
                     this._activity.SupportFragmentManager.BeginTransaction()
-                                              .Replace(Resource.Id.content_frame, new LoginFragment())
+                                              .Replace(global::Android.Resource.Id.Content, new LoginFragment())
                                               .AddToBackStack("")
                                               .Commit();
                 });
@@ -112,7 +112,7 @@ namespace JallaTra.Android
                         this.SalaryTextView.Text = player.GetSalaryString(siteId.Value);
                     }
 
-                    var projectionsWithPlayerId = projectionsList.Where(arg => arg.player_id.Equals(lineupPlayer.player_id.ToString())).ToList();
+                    var projectionsWithPlayerId = projectionsList.Where(arg => arg.player.id.Equals(lineupPlayer.player_id.ToString())).ToList();
 
                     if (projectionsWithPlayerId.Count > 0)
                     {

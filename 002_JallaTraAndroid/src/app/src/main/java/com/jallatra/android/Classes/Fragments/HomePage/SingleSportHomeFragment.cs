@@ -21,6 +21,7 @@ using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
 using Newtonsoft.Json;
 using FeedItem = JallaTra.Core.Models.FeedItem;
+using Result = JallaTra.Core.Models.Result;
 using Google.Android.Material.Tabs;
 using Newtonsoft.Json.Linq;
 using AndroidX.ViewPager.Widget;
@@ -346,7 +347,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             }
             catch (Exception e)
             {
-                Crashlytics.Crashlytics.LogException(new Java.Lang.Throwable(JallaTra.Core.Logging.GetStackTrace(e, Class.SimpleName)));
+                Crashlytics.Crashlytics.LogException(new Java.Lang.Throwable(JallaTra.Android.Logging.GetStackTrace(e, Class.SimpleName)));
             }
         }
 
@@ -390,7 +391,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
                 {
                     mLineupsProgressBar.Visibility = ViewStates.Gone;
                 });
-                Crashlytics.Crashlytics.LogException(new Java.Lang.Throwable(JallaTra.Core.Logging.GetStackTrace(e, Class.SimpleName)));
+                Crashlytics.Crashlytics.LogException(new Java.Lang.Throwable(JallaTra.Android.Logging.GetStackTrace(e, Class.SimpleName)));
             }
         }
 

@@ -1,0 +1,9 @@
+namespace JallaTra.Android
+{
+    public class ChatWebView : WebViewFragment
+    {
+        public ChatWebView(string url) : base(url)
+        {
+        }
+    }
+}

@@ -1,0 +1,73 @@
+using System.Collections.Generic;
+using Android.Runtime;
+using AndroidX.Lifecycle;
+using JallaTra.Core.Models;
+using Newtonsoft.Json.Linq;
+
+namespace JallaTra.Android.Classes.Data
+{
+    /// <summary>The podcast screen's state: the episode list, the current episode, the page and the upcoming live shows.</summary>
+    public class PodcastViewModel : AndroidX.Lifecycle.ViewModel
+    {
+        public int currentPage = 1;
+        public IFeedItem activePodcast;
+        List<IFeedItem> mPodcasts = new List<IFeedItem>();
+        public MutableLiveData podcastList = new MutableLiveData();
+        public MutableLiveData currentPodcast = new MutableLiveData();
+        public MutableLiveData scheduledPodcasts = new MutableLiveData();
+
+        public void SetPodcastList(List<IFeedItem> items)
+        {
+            mPodcasts = items;
+            podcastList.PostValue(new JavaList<IFeedItem>(items));
+        }
+
+        public List<IFeedItem> GetPodcastList()
+        {
+            return mPodcasts;
+        }
+
+        public void SetCurrentPodcast(IFeedItem item)
+        {
+            if (item != null)
+            {
+                activePodcast = item;
+                currentPodcast.PostValue(new Podcast(item));
+            }
+        }
+
+        public IFeedItem GetCurrentPodcast()
+        {
+            return activePodcast;
+        }
+
+        public void GetUpcomingShows()
+        {
+            DataManager.Manager.getUpcomingShows().ContinueWith(task =>
+            {
+                var shows = task.Result == null ? null : JObject.Parse(task.Result)["data"]?["message"]?.ToObject<Dictionary<string, UpcomingShow>>();
+                if (shows != null)
+                {
+                    scheduledPodcasts.PostValue(new ScheduledPodcasts { upcomingShows = shows });
+                }
+            });
+        }
+    }
+
+    /// <summary>The current episode as a LiveData value.</summary>
+    public class Podcast : Java.Lang.Object
+    {
+        public IFeedItem item;
+
+        public Podcast(IFeedItem item)
+        {
+            this.item = item;
+        }
+    }
+
+    /// <summary>The upcoming live shows by key (notes/note_live_schedule).</summary>
+    public class ScheduledPodcasts : Java.Lang.Object
+    {
+        public Dictionary<string, UpcomingShow> upcomingShows = new Dictionary<string, UpcomingShow>();
+    }
+}

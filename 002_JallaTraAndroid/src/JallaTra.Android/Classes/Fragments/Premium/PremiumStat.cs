@@ -1,0 +1,8 @@
+namespace JallaTra.Android.Classes.Fragments.Premium {
+    public enum PremiumStat {
+        PROJECTED_POINTS,
+        OWNERSHIP,
+        SMASH,
+        CVR
+    }
+}

@@ -1,0 +1,9 @@
+using Fragment = AndroidX.Fragment.App.Fragment;
+
+namespace JallaTra.Android
+{
+    // Named by LHQUserLineupFragment for the multi-lineup builder, which the start page does not offer (single lineups only).
+    public class LHQBuildRulesFragment : Fragment
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace JallaTra.Android
+{
+	public abstract class BaseModelDetailFragment<T> : AndroidX.Fragment.App.Fragment
+	{
+	}
+}

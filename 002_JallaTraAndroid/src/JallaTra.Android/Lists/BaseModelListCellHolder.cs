@@ -1,0 +1,6 @@
+namespace JallaTra.Android
+{
+	public abstract class BaseModelListCellHolder<T> : BaseListCellHolder<T>, IModelListCellHolder<T>
+	{
+	}
+}

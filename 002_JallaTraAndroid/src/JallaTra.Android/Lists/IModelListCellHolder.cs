@@ -1,0 +1,7 @@
+namespace JallaTra.Android
+{
+	public interface IModelListCellHolder<T> : IListCellHolder<T>
+	{
+		void UpdateWithItem(T item);
+	}
+}

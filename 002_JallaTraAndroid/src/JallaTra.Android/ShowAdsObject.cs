@@ -1,0 +1,7 @@
+namespace JallaTra.Android
+{
+    public class ShowAdsObject
+    {
+        public bool showAds { get; set; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace JallaTra.Android
+{
+	public class SlateObject
+	{
+	}
+}

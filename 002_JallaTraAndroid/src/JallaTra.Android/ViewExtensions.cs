@@ -1,0 +1,12 @@
+using Android.Views;
+
+namespace JallaTra.Android
+{
+    public static class ViewExtensions
+    {
+        public static void SetVisibility(this View view, ViewStates visibility)
+        {
+            view.Visibility = visibility;
+        }
+    }
+}
