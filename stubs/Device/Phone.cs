@@ -30,11 +30,27 @@ namespace JallaTra.Device
 			NetworkRouting.Enable(p.ApiUrl);
 			dataDir ??= Environment.GetEnvironmentVariable("JALLATRA_DATA") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "JallaTraDevice");
 			Host.Start(typeof(JallaTra.Android.Resource).Assembly, dataDir);
+			if (started) NewProcess();
+			started = true;
 			var main = Host.AppTypes.FirstOrDefault(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true)
 				?? throw new InvalidOperationException("no activity with MainLauncher = true");
 			MainLooper.Invoke(() => Host.Launch(main, new Intent(Host.App, main).SetAction(Intent.ActionMain).AddCategory(Intent.CategoryLauncher)));
 			MainLooper.RunUntilIdle();
 			return p;
+		}
+
+		static bool started;
+
+		// A phone starts the app in a new process: the app's and the core's statics (DataManager.Manager, LHQManager.Manager …)
+		// start anew, as they would after Android killed the old process. Their type initializers run again, DataManager's first.
+		static void NewProcess()
+		{
+			var dm = typeof(JallaTra.Android.DataManager);
+			var types = new[] { dm.Assembly, typeof(JallaTra.Core.Data.DataManager).Assembly, typeof(JallaTra.Core.Push.PushManager).Assembly }
+				.SelectMany(a => a.GetTypes()).Where(t => !t.ContainsGenericParameters && t.TypeInitializer != null && t != dm);
+			foreach (var t in types.Prepend(dm))
+				try { MainLooper.Invoke(() => t.TypeInitializer.Invoke(null, null)); }
+				catch (Exception e) { Console.Error.WriteLine("restart " + t + ": " + e.InnerException?.Message); }
 		}
 
 		public void Dispose()
@@ -117,11 +133,17 @@ namespace JallaTra.Device
 			for (var x = v; x != null; x = x.Parent as View)
 			{
 				if (!x.Enabled) return $"'{key}' is disabled";
-				if (x.HasClickHandlers || x is CompoundButton || x is Spinner) { x.PerformClick(); return null; }
+				if (x.HasClickHandlers || x is CompoundButton || x is Spinner) { Press(x); return null; }
 				if (x.Parent is AdapterView list) { int pos = list.Rows.IndexOf(x); if (pos >= 0 && list.PerformItemClick(x, pos, list.RawAdapter?.GetItemId(pos) ?? pos)) return null; }
 			}
+			// a label in a list row whose only control is a check box: the finger lands on that row's check box
+			for (var x = v; x?.Parent is View p; x = p)
+				if (p is AndroidX.RecyclerView.Widget.RecyclerView && x.Descendants().OfType<CompoundButton>().Where(IsShown).ToList() is { Count: 1 } boxes) { Press(boxes[0]); return null; }
 			return $"tapping '{key}' does nothing";
 		}
+
+		// a finger on the screen: the view is pressed while its click runs (apps read View.Pressed to tell taps from code)
+		static void Press(View v) { v.Pressed = true; try { v.PerformClick(); } finally { v.Pressed = false; } }
 
 		static string Type(string arg)
 		{

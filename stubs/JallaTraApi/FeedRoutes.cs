@@ -34,15 +34,24 @@ namespace JallaTra.Api
 				}))
 			}));
 			yield return new Route(Feeds, "GET", @"v1\.00/cvr/([^/]+)/(\w+)/(\w+)/tier(\d+)\.json", (r, m) => Cvr(d, m.Groups[2].Value, m.Groups[3].Value, int.Parse(m.Groups[4].Value)));
-			yield return new Route(Feeds, "GET", @"(v2\.00/slates/(\w+)/.*-tags|expert-rankings/(\w+)|expert-tags/(\w+))\.json", (r, m) =>
-				ExpertTags(d, m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Success ? m.Groups[4].Value : null));
+			yield return new Route(Feeds, "GET", @"(v2\.00/slates/\w+/(\w+)(?:/[\w-]+)?-tags|expert-rankings/(\w+)|expert-tags/(\w+))\.json", (r, m) =>
+				ExpertTags(d, m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Success ? m.Groups[4].Value : null));
 			yield return new Route(Feeds, "GET", @"(showAdsAndroid|homePageBannerAndroid|showSharpsideAds|showSharpsideAdsAndroid)\.json", (r, m) => Ads(d));
 			yield return new Route(Any, "GET", @"(.+/)?live-status\.json", (r, m) => LiveStatus(d));
 
 			yield return new Route(S3, "GET", @"ecr-backup/ecr-backup/offers-([\d-]+)\.json", (r, m) => Reply.Json(new { offers = d.Content["site_offers"] }));
 			yield return new Route(S3, "GET", @"ecr-backup/ecr-backup/([\d-]+)\.json", (r, m) => Reply.Json(new
 			{
-				date = m.Groups[1].Value, sports = d.Sports.ToDictionary(s => ((string)s["name"]).ToLowerInvariant(), s => Ranked(d, (long)s["id"], "20"))
+				date = m.Groups[1].Value, sports = d.Sports.ToDictionary(s => ((string)s["name"]).ToLowerInvariant(), s => Ranked(d, (long)s["id"], "20")),
+				// consensus value rankings (CVRListFragment): each expert ranks every site's players by position, "gpp" experts by points, others by points per $
+				rankings = from e in d.Content["experts"] from st in d.Slate["sites"] from sp in d.Sports
+					let players = Ranked(d, (long)sp["id"], st["id"].ToString()) where players.Count > 0
+					select new
+					{
+						expert = (string)e["name"], site = ((string)st["name"]).ToLowerInvariant(), sport = ((string)sp["name"]).ToLowerInvariant(), last_updated = m.Groups[1].Value,
+						rankings = ((string)e["tagName"] == "gpp" ? players.OrderByDescending(p => (double)p["fpts"]).ToList() : players).GroupBy(p => (string)p["position"])
+							.SelectMany(g => g.Select((p, i) => new { id = (string)p["player_id"], player = (string)p["name"], position = g.Key, team = (string)p["team"], salary = p["salary"].ToString(), tier = 1, ranking = (i + 1).ToString(), average = i + 1 }))
+					}
 			}));
 			yield return new Route(S3, "GET", @"ecr-backup/rical-data/json-notes/jallatra\.com/note_offers_all\.json", (r, m) => Reply.Json(new { type = "offers", message = d.Content["push_offers"] }));
 			yield return new Route(S3, "GET", @"[\w-]+/numberball\.csv", (r, m) => Reply.Text("player_id,name,FD,DK\n" + string.Join("\n",
@@ -131,7 +140,7 @@ namespace JallaTra.Api
 							})
 						},
 						fpts, ownership = p["own"], ecr = new { }, vegas = new { }, stats = new { },
-						floor = fpts.Values.First() * 0.6, ceiling = fpts.Values.First() * 1.6
+						floor = 0.6, ceiling = 0.6 /* fractions of the projection: the app shows floor*proj and proj+ceiling*proj */
 					};
 				}).ToList();
 		}

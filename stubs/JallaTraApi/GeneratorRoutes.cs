@@ -14,7 +14,7 @@ namespace JallaTra.Api
 			yield return new Route(Generator, "POST", "generator/(optimal|generate)", (r, m) => Build(r.Json()));
 		}
 
-		/// <summary>Which positions fill a slot.</summary>
+		/// <summary>Which positions fill a slot (a slot option may itself be a flex name, e.g. a site's ["FLEX"]).</summary>
 		public static string[] Options(string slot) => slot switch
 		{
 			"FLEX" => new[] { "RB", "WR", "TE" },
@@ -29,10 +29,13 @@ namespace JallaTra.Api
 		static Reply Build(JObject rules)
 		{
 			var slots = (rules["slots"] as JArray ?? new JArray()).Select(s => (name: (string)s["posName"],
-				opts: s["posOpts"]?.Select(o => (string)o).ToArray() ?? Options((string)s["posName"]))).ToList();
+				opts: (s["posOpts"]?.Select(o => (string)o).ToArray() ?? new[] { (string)s["posName"] }).SelectMany(Options).Distinct().ToArray())).ToList();
 			double cap = (double?)rules["salaryCap"] ?? 0;
 			int randomness = (int?)rules["randomness"] ?? 0, count = Math.Max(1, (int?)rules["outputCount"] ?? 1);
-			var pool = (rules["pool"] as JArray ?? new JArray()).Where(p => ((int?)p["maxLiked"] ?? 100) > 0).Select(p => new P
+			// exposure limits: a player at maxLiked 0 is left out, unless no player carries a limit (QuickBuild sends none: all 0)
+			var raw = rules["pool"] as JArray ?? new JArray();
+			bool limits = raw.Any(p => ((int?)p["maxLiked"] ?? 0) > 0);
+			var pool = raw.Where(p => !limits || ((int?)p["maxLiked"] ?? 100) > 0).Select(p => new P
 			{
 				Id = (string)p["id"], Fpts = (double?)p["fpts"] ?? 0, Salary = (double?)p["salary"] ?? 0, Locked = (bool?)p["locked"] ?? false,
 				Pos = p["pos"]?.Select(x => (string)x).ToArray() ?? new string[0]

@@ -14,7 +14,7 @@ namespace JallaTra.Api
 		public static IEnumerable<Route> All(ApiServer server)
 		{
 			var d = server.Data;
-			yield return new Route(Api, "GET", "sites/all/active", (r, m) => Reply.Model(d.Slate["sites"].Select(Site)), true);
+			yield return new Route(Api, "GET", "sites/all/active", (r, m) => Reply.Model(d.Slate["sites"].Select(s => Site(d, s))), true);
 			yield return new Route(Api, "GET", "products/all/incentives", (r, m) => Reply.Model(d.Slate["products"].Select(Product)), true);
 			yield return new Route(Api, "GET", @"posts/(\d+)", (r, m) =>
 			{
@@ -53,7 +53,7 @@ namespace JallaTra.Api
 			yield return new Route(Any, "POST", "push/unsubscribe-push-device", (r, m) =>
 				Reply.Json(new { success = d.Subscriptions.Remove((string)r.Json()["subscriptionIdentifier"] ?? "") }));
 
-			yield return new Route(Alerts, "GET", "pushcategorytopics", (r, m) => Categories(d, t => t["location"] == null && t["premium"] == null));
+			yield return new Route(Alerts, "GET", "pushcategorytopics", (r, m) => Categories(d, t => t["location"] == null));
 			yield return new Route(Alerts, "GET", "pushlocationtopics", (r, m) => Categories(d, t => t["location"] != null));
 			yield return new Route(Alerts, "POST", "subscriptions", (r, m) =>
 			{
@@ -67,11 +67,15 @@ namespace JallaTra.Api
 				d.AlertSubscriptions.Remove(m.Groups[1].Value) ? Reply.Model(new { subscription_token = m.Groups[1].Value, deleted = true }) : Reply.NotFound("subscription"), true);
 		}
 
-		static object Site(JToken s) => new
+		// the app reads a site's positions and salary caps by the sport's lowercase hashtag ("nfl"); the data keys them by sport id
+		static object Site(Store d, JToken s) => new
 		{
 			id = (long)s["id"], name = (string)s["name"], icon_name = (string)s["icon_name"], lineups = (string)s["lineups"],
-			promotional = (string)s["promotional"], lhqx = (string)s["lhqx"], positions = s["positions"], salary_caps = s["salary_caps"]
+			promotional = (string)s["promotional"], lhqx = (string)s["lhqx"], positions = BySport(d, s["positions"]), salary_caps = BySport(d, s["salary_caps"])
 		};
+
+		static JObject BySport(Store d, JToken byId) => new JObject(((JObject)byId).Properties()
+			.Select(p => new JProperty(((string)d.Sport(p.Name)?["hashtag"] ?? p.Name).ToLowerInvariant(), p.Value)));
 
 		static object Product(JToken p) => new
 		{
@@ -123,14 +127,14 @@ namespace JallaTra.Api
 			{
 				id = (long)a["id"], title = (string)a["title"], analysis = (string)a["analysis"], parsed_analysis = "<p>" + a["analysis"] + "</p>",
 				priority_tag_id = (55 + Array.IndexOf(Priorities, (string)a["priority"])).ToString(), created_at = at, updated_at = at,
-				source_name = (string)a["source_name"], source_url = (string)a["source_url"], product_id = (string)null,
+				source_name = (string)a["source_name"], source_url = (string)a["source_url"], product_id = (string)a["product_id"],
 				user = new { id = 77, username = "mkeller", name = "Mia Keller" },
 				players = a["players"].Select(id => d.Player((long)id)).Select(p => new
 				{
 					id = (long)p["id"], first_name = (string)p["first"], last_name = (string)p["last"], xml_id = "p" + p["id"],
 					sport_id = d.SportOfTeam((long)p["team"]).ToString(), slug = (p["first"] + "-" + p["last"] + "-" + p["id"]).ToLowerInvariant().Replace(' ', '-'),
 					team = new { id = (long)p["team"], name = (string)d.Team((long)p["team"])["name"] }, pivot = new { player_id = p["id"].ToString() },
-					projected_stats = new object[0]
+					projected_stats = ((JObject)p["sal"]).Properties().Select(x => new { site_id = long.Parse(x.Name), fpts = (double?)p["fpts"]?[x.Name] ?? 0, salary = (double)x.Value })
 				})
 			};
 		}
@@ -176,7 +180,7 @@ namespace JallaTra.Api
 					{
 						id = (long)p["id"], first_name = (string)p["first"], last_name = (string)p["last"], position = (string)p["pos"],
 						salaries = ((JObject)p["sal"]).Properties().Where(s => siteId == null || s.Name == siteId)
-							.Select(s => new { site_id = long.Parse(s.Name), position = (string)p["pos"], current_salary = (float)s.Value })
+							.Select(s => new { site_id = long.Parse(s.Name), position = (string)p["pos"], salary = (float)s.Value })
 					}
 				})
 			}; }

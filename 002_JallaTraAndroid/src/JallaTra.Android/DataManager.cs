@@ -31,8 +31,6 @@ namespace JallaTra.Android
 
 		public MainTabActivity main;
 
-		public Slate currentSlate { get; set; }
-
 		private DataManager(IHttpClient jallaTraApiClient, IHttpClient s3Client, IHttpClient projClient, IHttpClient projTestClient, IHttpClient cvrClient, IHttpClient slateClient, IHttpClient claytonClient, IHttpClient rgClient, ISettingsManager settingsManager, IList<ISite> sitesList, IList<ISport> sportsList)
 		: base(jallaTraApiClient, s3Client, projClient, projTestClient, cvrClient, slateClient, claytonClient, rgClient, settingsManager, sitesList, sportsList, false) {
 			JallaTra.Core.Data.DataManager.Manager = this;

@@ -6,7 +6,7 @@ using JallaTra.Core.Models;
 
 namespace JallaTra.Android
 {
-	public class LBPlayerProjectionsListFragment : BaseModelListFragment<IProjection, LBPlayerProjectionsCellHolder, LBPlayerProjectionsListAdapter>
+	public class LBPlayerProjectionsListFragment : BaseModelListFragment<ILegacyProjection, LBPlayerProjectionsCellHolder, LBPlayerProjectionsListAdapter>
 	{
 		public LBListFragment lblist;
 		public List<positionPlayer> headshotList = new List<positionPlayer>();
@@ -15,12 +15,12 @@ namespace JallaTra.Android
 		public int salaryLeft;
 		public int sortingPosition;
 		public string sortingStatName;
-		private readonly List<IProjection> projections;
+		private readonly List<ILegacyProjection> projections;
 
-		public LBPlayerProjectionsListFragment(string position, int salaryLeft, List<IProjection> projections)
+		public LBPlayerProjectionsListFragment(string position, int salaryLeft, List<ILegacyProjection> projections)
 		{
 			this.salaryLeft = salaryLeft;
-			this.projections = projections ?? new List<IProjection>();
+			this.projections = projections ?? new List<ILegacyProjection>();
 		}
 
 		public override int ContentViewResourceId => Resource.Layout.list_general;

@@ -32,5 +32,19 @@ namespace JallaTra.Android
         {
             return sportId == (int)Sport.SportTypes.NFL || sportId == (int)Sport.SportTypes.MLB;
         }
+
+        // The side menu's icon for a sport's lineups.
+        public static int GetDrawableIdForSportId(long sportId)
+        {
+            switch (sportId)
+            {
+                case 1: return Resource.Drawable.icn_football;
+                case 2: return Resource.Drawable.icn_baseball;
+                case 3: return Resource.Drawable.icn_basketball;
+                case 4: return Resource.Drawable.icn_hockey;
+                case 6: return Resource.Drawable.icn_golf;
+                default: return Resource.Drawable.icn_trophy;
+            }
+        }
     }
 }

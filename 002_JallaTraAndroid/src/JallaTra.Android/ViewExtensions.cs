@@ -6,7 +6,7 @@ namespace JallaTra.Android
     {
         public static void SetVisibility(this View view, ViewStates visibility)
         {
-            view.Visibility = visibility;
+            if (view != null) view.Visibility = visibility;
         }
     }
 }

@@ -158,8 +158,10 @@ namespace Android.Views
 		{
 			if (child.Parent != null) throw new Java.Lang.IllegalStateException("The specified child already has a parent. You must call removeView() on the child's parent first.");
 			child.Parent = this;
+			child.LayoutParameters ??= DefaultLayoutParams(); // as Android's generateDefaultLayoutParams for a child added without params
 			if (index < 0 || index > Children.Count) Children.Add(child); else Children.Insert(index, child);
 		}
+		internal virtual LayoutParams DefaultLayoutParams() => new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
 		public virtual void AddView(View child, int index, LayoutParams p) { child.LayoutParameters = p; AddView(child, index); }
 		public virtual void RemoveView(View view) { if (Children.Remove(view)) view.Parent = null; }
 		public virtual void RemoveAllViews() { foreach (var c in Children) c.Parent = null; Children.Clear(); }

@@ -14,7 +14,7 @@ namespace Android.StandIn
 		public static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
 		public static readonly XNamespace App = "http://schemas.android.com/apk/res-auto";
 		static Dictionary<int, (string kind, string name)> names;
-		static Dictionary<string, int> ids;
+		static Dictionary<string, int> ids, exact; // exact: ids differing only in case (viewPager, viewpager) are different resources
 		static Dictionary<string, string> strings;
 		static int nextId = 0x7f3f0000;
 
@@ -23,15 +23,15 @@ namespace Android.StandIn
 		static void Load()
 		{
 			if (names != null) return;
-			var n = new Dictionary<int, (string, string)>(); var d = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase);
+			var n = new Dictionary<int, (string, string)>(); var d = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase); var exactIds = new Dictionary<string, int>();
 			var res = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("JallaTra.Android.Resource")).FirstOrDefault(t => t != null);
 			if (res == null) try { res = Assembly.Load("JallaTra.Android").GetType("JallaTra.Android.Resource"); } catch { }
 			foreach (var kind in res?.GetNestedTypes() ?? Type.EmptyTypes)
 				foreach (var f in kind.GetFields(BindingFlags.Public | BindingFlags.Static))
-					if (f.FieldType == typeof(int)) { int v = (int)f.GetValue(null); n[v] = (kind.Name, f.Name); d[kind.Name + "/" + f.Name] = v; }
+					if (f.FieldType == typeof(int)) { int v = (int)f.GetValue(null); n[v] = (kind.Name, f.Name); d[kind.Name + "/" + f.Name] = v; exactIds[kind.Name + "/" + f.Name] = v; }
 			foreach (var kind in typeof(Android.Resource).GetNestedTypes())
 				foreach (var f in kind.GetFields()) n[(int)f.GetValue(null)] = (kind.Name, "android:" + f.Name.ToLowerInvariant());
-			names = n; ids = d;
+			names = n; ids = d; exact = exactIds;
 		}
 
 		/// <summary>Resource name of a number ("layout/x" style kind and name), or null.</summary>
@@ -49,7 +49,7 @@ namespace Android.StandIn
 			string kind = parts[0] switch { "id" => "Id", "layout" => "Layout", "string" => "String", "menu" => "Menu", "navigation" => "Navigation", "drawable" => "Drawable", "color" => "Color", "style" => "Style", "xml" => "Xml", "mipmap" => "Mipmap", var k => k };
 			lock (names)
 			{
-				if (ids.TryGetValue(kind + "/" + parts[1], out int v)) return v;
+				if (exact.TryGetValue(kind + "/" + parts[1], out int v) || ids.TryGetValue(kind + "/" + parts[1], out v)) return v;
 				v = nextId++; ids[kind + "/" + parts[1]] = v; names[v] = (kind, parts[1]); return v;
 			}
 		}

@@ -1,2 +1,37 @@
-// The Android stand-in keeps one process-wide host (activity stack, looper): app tests run one at a time.
-[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+using System.Diagnostics;
+using Xunit;
+
+// The Android stand-in keeps one process-wide host, and the app keeps its singletons (DataManager.Manager,
+// LHQManager.Manager …) for the life of its process, as on a phone: each app test class runs in a process of its own.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace JallaTra.Tests.App
+{
+	/// <summary>An app test: skipped in the main test process, run by <see cref="AppTestProcess"/> in a process of its own.</summary>
+	public sealed class AppFactAttribute : FactAttribute
+	{
+		public AppFactAttribute()
+		{
+			if (Environment.GetEnvironmentVariable("JALLATRA_TEST_CLASS") == null) Skip = "runs in a process of its own (AppTestProcess)";
+		}
+	}
+
+	public class AppTestProcess
+	{
+		public static IEnumerable<object[]> Classes => typeof(AppTestProcess).Assembly.GetTypes()
+			.Where(t => t.GetMethods().Any(m => m.IsDefined(typeof(AppFactAttribute), false))).Select(t => new object[] { t.FullName });
+
+		[Theory, MemberData(nameof(Classes))]
+		public void RunsAlone(string testClass)
+		{
+			var run = new ProcessStartInfo("dotnet", $"vstest \"{typeof(AppTestProcess).Assembly.Location}\" --TestCaseFilter:\"FullyQualifiedName~{testClass}.\"")
+				{ RedirectStandardOutput = true, RedirectStandardError = true };
+			run.Environment["JALLATRA_TEST_CLASS"] = testClass;
+			using var p = Process.Start(run);
+			var err = p.StandardError.ReadToEndAsync();
+			var output = p.StandardOutput.ReadToEnd();
+			p.WaitForExit();
+			Assert.True(p.ExitCode == 0 && output.Contains("Passed!"), output + err.Result);
+		}
+	}
+}

@@ -7,7 +7,7 @@ using AndroidX.RecyclerView.Widget;
 using Bumptech.Glide;
 using Bumptech.Glide.Load.Resource.Bitmap;
 using Bumptech.Glide.Request;
-using JallaTra.Android.Classes.Fragments.Podcasts;
+//using JallaTra.Android.Classes.Fragments.Podcasts;
 //using JallaTra.Android.Classes.MVVM;
 //using JallaTra.Android.Services;
 using JallaTra.Core.Models;

@@ -2,13 +2,13 @@ namespace JallaTra.Android
 {
     using System;
     using AndroidX.Core.Content;
-    using Android.Widget;
-    using Android.Graphics;
+    using global::Android.Widget;
+    using global::Android.Graphics;
     using System.Collections.Generic;
-    using Android.Views;
-    using JallaTra.Core.Helpers;
-    using Android.App;
-    using Android.Text;
+    using global::Android.Views;
+    //using JallaTra.Core.Helpers;
+    using global::Android.App;
+    using global::Android.Text;
     using JallaTra.Core.Models;
     using System.Diagnostics;
 

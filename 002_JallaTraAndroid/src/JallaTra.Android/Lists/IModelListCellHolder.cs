@@ -2,6 +2,5 @@ namespace JallaTra.Android
 {
 	public interface IModelListCellHolder<T> : IListCellHolder<T>
 	{
-		void UpdateWithItem(T item);
 	}
 }

@@ -416,7 +416,7 @@ namespace JallaTra.Android
 			var currContext = Activity;
 			var currAdapter = ListAdapter;
 
-			var results = new List<Result>();
+			var results = new List<Core.Models.Result>();
 
 			var alerttype = "";
 			if (currentType.ToLower() != "all")

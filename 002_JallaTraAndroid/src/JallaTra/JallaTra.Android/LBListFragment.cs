@@ -19,10 +19,10 @@ using Newtonsoft.Json.Serialization;
 namespace JallaTra.Android
 {
 
-    public partial class LBListFragment : BaseModelListFragment<IProjection, LBCellHolder, LBListAdapter>
+    public partial class LBListFragment : BaseModelListFragment<ILegacyProjection, LBCellHolder, LBListAdapter>
     {
 
-        public List<List<IProjection>> lineupList = new List<List<IProjection>>();
+        public List<List<ILegacyProjection>> lineupList = new List<List<ILegacyProjection>>();
         public List<List<string>> positionList = new List<List<string>>();
         public long site_id = 2;
         public bool useOptimal = true;
@@ -31,8 +31,8 @@ namespace JallaTra.Android
         public ListView slateList;
         public TextView salaryRemaining;
         public TextView projectedPoints;
-        public List<IProjection> optimalList;
-        public List<IProjection> myOptimalList;
+        public List<ILegacyProjection> optimalList;
+        public List<ILegacyProjection> myOptimalList;
         private ProgressDialog progressDialog;
         public int salaryLeft;
         public bool teamFilterShown = false;
@@ -49,10 +49,10 @@ namespace JallaTra.Android
         private bool dkfirsttime = true;
         public bool changed = false;
         private bool firstTime = true;
-        public List<IProjection> rowProjections = new List<IProjection>();
+        public List<ILegacyProjection> rowProjections = new List<ILegacyProjection>();
         public List<string> rowPositions = new List<string>();
-        public List<IProjection> excludedPlayers = new List<IProjection> { };
-        public List<IProjection> lockedPlayers = new List<IProjection> { };
+        public List<ILegacyProjection> excludedPlayers = new List<ILegacyProjection> { };
+        public List<ILegacyProjection> lockedPlayers = new List<ILegacyProjection> { };
         private ImageButton optimalButton;
         private ISport _Sport;
 
@@ -334,9 +334,9 @@ namespace JallaTra.Android
             teamsListView.SetVisibility(ViewStates.Gone);
         }
 
-        public List<IProjection> getListForPosition(string pos)
+        public List<ILegacyProjection> getListForPosition(string pos)
         {
-            List<IProjection> posList = new List<IProjection>();
+            List<ILegacyProjection> posList = new List<ILegacyProjection>();
 
             if (pos.ToLower().Equals("flex"))
             {
@@ -396,7 +396,7 @@ namespace JallaTra.Android
             return posList;
         }
 
-        public void goToProjections(int position, IProjection thisProjection)
+        public void goToProjections(int position, ILegacyProjection thisProjection)
         {
 
             int position2 = salaryLeft;
@@ -404,7 +404,7 @@ namespace JallaTra.Android
                 position2 = salaryLeft + (int)thisProjection.schedule.GetSalaryFloatForSlate(DataManager.Manager.PreferredSite.Id, DataManager.Manager.currentSlate.importId);
             LBPlayerProjectionsListFragment nextFragment = null;
 
-            List<IProjection> posList = getListForPosition(rowPositions[position]);
+            List<ILegacyProjection> posList = getListForPosition(rowPositions[position]);
 
             nextFragment = new LBPlayerProjectionsListFragment(rowPositions[position], position2, posList);
             nextFragment.lblist = this;
@@ -629,11 +629,11 @@ namespace JallaTra.Android
             return imageBitmap;
         }
 
-        private List<IProjection> cleanOptimal(List<IProjection> list, int sport_id=1)
+        private List<ILegacyProjection> cleanOptimal(List<ILegacyProjection> list, int sport_id=1)
         {
             gameList.Clear();
-            List<IProjection> removeList = new List<IProjection>();
-            foreach (IProjection proj in list)
+            List<ILegacyProjection> removeList = new List<ILegacyProjection>();
+            foreach (ILegacyProjection proj in list)
             {
                 //Delete nulls and all information if salary is 0 
                 if (proj == null)
@@ -657,7 +657,7 @@ namespace JallaTra.Android
 
                     //Add games into GameList
                     ProjectionSlateGame projGame = new ProjectionSlateGame();
-                    projGame.id = proj.schedule.id;
+                    projGame.id = proj.schedule.id.ToString();
                     projGame.date = proj.schedule.date;
                     projGame.team_away = (IProjectionTeam)proj.schedule.team_away;
                     projGame.team_home = (IProjectionTeam)proj.schedule.team_home;
@@ -672,13 +672,13 @@ namespace JallaTra.Android
             }
 
             //Remove all nulls and empty salary values
-            foreach (IProjection removeProj in removeList)
+            foreach (ILegacyProjection removeProj in removeList)
             {
                 list.Remove(removeProj);
             }
 
             //Create list of lists for the teams to remove (just in case multiple teams are filtered)
-            List<List<IProjection>> teamFilterList = new List<List<IProjection>>();
+            List<List<ILegacyProjection>> teamFilterList = new List<List<ILegacyProjection>>();
 
             if (teamFilter != null)
             {
@@ -687,7 +687,7 @@ namespace JallaTra.Android
 
                     foreach (string filterIter in teamFilter)
                     {
-                        List<IProjection> filterProjList = list.Where(proj => proj.getTeamHashTag().Contains(filterIter)).ToList();
+                        List<ILegacyProjection> filterProjList = list.Where(proj => proj.getTeamHashTag().Contains(filterIter)).ToList();
                         teamFilterList.Add(filterProjList);
                     }
                 }
@@ -695,9 +695,9 @@ namespace JallaTra.Android
 
             if (teamFilterList.Count > 0)
             {
-                foreach (List<IProjection> removeProjList in teamFilterList)
+                foreach (List<ILegacyProjection> removeProjList in teamFilterList)
                 {
-                    foreach (IProjection removeProj in removeProjList)
+                    foreach (ILegacyProjection removeProj in removeProjList)
                     {
                         list.Remove(removeProj);
                     }
@@ -711,11 +711,11 @@ namespace JallaTra.Android
         {
             if (optimalList != null)
                 optimalList.Clear();
-            optimalList = new List<IProjection> { };
-            System.Threading.Tasks.Task<List<IProjection>> all_projections =
-            System.Threading.Tasks.Task.Run<List<IProjection>>(new Func<System.Threading.Tasks.Task<List<IProjection>>>(() =>
+            optimalList = new List<ILegacyProjection> { };
+            System.Threading.Tasks.Task<List<ILegacyProjection>> all_projections =
+            System.Threading.Tasks.Task.Run<List<ILegacyProjection>>(new Func<System.Threading.Tasks.Task<List<ILegacyProjection>>>(() =>
             {
-                return ProjectionsForSite(null);
+                return DataManager.Manager.GetAllProjectionsForSport(null);
             }));
 
             this.optimalList = all_projections.Result;
@@ -739,7 +739,7 @@ namespace JallaTra.Android
             
             for (int i = 0; i < myOptimalList.Count; i++)
             {
-                IProjection proj = myOptimalList[i];
+                ILegacyProjection proj = myOptimalList[i];
 
                 LBGenPlayer newPlayer = new LBGenPlayer();
                 newPlayer.fpts = (double)proj.getProjection(site_id);
@@ -748,8 +748,8 @@ namespace JallaTra.Android
                     newPlayer.isMlb = true;
                 else
                     newPlayer.isMlb = false;
-                List<IProjection> checkLocked = lockedPlayers.Where<IProjection>(proj2 => proj2.id == proj.id).ToList();
-                if (excludedPlayers.Where<IProjection>(proj2 => proj2.id == proj.id).ToList().Count <= 0)
+                List<ILegacyProjection> checkLocked = lockedPlayers.Where<ILegacyProjection>(proj2 => proj2.id == proj.id).ToList();
+                if (excludedPlayers.Where<ILegacyProjection>(proj2 => proj2.id == proj.id).ToList().Count <= 0)
                 {
                     if (checkLocked.Count > 0)
                         newPlayer.locked = true;
@@ -829,7 +829,7 @@ namespace JallaTra.Android
             getOptimalLineup(str);
         }
 
-        private void formatOptimal(List<IProjection> optimalList, int sport_id = 1)
+        private void formatOptimal(List<ILegacyProjection> optimalList, int sport_id = 1)
         {            
             myOptimalList = cleanOptimal(optimalList.ToList(), sport_id);
             if (!useOptimal)
@@ -852,7 +852,7 @@ namespace JallaTra.Android
                 }
                 for (int i = 0; i < myOptimalList.Count; i++)
                 {
-                    IProjection proj = myOptimalList[i];
+                    ILegacyProjection proj = myOptimalList[i];
 
                     LBPlayer newPlayer = new LBPlayer();
                     newPlayer.fpts = (double)proj.getProjection(site_id);
@@ -861,8 +861,8 @@ namespace JallaTra.Android
                         newPlayer.isMlb = true;
                     else
                         newPlayer.isMlb = false;
-                    List<IProjection> checkLocked = lockedPlayers.Where<IProjection>(proj2 => proj2.id == proj.id).ToList();
-                    if (excludedPlayers.Where<IProjection>(proj2 => proj2.id == proj.id).ToList().Count <= 0)
+                    List<ILegacyProjection> checkLocked = lockedPlayers.Where<ILegacyProjection>(proj2 => proj2.id == proj.id).ToList();
+                    if (excludedPlayers.Where<ILegacyProjection>(proj2 => proj2.id == proj.id).ToList().Count <= 0)
                     {
                         if (checkLocked.Count > 0)
                             newPlayer.locked = true;
@@ -921,15 +921,15 @@ namespace JallaTra.Android
                         continue;
                     }
 
-                    List<IProjection> lineupProjection = new List<IProjection>();
+                    List<ILegacyProjection> lineupProjection = new List<ILegacyProjection>();
                     List<string> positions = new List<string>();
                     foreach (LBPositions pos in lineup.positions)
                     {
-                        List<IProjection> resultProjections = optimalList.Where(proj => proj.id.ToString().Equals(pos.player)).ToList();
+                        List<ILegacyProjection> resultProjections = optimalList.Where(proj => proj.id.ToString().Equals(pos.player)).ToList();
                         if (resultProjections.Count > 0)
                         {
 
-                            IProjection currentProjection = resultProjections[0];
+                            ILegacyProjection currentProjection = resultProjections[0];
 
                             positions.Add(pos.posName);
                             lineupProjection.Add(currentProjection);
@@ -961,14 +961,14 @@ namespace JallaTra.Android
 
                 foreach (LBGenLineups lineup in lbResult.lineups)
                 {
-                    List<IProjection> lineupProjection = new List<IProjection>();
+                    List<ILegacyProjection> lineupProjection = new List<ILegacyProjection>();
                     List<string> positions = new List<string>();
                     foreach (LBGenPosition pos in lineup.positions)
                     {
-                        List<IProjection> resultProjections = optimalList.Where(proj => proj.id == pos.player.id).ToList();
+                        List<ILegacyProjection> resultProjections = optimalList.Where(proj => proj.id == pos.player.id).ToList();
                         if (resultProjections.Count > 0)
                         {
-                            IProjection currentProjection = resultProjections[0];
+                            ILegacyProjection currentProjection = resultProjections[0];
 
                             positions.Add(pos.posName);
                             lineupProjection.Add(currentProjection);
@@ -991,9 +991,9 @@ namespace JallaTra.Android
                 }
             }
 
-            foreach (List<IProjection> lineupProjections in lineupList)
+            foreach (List<ILegacyProjection> lineupProjections in lineupList)
             {
-                foreach (IProjection thisProjection in lineupProjections)
+                foreach (ILegacyProjection thisProjection in lineupProjections)
                 {
                     rowProjections.Add(thisProjection);
                 }
@@ -1030,7 +1030,7 @@ namespace JallaTra.Android
 
                     ListAdapter.listActivity = this;
                     ListAdapter.ModelObjects.Clear();
-                    ListAdapter.ModelObjects = rowProjections.ToList<IProjection>();
+                    ListAdapter.ModelObjects = rowProjections.ToList<ILegacyProjection>();
                     //Dismiss LoadingDialog when data is loaded
                     progressDialog?.Dismiss();
                     ListAdapter.NotifyDataSetInvalidated();

@@ -85,7 +85,7 @@ namespace JallaTra.Core.Data
         public readonly IHttpClient CVRClient;
         protected readonly ISettingsManager SettingsManager;
 
-        public List<Slate>[] allSlates = new List<Slate>[5];
+        public List<Slate>[] allSlates = new List<Slate>[11];
         public List<ILegacyProjection>[] allProjections = new List<ILegacyProjection>[6];
         public Slate currentSlate;
 

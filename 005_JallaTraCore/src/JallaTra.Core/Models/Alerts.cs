@@ -12,7 +12,21 @@ namespace JallaTra.Core.Models
         public List<Result> results { get; set; }
     }
 
-    public class Result
+    public interface IResult
+    {
+        string priority_tag_id { get; set; }
+        string created_at { get; set; }
+        string title { get; set; }
+        string source_name { get; set; }
+        string source_url { get; set; }
+        List<PlayerAlert> players { get; set; }
+        bool isSearch { get; set; }
+        string product_id { get; set; }
+        string parsed_analysis { get; set; }
+        AlertUser user { get; set; }
+    }
+
+    public class Result : IResult
     {
         public string priority_tag_id { get; set; }
         public string created_at { get; set; }
@@ -43,6 +57,8 @@ namespace JallaTra.Core.Models
         public string sport_id { get; set; }
         public TeamInfo team { get; set; }
         public long id { get; set; }
+        public string slug { get; set; }
+        public AlertPlayerPivot pivot { get; set; }
         public List<AlertProjectedStat> projected_stats { get; set; }
 
         AlertProjectedStat GetStat(long site_id)
@@ -68,6 +84,11 @@ namespace JallaTra.Core.Models
             var salary = GetStat(site_id)?.salary;
             return salary != null ? "$" + (salary.Value / 1000).ToString("0.#") + "K" : "";
         }
+    }
+
+    public class AlertPlayerPivot
+    {
+        public string player_id { get; set; }
     }
 
     public class AlertProjectedStat

@@ -16,12 +16,13 @@ namespace Firebase
     public sealed partial class FirebaseApp : Java.Lang.Object
     {
         static FirebaseApp app;
+        static string appDir; // one app per phone: a new data folder (a new phone in the same process) starts Firebase again
 
         /// <summary>Starts Firebase; on the first start in a data folder the new token reaches the app's services.</summary>
         public static FirebaseApp InitializeApp(Context context)
         {
-            if (app != null) return app;
-            app = new FirebaseApp();
+            if (app != null && appDir == Host.DataDir) return app;
+            app = new FirebaseApp(); appDir = Host.DataDir;
             if (Firebase.Iid.FirebaseInstanceId.Instance.CreateToken())
             {
                 var token = Firebase.Iid.FirebaseInstanceId.Instance.Token;

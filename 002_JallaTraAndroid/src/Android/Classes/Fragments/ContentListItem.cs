@@ -49,7 +49,7 @@ namespace JallaTra.Android
 
     public class PushOffersObject : ContentListItem
     {
-        public Core.Models.Filters filters { get; set; }
+        public Classes.Fragments.Premium.PremiumObjectWrappers.Filters filters { get; set; }
         public string type { get; set; }
         public List<OfferMessage> message { get; set; }
 

@@ -84,7 +84,7 @@ namespace JallaTra.Android
                                        });
                         } else {
                             activity?.RunOnUiThread(() => {
-                                vh.checkBox.Checked = false;
+                                buttonView.Pressed = false; vh.checkBox.Checked = false;
                                 progressDialog?.Dismiss();
                                 var message = "This feature isn't available for your account. Please login or subscribe on the premium page for access.";
 

@@ -202,7 +202,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
                         var parsed = (JObject)JsonConvert.DeserializeObject(gridsResult, type);
 
                         var data = (JObject)parsed.GetValue("data");
-                        this.allGrids = JsonConvert.DeserializeObject<List<Grid>>(data.GetValue("results").ToString(), Utils.DefaultSerializerSettings);
+                        this.allGrids = JsonConvert.DeserializeObject<List<Grid>>(data.GetValue("results").ToString(), SharedQB.Utils.DefaultSerializerSettings);
                     }
                     catch (Exception e)
                     {
@@ -276,7 +276,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
                     using (StreamReader streamReader = new StreamReader(httpResponse.GetResponseStream()))
                     {
                         var result = streamReader.ReadToEnd();
-                        return JsonConvert.DeserializeObject<List<Projection>>(result, Utils.DefaultSerializerSettings);
+                        return JsonConvert.DeserializeObject<List<Projection>>(result, SharedQB.Utils.DefaultSerializerSettings);
                     }
                 }
             }

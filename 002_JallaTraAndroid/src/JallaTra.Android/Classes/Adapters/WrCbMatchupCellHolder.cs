@@ -7,7 +7,7 @@ using System.Linq;
 
 namespace JallaTra.Android
 {
-    public class WrCbMatchupCellHolder : BaseModelListCellHolder<IProjection>
+    public class WrCbMatchupCellHolder : BaseModelListCellHolder<ILegacyProjection>
     {
         public WrCbMatchupListAdapter listAdapter { get; set; }
         public int listPosition { get; set; }
@@ -27,7 +27,7 @@ namespace JallaTra.Android
             PrepareForReuse();
         }
 
-        public override void UpdateWithItem(IProjection model)
+        public override void UpdateWithItem(ILegacyProjection model)
         {
             base.UpdateWithItem(model);
             if (model != null)

@@ -8,7 +8,7 @@ using Android.App;
 
 namespace JallaTra.Android
 {
-    public class WrCbMatchupListAdapter : BaseModelListAdapter<IProjection, WrCbMatchupCellHolder>
+    public class WrCbMatchupListAdapter : BaseModelListAdapter<ILegacyProjection, WrCbMatchupCellHolder>
     {
 
         public WrCbMatchupListFragment listActivity;
@@ -21,7 +21,7 @@ namespace JallaTra.Android
 
         }
 
-        public override void ConfigureCell(WrCbMatchupCellHolder cell, IProjection model, int position)
+        public override void ConfigureCell(WrCbMatchupCellHolder cell, ILegacyProjection model, int position)
         {
             cell.listAdapter = this;
             cell.listPosition = position;

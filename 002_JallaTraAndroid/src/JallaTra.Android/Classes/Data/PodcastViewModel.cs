@@ -16,8 +16,13 @@ namespace JallaTra.Android.Classes.Data
         public MutableLiveData currentPodcast = new MutableLiveData();
         public MutableLiveData scheduledPodcasts = new MutableLiveData();
 
+        /// <summary>Publishes a page of episodes; a further page that came back empty ends the list (nothing to add).</summary>
         public void SetPodcastList(List<IFeedItem> items)
         {
+            if (items.Count == 0 && currentPage > 1)
+            {
+                return;
+            }
             mPodcasts = items;
             podcastList.PostValue(new JavaList<IFeedItem>(items));
         }

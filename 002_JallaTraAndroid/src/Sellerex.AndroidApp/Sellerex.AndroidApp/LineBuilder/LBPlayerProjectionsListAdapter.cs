@@ -10,7 +10,7 @@ using System.Linq;
 
 namespace JallaTra.Android
 {
-    public class LBPlayerProjectionsListAdapter : BaseModelListAdapter<IProjection, LBPlayerProjectionsCellHolder>
+    public class LBPlayerProjectionsListAdapter : BaseModelListAdapter<ILegacyProjection, LBPlayerProjectionsCellHolder>
     {
         public float highestPtPerSalary { get; set; }
         public double highestFloor { get; set; }
@@ -60,7 +60,7 @@ namespace JallaTra.Android
 
         public void sortBy(string sortString) {
             currentSort = sortString;
-            List<IProjection> playerProjections = ModelObjects.ToList();
+            List<ILegacyProjection> playerProjections = ModelObjects.ToList();
             SectionExpanded = Enumerable.Repeat(false, ModelObjects.Count).ToArray();
             if (listActivity != null)
             {
@@ -126,7 +126,7 @@ namespace JallaTra.Android
 
         }
 
-        public override void ConfigureCell(LBPlayerProjectionsCellHolder cell, IProjection model, int position)
+        public override void ConfigureCell(LBPlayerProjectionsCellHolder cell, ILegacyProjection model, int position)
         {
             cell.listAdapter = this;
             cell.listPosition = position;

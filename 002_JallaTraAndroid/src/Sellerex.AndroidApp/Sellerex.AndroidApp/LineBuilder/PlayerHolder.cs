@@ -8,7 +8,7 @@ namespace JallaTra.Android
 {
     public class positionPlayer
     {
-        public IProjection proj { get; set; }
+        public ILegacyProjection proj { get; set; }
 
         public Bitmap headshot { get; set; }
 

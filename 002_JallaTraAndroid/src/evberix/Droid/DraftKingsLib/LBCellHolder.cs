@@ -18,9 +18,9 @@ using AndroidX.Fragment.App;
 
 namespace JallaTra.Android
 {
-	public class LBCellHolder : BaseModelListCellHolder<IProjection>
+	public class LBCellHolder : BaseModelListCellHolder<ILegacyProjection>
 	{
-		private IProjection thisProjection;
+		private ILegacyProjection thisProjection;
 		public LBListAdapter listAdapter { get; set; }
 		public int listPosition { get; set; }
 		private TextView pos { get; set; }
@@ -157,7 +157,7 @@ namespace JallaTra.Android
 			this.PrepareForReuse();
 		}
 
-		public override void UpdateWithItem(IProjection model)
+		public override void UpdateWithItem(ILegacyProjection model)
 		{
 			base.UpdateWithItem(model);
 			if (model != null)

@@ -9,7 +9,7 @@ using JallaTra.Core.Models;
 
 namespace JallaTra.Android
 {
-	public class LBListAdapter : BaseModelListAdapter<IProjection, LBCellHolder>
+	public class LBListAdapter : BaseModelListAdapter<ILegacyProjection, LBCellHolder>
 	{
 		public LBListFragment listActivity;
         public List<string> posList = new List<string>();
@@ -27,7 +27,7 @@ namespace JallaTra.Android
 		{
 		}
 
-        public override void ConfigureCell(LBCellHolder cell, IProjection model, int position)
+        public override void ConfigureCell(LBCellHolder cell, ILegacyProjection model, int position)
         {
             cell.listAdapter = this;
             cell.listPosition = position;

@@ -25,6 +25,7 @@ namespace JallaTra.Android.LHQ
             StartSportSelectFragment();
         }
         private void StartSportSelectFragment() {
+            if (SupportFragmentManager.FindFragmentById(Resource.Id.fragment_lhq_container) != null) return;
             var fragment = new LHQSportSelectFragment(DataManager.Manager.PreferredSite.Id);
             var transaction = SupportFragmentManager.BeginTransaction();
             transaction.Add(Resource.Id.fragment_lhq_container, fragment);

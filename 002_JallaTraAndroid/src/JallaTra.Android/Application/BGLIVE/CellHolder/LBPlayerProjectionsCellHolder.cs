@@ -16,11 +16,11 @@ using JallaTra.Core.Models;
 
 namespace JallaTra.Android
 {
-    public class LBPlayerProjectionsCellHolder : BaseModelListCellHolder<IProjection>
+    public class LBPlayerProjectionsCellHolder : BaseModelListCellHolder<ILegacyProjection>
     {
         private bool isLocked = false;
         private bool isOpening = false;
-        private IProjection thisProjection;
+        private ILegacyProjection thisProjection;
         #region Ui Elements
         public FrameLayout CellLayout {get;set;}
         private TextView playerName { get; set; }
@@ -311,7 +311,7 @@ namespace JallaTra.Android
             }
             return 0.0f;
         }
-        string getValueForPostion(int stat_position, IProjection model)
+        string getValueForPostion(int stat_position, ILegacyProjection model)
         {
             var highestPtPerSalary = listAdapter.highestPtPerSalary;
             var highestFloor = listAdapter.highestFloor;
@@ -328,7 +328,7 @@ namespace JallaTra.Android
             if (order.Equals(projPtsString))
             {
                 double val = 0;
-                val = model.fpts;
+                model.fpts.TryGetValue(currentSiteID.ToString(), out val);
                     
                 var new_text = "Proj " + val.ToString("0.00");
                 return new_text;
@@ -345,7 +345,7 @@ namespace JallaTra.Android
                 if (listAdapter.sortingStat >= model.last_two_seasons.Count)
                 {
                     double val = 0;
-                    val = model.fpts;
+                    model.fpts.TryGetValue(currentSiteID.ToString(), out val);
                     var new_text = "Proj " + val.ToString("0.00");
                     return new_text;
                 } else
@@ -356,7 +356,7 @@ namespace JallaTra.Android
             else
             {
                 double val = 0;
-                val = model.fpts;
+                model.fpts.TryGetValue(currentSiteID.ToString(), out val);
                 var new_text = "Proj " + val.ToString("0.00");
                 return new_text;
                 
@@ -392,7 +392,7 @@ namespace JallaTra.Android
             return imageBitmap;
         }
 
-        void statClick(IProjection model, IStat stat, Button my_button)
+        void statClick(ILegacyProjection model, IStat stat, Button my_button)
         {
             listAdapter.listActivity.sortingStatName = stat.name;
             listAdapter.listActivity.sortingPosition = 0;
@@ -411,7 +411,7 @@ namespace JallaTra.Android
             listAdapter.sortingStat = (int) my_button.Tag;
             sortBy("Stat");
         }
-        public override void UpdateWithItem(IProjection model)
+        public override void UpdateWithItem(ILegacyProjection model)
         {
             if (model == null) return;
 
@@ -602,7 +602,7 @@ namespace JallaTra.Android
                     position3Label.Text = "Pt/$/K";
                     position1Value.Text = model.schedule.GetSalaryString(currentSiteID);
                     double val2 = 0;
-                    val2 = model.fpts;
+                    model.fpts.TryGetValue(currentSiteID.ToString(), out val2);
                     position2Value.Text = val2.ToString("0.00");
                     var val_pt_salary = model.getPtsPerSalary(currentSiteID);
                     position3Value.Text = val_pt_salary.ToString("0.00");

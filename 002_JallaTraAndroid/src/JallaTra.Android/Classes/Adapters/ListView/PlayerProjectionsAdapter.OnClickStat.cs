@@ -38,6 +38,7 @@ namespace JallaTra.Android
         public void OnClick(View v)
         {
             assignSort();
+            parentAdapter.SortId = sortId; parentAdapter.SortProjections(stat.name, position, parentViewPosition, stat);
         }
 
         void assignSort()

@@ -18,9 +18,9 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
     public class CorePlayRecyclerAdapter : AndroidX.RecyclerView.Widget.RecyclerView.Adapter
     {
 
-        private List<JallaTra.Core.Models.IProjection> mProjections;
+        private List<JallaTra.Core.Models.ILegacyProjection> mProjections;
 
-        public CorePlayRecyclerAdapter(List<JallaTra.Core.Models.IProjection> projections)
+        public CorePlayRecyclerAdapter(List<JallaTra.Core.Models.ILegacyProjection> projections)
         {
             mProjections = projections;
         }
@@ -81,7 +81,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             return result;
         }
 
-        private string GetOpponent(JallaTra.Core.Models.IProjection proj)
+        private string GetOpponent(JallaTra.Core.Models.ILegacyProjection proj)
         {
             var awayTeam = proj.schedule.team_away;
             var homeTeam = proj.schedule.team_home;
@@ -98,7 +98,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             return result;
         }
 
-        private string GetHomeTeamName(JallaTra.Core.Models.IProjection proj)
+        private string GetHomeTeamName(JallaTra.Core.Models.ILegacyProjection proj)
         {
             var awayTeam = proj.schedule.team_away;
             var homeTeam = proj.schedule.team_home;

@@ -338,7 +338,7 @@ namespace JallaTra.Android.Classes.Fragments.Login
 		{
 			LayoutInflater inflater = this.GetLayoutInflater(savedInstanceState);
 			registerView = inflater.Inflate(Resource.Layout.fragment_register, (ViewGroup)View, false);
-			((ViewGroup)View.Parent.Parent).AddView(registerView);
+			((ViewGroup)View).AddView(registerView);
 			((ViewGroup)View.Parent).RequestLayout();
 
 			Button button = (Button)registerView.FindViewById(Resource.Id.register_return_to_login);

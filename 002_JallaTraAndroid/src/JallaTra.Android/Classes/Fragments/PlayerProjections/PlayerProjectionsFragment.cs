@@ -22,7 +22,7 @@ using JallaTra.Core.Models;
 
 namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 {
-    public class PlayerProjectionsFragment : AndroidX.Fragment.App.Fragment
+    public partial class PlayerProjectionsFragment : AndroidX.Fragment.App.Fragment
     {
         public const string SPORT_KEY = "SPRT_KEY";
 
@@ -243,7 +243,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 
 
                 ProjectionSlateGame pg = new ProjectionSlateGame();
-                pg.id = entry.schedule.id;
+                pg.id = entry.schedule.id + "";
                 pg.date = entry.schedule.date;
                 pg.team_away = (IProjectionTeam)entry.schedule.team_away;
                 pg.team_home = (IProjectionTeam)entry.schedule.team_home;
@@ -758,7 +758,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             if (post_id == 1842806)
             {
                 sportSlot = 0;
-                projectionList = DataManager.Manager.theBatList;
+                projectionList = DataManager.Manager.theBatList.ConvertAll(p => p.rg_id + "," + p.fpts);
             }
             else if (post_id == 1797496)
             {
@@ -774,7 +774,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             else if (post_id == 2009661)
             {
                 sportSlot = 3;
-                projectionList = DataManager.Manager.theBlitzList;
+                projectionList = DataManager.Manager.theBlitzList.ConvertAll(p => p.rg_id + "," + p.fpts);
             }
             else if (post_id == 2047472)
             {

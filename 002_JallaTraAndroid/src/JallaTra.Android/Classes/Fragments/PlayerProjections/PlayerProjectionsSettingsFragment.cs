@@ -392,7 +392,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                     }
 
                     ProjectionSlateGame psg = new ProjectionSlateGame();
-                    psg.id = proj.schedule.id;
+                    psg.id = proj.schedule.id + "";
                     psg.date = proj.schedule.date;
                     psg.team_away = proj.schedule.team_away;
                     psg.team_home = proj.schedule.team_home;

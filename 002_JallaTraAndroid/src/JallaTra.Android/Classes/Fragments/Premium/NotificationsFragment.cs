@@ -39,7 +39,7 @@ namespace JallaTra.Android.Classes.Fragments.PushSettings
         public override void OnResume()
         {
             base.OnResume();
-            JallaTra.Core.Push.EventLogger.Logger.setCurrentScreen(Activity, "PushSettingsPage");
+            EventLogger.Logger.setCurrentScreen(Activity, "PushSettingsPage");
         }
         #endregion
 

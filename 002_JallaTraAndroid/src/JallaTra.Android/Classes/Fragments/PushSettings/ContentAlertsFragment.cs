@@ -19,7 +19,6 @@ using AndroidX.RecyclerView.Widget;
 using JallaTra.Android.Classes;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
-using JallaTra.Core.Models.Interfaces;
 using JallaTra.Core.Networking.Generic;
 using static Android.Views.View;
 using Orientation = Android.Widget.Orientation;
@@ -189,7 +188,7 @@ namespace JallaTra.Android.Classes.Fragments.PushSettings
 		public override void OnResume()
 		{
 			base.OnResume();
-			JallaTra.Core.Push.EventLogger.Logger.setCurrentScreen(Activity, this.Class.SimpleName);
+			EventLogger.Logger.setCurrentScreen(Activity, this.Class.SimpleName);
 		}
 
 		private Task<PushOffersObject> GetPushOffers()

@@ -7,7 +7,6 @@ using Android.Preferences;
 using Android.Views;
 using Android.Widget;
 using JallaTra.Core.Data;
-using JallaTra.Core.Managers;
 using JallaTra.Core.Push;
 
 namespace JallaTra.Android

@@ -36,6 +36,8 @@ namespace JallaTra.Android
         bool firstTime = true;
         long thisSite = 2;
 
+        public LBMainFragment() : this(null) { }
+
         public LBMainFragment(long? site = null)
         {
             if (site != null)

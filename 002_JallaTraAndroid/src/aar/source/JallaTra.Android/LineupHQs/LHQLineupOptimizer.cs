@@ -181,7 +181,7 @@ namespace JallaTra.Android
                         return;
                     }
                     FragmentTransaction transaction = Activity.SupportFragmentManager.BeginTransaction();
-                    transaction.Replace(Resource.Id.layout_fragment_holder, export_fragment);
+                    transaction.Replace(Resource.Id.fragment_lhq_container, export_fragment);
                     transaction.AddToBackStack(null);
                     transaction.Commit();
                 }
@@ -190,7 +190,7 @@ namespace JallaTra.Android
                     var contest_fragment = new LHQContestFragment();
 
                     FragmentTransaction transaction = Activity.SupportFragmentManager.BeginTransaction();
-                    transaction.Replace(Resource.Id.layout_fragment_holder, contest_fragment);
+                    transaction.Replace(Resource.Id.fragment_lhq_container, contest_fragment);
                     transaction.AddToBackStack("optimizer_fragment");
                     transaction.Commit();
                 }

@@ -11,7 +11,7 @@ namespace JallaTra.Android
     {
         public int[] DividerPositions { get; set; } = new int[0];
 
-        public List<IProjection> Projections;
+        public List<ILegacyProjection> Projections;
 
         public LineupPlayerListAdapter(Context context, int resource) : base(context, resource)
         {
@@ -22,7 +22,7 @@ namespace JallaTra.Android
         public bool Order { get; set; }
         public AppCompatActivity Activity { get; set; }
 
-        public void PopulateFromGameTeam(IGameTeamViewModel gameTeam, List<IProjection> projections, AppCompatActivity activity)
+        public void PopulateFromGameTeam(IGameTeamViewModel gameTeam, List<ILegacyProjection> projections, AppCompatActivity activity)
         {
             var team = gameTeam?.Team;
             if (team != null)

@@ -19,7 +19,7 @@ namespace JallaTra.Android
 		private GameTeamFragment AwayGameTeamFragment;
 		public long? SportId;
 		public long? GameId;
-		public System.Collections.Generic.List<IProjection > Projections { get; set; }
+		public System.Collections.Generic.List<ILegacyProjection > Projections { get; set; }
 		public bool ShouldRefreshGames { get; set; } = true;
 
 		private long? TeamId;

@@ -21,7 +21,7 @@ namespace JallaTra.Android
 		public override int CellResourceId => Resource.Layout.GameListCell;
 		private ISport _Sport;
 		private IGame[] mGames;
-		private List<IProjection> projectionsList = new List<IProjection>();
+		private List<ILegacyProjection> projectionsList = new List<ILegacyProjection>();
 
 		public ISport Sport {
 			get { return _Sport; }
@@ -53,7 +53,7 @@ namespace JallaTra.Android
 			var versionTextView = footerView.FindViewById<TextView>(Resource.Id.game_footer_version);
 
 			if (footerView != null) {
-				versionTextView.Text = Application.VersionString;
+				versionTextView.Text = Xamarin.Essentials.AppInfo.VersionString;
 				footerView.Clickable = false;
 				footerView.Enabled = false;
 				footerView.Focusable = false;
@@ -63,7 +63,7 @@ namespace JallaTra.Android
 			}
 		}
 
-		private void SetupGameDetailFragment (IGame game , List<IProjection> projections)
+		private void SetupGameDetailFragment (IGame game , List<ILegacyProjection> projections)
 		{
 			var manager = Activity.SupportFragmentManager;
 
@@ -97,7 +97,7 @@ namespace JallaTra.Android
 				progressDialog = ProgressDialog.Show (context, "Retrieving Games", "Please wait while loading...");
 			}
 
-			Task<System.Collections.Generic.List<IProjection>> gameProjections = System.Threading.Tasks.Task.Run<System.Collections.Generic.List<IProjection>> (() => {
+			Task<System.Collections.Generic.List<ILegacyProjection>> gameProjections = System.Threading.Tasks.Task.Run<System.Collections.Generic.List<ILegacyProjection>> (() => {
 				return DataManager.Manager.GetAllProjectionsForSport (sport);
 			});
 

@@ -29,7 +29,7 @@ namespace JallaTra.Core.Models {
 
 		public IProjectionSalary GetSalary(long site_id) {
 			try {
-				var sal_list = salaries.OrderBy(arg => long.Parse(arg.salary)).ToList();
+				var sal_list = salaries.Where(arg => arg.site_id == site_id).OrderBy(arg => long.Parse(arg.salary)).ToList();
 				if (sal_list != null && sal_list.Count > 0) {
 					return sal_list[0];
 				}

@@ -19,12 +19,12 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
     {
         private ListView mTeamList;
         private TeamsTableListAdapter team_adapter;
-        private List<Projection> mProjections;
+        private List<LegacyProjection> mProjections;
         private ISharedPreferences Preferences;
         public bool mAllSelected = true;
         public ICollection<string> mTeamsToRemoveFilter = new List<string>();
 
-        public TeamsListFragment(List<Projection> projections)
+        public TeamsListFragment(List<LegacyProjection> projections)
         {
             this.mProjections = projections;
         }
@@ -38,7 +38,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             base.OnCreate(savedInstanceState);
 
             string projections = Arguments.GetString("PROJECTIONS_DATA");
-            List<Projection> obj = JsonConvert.DeserializeObject<List<Projection>>(projections, DefaultSerializerSettings);
+            List<LegacyProjection> obj = JsonConvert.DeserializeObject<List<LegacyProjection>>(projections, DefaultSerializerSettings);
             mProjections = obj;
             Preferences = PreferenceManager.GetDefaultSharedPreferences(Activity);
         }
@@ -123,7 +123,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 
         private void SetupTeamList()
         {
-            List<Projection> nullList = new List<Projection>();
+            List<LegacyProjection> nullList = new List<LegacyProjection>();
             foreach (var proj in mProjections)
             {
                 //prevent null
@@ -145,7 +145,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 else
                 {
                     ProjectionSlateGame g = new ProjectionSlateGame();
-                    g.id = proj.schedule.id;
+                    g.id = proj.schedule.id + "";
                     g.date = proj.schedule.date;
                     g.team_away = proj.schedule.team_away;
                     g.team_home = proj.schedule.team_home;
@@ -154,7 +154,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                     gameList.Add(g);
                 }
             }
-            foreach (Projection proj in nullList)
+            foreach (LegacyProjection proj in nullList)
             {
                 mProjections.Remove(proj);
             }

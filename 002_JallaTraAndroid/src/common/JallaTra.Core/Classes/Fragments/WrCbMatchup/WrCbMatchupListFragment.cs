@@ -3,10 +3,6 @@ using System.Linq;
 using System.Threading.Tasks;
 
 using Android.OS;
-using JallaTra.Core.Managers;
-using JallaTra.Core.Managers.Sites;
-using JallaTra.Core.Classes.Fragments;
-using JallaTra.Core.Classes.Views;
 using JallaTra.Core.Models;
 using Newtonsoft.Json;
 using Square.Picasso;
@@ -17,9 +13,9 @@ using Android.Content.PM;
 
 namespace JallaTra.Android.Classes.Fragments.WrCbMatchup
 {
-    public class WrCbMatchupListFragment : BaseModelListFragment<IProjection, WrCbMatchupCellHolder, WrCbMatchupListAdapter>
+    public class WrCbMatchupListFragment : BaseModelListFragment<ILegacyProjection, WrCbMatchupCellHolder, WrCbMatchupListAdapter>
     {
-        public List<IProjection> myOptimalList;
+        public List<ILegacyProjection> myOptimalList;
 
         public WrCbMatchupListFragment()
         {
@@ -50,7 +46,7 @@ namespace JallaTra.Android.Classes.Fragments.WrCbMatchup
 
         private void getWrCbMatchup()
         {
-            List<IProjection> projList = new List<IProjection>();
+            List<ILegacyProjection> projList = new List<ILegacyProjection>();
             projList = Task.Run(() => 
             {
                 return DataManager.Manager.GetAllProjectionsForSport(null);
@@ -68,19 +64,19 @@ namespace JallaTra.Android.Classes.Fragments.WrCbMatchup
 
         private void setupTable()
         {
-            List<IProjection> projList = new List<IProjection>();
+            List<ILegacyProjection> projList = new List<ILegacyProjection>();
 
             ListAdapter.ModelObjects.Clear();
             ListAdapter.ModelObjects = projList.ToList();
         }
 
-        private List<IProjection> cleanOptimal(List<IProjection> list)
+        private List<ILegacyProjection> cleanOptimal(List<ILegacyProjection> list)
         {
 
-            List<IProjection> nullProjections = new List<IProjection>();
+            List<ILegacyProjection> nullProjections = new List<ILegacyProjection>();
             long siteId = DataManager.Manager.PreferredSite.Id;
 
-            foreach (IProjection projection in list)
+            foreach (ILegacyProjection projection in list)
             {
 
                 if (projection == null)
@@ -109,7 +105,7 @@ namespace JallaTra.Android.Classes.Fragments.WrCbMatchup
                 }
             }
 
-            foreach (IProjection projection in nullProjections)
+            foreach (ILegacyProjection projection in nullProjections)
             {
                 list.Remove(projection);
             }

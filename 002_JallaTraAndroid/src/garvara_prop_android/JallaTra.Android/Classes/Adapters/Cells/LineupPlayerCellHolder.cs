@@ -90,7 +90,7 @@ namespace JallaTra.Android
             }
         }
 
-        public void UpdateWithLineupPlayer(ILineupPlayer lineupPlayer, long? siteId, bool order, bool handedness, bool unconfirmed, List<IProjection> projectionsList, AppCompatActivity activity)
+        public void UpdateWithLineupPlayer(ILineupPlayer lineupPlayer, long? siteId, bool order, bool handedness, bool unconfirmed, List<ILegacyProjection> projectionsList, AppCompatActivity activity)
         {
             this.UpdateWithItem(lineupPlayer);
 
@@ -112,7 +112,7 @@ namespace JallaTra.Android
                         this.SalaryTextView.Text = player.GetSalaryString(siteId.Value);
                     }
 
-                    var projectionsWithPlayerId = projectionsList.Where(arg => arg.player.id.Equals(lineupPlayer.player_id.ToString())).ToList();
+                    var projectionsWithPlayerId = (projectionsList ?? new List<ILegacyProjection>()).Where(arg => arg.player_id.Equals(lineupPlayer.player_id.ToString())).ToList();
 
                     if (projectionsWithPlayerId.Count > 0)
                     {

@@ -1,6 +1,5 @@
 using Android.Graphics;
 using Android.Util;
-using JallaTra.Android.Classes.Adapters.Cells;
 using JallaTra.Core.Push;
 
 namespace JallaTra.Android

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.Fragment.App;
-using JallaTra.Android.Classes.Adapters.Cells;
 using JallaTra.Core.Data;
 using JallaTra.Core.Push;
 

@@ -30,7 +30,7 @@ namespace JallaTra.Android
         public LinearLayout OpposingPitcherContainer { get; set; }
         public LinearLayout ProjectedLineupContainer { get; set; }
 
-        public List<IProjection> GameTeamProjections { get; set; }
+        public List<ILegacyProjection> GameTeamProjections { get; set; }
 
         public LineupPlayerListFragment LineupPlayerListFragment { get; set; }
 

@@ -13,7 +13,7 @@ using JallaTra.Core.Models;
 
 namespace JallaTra.Android
 {
-    public class PremiumArticleListAdapter : BaseModelListAdapter<IOffer, PremiumArticleCellHolder>
+    public class PremiumArticleListAdapter : BaseModelListAdapter<Offer, PremiumArticleCellHolder>
     {
         public PremiumFragment listActivity;
 
@@ -31,7 +31,7 @@ namespace JallaTra.Android
         {
         }
 
-        public override void ConfigureCell(PremiumArticleCellHolder cell, IOffer model, int position)
+        public override void ConfigureCell(PremiumArticleCellHolder cell, Offer model, int position)
         {
             cell.listAdapter = this;
             cell.listPosition = position;
@@ -39,7 +39,7 @@ namespace JallaTra.Android
         }
     }
 
-    public class PremiumArticleCellHolder : BaseModelListCellHolder<IOffer>
+    public class PremiumArticleCellHolder : BaseModelListCellHolder<Offer>
     {
         public PremiumArticleListAdapter listAdapter { get; set; }
         public int listPosition { get; set; }
@@ -58,7 +58,7 @@ namespace JallaTra.Android
             this.PrepareForReuse();
         }
 
-        public override void UpdateWithItem(IOffer model)
+        public override void UpdateWithItem(Offer model)
         {
             base.UpdateWithItem(model);
             if (model != null)

@@ -22,7 +22,7 @@ using Uri = Android.Net.Uri;
 
 namespace JallaTra.Android
 {
-	public partial class PremiumFragment : BaseModelListFragment<IOffer, PremiumArticleCellHolder, PremiumArticleListAdapter>
+	public partial class PremiumFragment : BaseModelListFragment<Offer, PremiumArticleCellHolder, PremiumArticleListAdapter>
 	{
         private LinearLayout incentivesLayout;
         private LinearLayout mainLayout;
@@ -170,7 +170,7 @@ namespace JallaTra.Android
 		{
 			base.OnListItemClick (l, v, position, id);
 
-			IOffer wasCliked = ListAdapter.ModelObjects [position];
+			Offer wasCliked = ListAdapter.ModelObjects [position];
 
 			if (!isTool) {
 				openArticle (wasCliked.post_id);
@@ -203,7 +203,7 @@ namespace JallaTra.Android
 
 					Post p = Newtonsoft.Json.JsonConvert.DeserializeObject<Post>(((Newtonsoft.Json.Linq.JObject)dobj).GetValue("data").ToString(), DefaultSerializerSettings);
 
-					PostArticle post = p.results;
+					PostResults post = p.results;
 					Activity.RunOnUiThread(() => {
 
 						string body = post.parsed_text;
@@ -301,20 +301,20 @@ namespace JallaTra.Android
 
             PremiumArticleListAdapter myPremiumArticleListAdapter;
             myPremiumArticleListAdapter = new PremiumArticleListAdapter (Context, Resource.Layout.premium_article_cell);
-            IOffer offer1 = new Offer();
+            Offer offer1 = new Offer();
             offer1.name = "Consensus Value Rankings";
             offer1.description = "Aggregated point/$ rankings from our top experts";
             offer1.icon = "icn-trophy";
             offer1.Id =0;
 
-            IOffer offer2 = new Offer();
+            Offer offer2 = new Offer();
             offer2.name = "Projected Ownership";
             offer2.description = "Ownership Projections for GPPs";
             offer2.icon = "icn-refresh";
             offer2.Id = 1;
 
             
-            List<IOffer> myListOffer2 = new List<IOffer>();
+            List<Offer> myListOffer2 = new List<Offer>();
             myListOffer2.Add(offer1);
                myListOffer2.Add(offer2);
             
@@ -334,7 +334,7 @@ namespace JallaTra.Android
 
             toolList.ItemClick += delegate (object sender, AdapterView.ItemClickEventArgs e)
             {
-                IOffer wasCliked = myPremiumArticleListAdapter.ModelObjects[e.Position];
+                Offer wasCliked = myPremiumArticleListAdapter.ModelObjects[e.Position];
 					loadTool(wasCliked);
             };
 
@@ -381,7 +381,7 @@ namespace JallaTra.Android
 			}
 		}
 
-		private void loadTool (IOffer offer)
+		private void loadTool (Offer offer)
 		{
             long selected = offer.Id;
 			switch(selected)
@@ -405,19 +405,19 @@ namespace JallaTra.Android
 
 		private void getLists ()
 		{
-			IOffer offer1 = new Offer();
+			Offer offer1 = new Offer();
 			offer1.name = "Consensus Value Rankings";
 			offer1.description = "Aggregated point/$ rankings from our top experts";
 			offer1.icon = "icn-trophy";
 			offer1.Id = 0;
 
-			IOffer offer2 = new Offer();
+			Offer offer2 = new Offer();
 			offer2.name = "Projected Ownership";
 			offer2.description = "Ownership Projections for GPPs";
 			offer2.icon = "icn-refresh";
 			offer2.Id = 1;
 
-            List<IOffer> myList3 = new List<IOffer>();
+            List<Offer> myList3 = new List<Offer>();
 			myList3.Add (offer1);
 			myList3.Add (offer2);
 
@@ -438,7 +438,7 @@ namespace JallaTra.Android
 			ListAdapter.imageList.Clear();
 
 			var sortedList = offerList.ToList();
-			List<IOffer> myList2 = new List<IOffer>();
+			List<Offer> myList2 = new List<Offer>();
 			for (int i = 0; i < sortedList.Count; i++)
 			{
 				Offer post = sortedList[i];

@@ -63,6 +63,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
         Button buildLineups;
         TextView viewAllAudio;
         TextView viewAllLineups;
+        bool clicksWired;
 
         public static SingleSportHomeFragment NewInstance(string sport)
         {
@@ -114,8 +115,9 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             buildLineups = view.FindViewById<Button>(Resource.Id.buildLineupsBtn);
             viewAllAudio = view.FindViewById<TextView>(Resource.Id.viewAllAudioBtn);
             viewAllLineups = view.FindViewById<TextView>(Resource.Id.viewAllLineupsBtn);
+            clicksWired = false;
 
-            navController = Navigation.FindNavController(Activity, Resource.Id.main_nav_host_fragment);
+            navController = Navigation.FindNavController(Activity, Resource.Id.nav_host_fragment);
         }
 
         void OnClickArticles()
@@ -163,6 +165,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             Task.Run(() => getPodcasts());
             Task.Run(() => getLineups(mSport));
 
+            if (clicksWired) return; clicksWired = true; // OnResume runs again after each return: wire the links once
             var activity = Activity;
 
             viewAllArticles.Click += (object sender, EventArgs args) =>
@@ -316,8 +319,8 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
                 string expertString = getTags.Result;
 
                 ExpertTags expertTags = parseExperts(expertString);
-                List<IProjection> optimalList = cleanOptimal(getOptimal.Result);
-                List<List<IProjection>> playerLists = new List<List<IProjection>>();
+                List<ILegacyProjection> optimalList = cleanOptimal(getOptimal.Result);
+                List<List<ILegacyProjection>> playerLists = new List<List<ILegacyProjection>>();
 
                 if (expertTags != null && optimalList != null && optimalList.Count > 0)
                 {
@@ -437,11 +440,11 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             }
         }
 
-        public List<IProjection> cleanOptimal(List<IProjection> list)
+        public List<ILegacyProjection> cleanOptimal(List<ILegacyProjection> list)
         {
-            List<IProjection> itemsToRemove = new List<IProjection>();
+            List<ILegacyProjection> itemsToRemove = new List<ILegacyProjection>();
 
-            foreach (IProjection projection in list)
+            foreach (ILegacyProjection projection in list)
             {
                 if (projection == null)
                 {
@@ -462,7 +465,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
                 }
             }
 
-            foreach (IProjection projection in itemsToRemove)
+            foreach (ILegacyProjection projection in itemsToRemove)
             {
                 list.Remove(projection);
             }
@@ -475,9 +478,9 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             try
             {
                 Type type = typeof(ExpertTags);
-                ExpertTags expertTags = (ExpertTags)JsonConvert.DeserializeObject(experts, type);
+                JObject raw = JObject.Parse(experts); ExpertTags expertTags = new ExpertTags { experts = raw["experts"]?.ToObject<List<Expert>>() };
 
-                var keys = expertTags.tags.Keys.ToList();
+                var keys = ((JObject)raw["tags"]).Properties().Select(t => t.Name).ToList();
                 expertTags.my_players = new List<PlayerTag>();
 
                 foreach (string player in keys)
@@ -485,7 +488,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
                     PlayerTag playerTag = new PlayerTag();
                     playerTag.player_id = player;
 
-                    JObject jsonObj = (JObject)JsonConvert.DeserializeObject(expertTags.tags.GetValueOrDefault(player).ToString(), typeof(JObject));
+                    JObject jsonObj = (JObject)JsonConvert.DeserializeObject(raw["tags"][player].ToString(), typeof(JObject));
                     if (!(jsonObj.GetValue("tags") is JArray))
                     {
                         var deserializeTags = (Dictionary<string, Dictionary<string, List<long>>>)
@@ -509,21 +512,21 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             }
         }
 
-        public List<List<IProjection>> setLists(ExpertTags expertFilters, List<IProjection> optimalList)
+        public List<List<ILegacyProjection>> setLists(ExpertTags expertFilters, List<ILegacyProjection> optimalList)
         {
-            List<List<IProjection>> playerLists = new List<List<IProjection>>();
+            List<List<ILegacyProjection>> playerLists = new List<List<ILegacyProjection>>();
 
             if (expertFilters.experts != null)
             {
                 foreach (Expert expert in expertFilters.experts)
                 {
-                    List<IProjection> tempProjectionList = new List<IProjection>();
+                    List<ILegacyProjection> tempProjectionList = new List<ILegacyProjection>();
                     foreach (PlayerTag player in expertFilters.my_players)
                     {
                         List<long> foundExpert = new List<long>();
                         if (player.currentSite.TryGetValue(expert.tagName, out foundExpert) && foundExpert.Count > 0)
                         {
-                            List<IProjection> proj =
+                            List<ILegacyProjection> proj =
                                 optimalList.Where(arg => arg.player_id == player.player_id).ToList();
                             if (proj.Count > 0)
                             {

@@ -1,0 +1,47 @@
+using JallaTra.Api;
+using JallaTra.Device;
+using Xunit;
+
+namespace JallaTra.Tests.App
+{
+	// Job J: the bottom "LineupHQ" item offers only the purchase page (login first) without a LineupHQ product; a user with
+	// a granted product (the test's own call) logs in, picks a sport and lets the optimizer fill the lineup within the cap.
+	public class LineupHQTests
+	{
+		[AppFact]
+		public void LineupHQ_NeedsAProduct_ThenTheOptimizerBuildsALineup()
+		{
+			var dir = Directory.CreateTempSubdirectory("j4-lhq").FullName;
+			using var api = ApiServer.Start();
+			api.GrantProduct("demo", 599);                                // LineupHQ FanDuel
+			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: dir);
+
+			var s = p.Do("tap lhqFragment");
+			Assert.Contains("[Buy Now] #lhqx_buy_button", s);            // logged out: no product, only the purchase page
+			Assert.DoesNotContain("#lhqx_build_button", s);
+			p.Do("tap lhqx_buy_button");
+			s = p.Do("tap lhq_purchase_login_button");
+			Assert.Contains("#login_username", s);
+			p.Do("type login_username demo");
+			p.Do("type login_password demo123");
+			p.Do("tap login_button");
+
+			s = p.Do("tap lhqFragment");
+			Assert.Contains("[Get Started] #lhqx_build_button", s);
+			s = p.Do("tap lhqx_build_button");
+			Assert.Contains("=== LHQActivity", s);
+			s = p.Do("tap NFL");
+			Assert.Contains("#optimize_button", s);
+
+			s = p.Do("tap clear_button");                                // nothing locked yet: the optimizer says so
+			Assert.Contains("toast: No Locked Players", s);
+
+			s = p.Do("tap optimize_button");
+			Assert.Contains("#enter_button", s);                          // every slot filled: the lineup can be entered
+			Assert.DoesNotContain("see all", s);
+			var lhq = JallaTra.Android.LHQManager.Manager;
+			Assert.All(lhq.current_slots, slot => Assert.NotNull(slot.proj));
+			Assert.True(lhq.salaryRemaining >= 0);
+		}
+	}
+}

@@ -1,0 +1,42 @@
+using JallaTra.Device;
+using Xunit;
+
+namespace JallaTra.Tests.App
+{
+	// Job O: the bottom "More" item. Its items open their screens; the old QuickBuild buttons stay hidden after their date;
+	// a wrong password keeps the user logged out, the right one turns More's Login into Logout; Premium shows the upsell.
+	public class MoreTests
+	{
+		[AppFact]
+		public void MoreMenu_OpensItsScreens_AndLoginTurnsIntoLogout()
+		{
+			var dir = Directory.CreateTempSubdirectory("j5-more").FullName;
+			using var p = Phone.Start(apiUrl: null, dataDir: dir);
+
+			var s = p.Do("tap moreFragment");
+			Assert.Contains("#more_page_logo", s);
+			Assert.DoesNotContain("#quickview_main_button", s);          // hidden after 2019-11-28, as the code says
+			Assert.Contains("Login (tappable) #login_button", s);
+
+			s = p.Do("tap MLB Weather");
+			Assert.Contains("WebView #web_view https://www.dfsnews.example/weather/mlb", s);
+			p.Do("back");
+
+			s = p.Do("tap Premium");
+			Assert.Contains("#login_upsell_price", s);                     // no paid product: the upsell
+			p.Do("back");
+
+			p.Do("tap Login");
+			p.Do("type login_username demo");
+			p.Do("type login_password wrong");
+			s = p.Do("tap login_button");
+			Assert.Contains("The username or password you entered is incorrect.", s);
+			p.Do("tap Ok");
+			p.Do("type login_password demo123");
+			p.Do("tap login_button");
+
+			s = p.Do("tap moreFragment");
+			Assert.Contains("Logout (tappable) #login_button", s);
+		}
+	}
+}

@@ -1,0 +1,40 @@
+using JallaTra.Api;
+using JallaTra.Device;
+using Xunit;
+
+namespace JallaTra.Tests.App
+{
+	// Job I: a premium user (the test's own grant) opens NBA projections from the Tools hub. On a site without an NBA
+	// slate (Yahoo) the screen says there is nothing to show; on FanDuel it lists the players, sortable by a stat.
+	public class ProjectionsTests
+	{
+		[AppFact]
+		public void NbaProjections_WarnOnASiteWithoutSalaries_ThenListAndSortOnFanDuel()
+		{
+			var dir = Directory.CreateTempSubdirectory("j3-proj").FullName;
+			using var api = ApiServer.Start();
+			api.GrantProduct("demo", 500);
+			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: dir);
+			p.Do("tap toolsFragment");
+			p.Do("type login_username demo");
+			p.Do("type login_password demo123");
+			p.Do("tap login_button");
+
+			p.Do("tap NBA");
+			p.Do("tap Yahoo");                                        // site menu: Yahoo has no NBA salaries
+			var s = p.Do("tap Projections");
+			Assert.Contains("No projections available currently for NBA", s);
+			p.Do("tap OK");
+			p.Do("back");
+
+			p.Do("tap NBA");
+			p.Do("tap FanDuel");
+			s = p.Do("tap Projections");
+			Assert.Contains("Theo Marchetti #player_name", s);
+			Assert.Contains("Proj. Pts", s);
+
+			s = p.Do("tap Floor");                                    // sort by a stat
+			Assert.Contains("Floor #stat_label", s);
+		}
+	}
+}
