@@ -2,7 +2,7 @@ using System.Diagnostics;
 using Xunit;
 
 // The Android stand-in keeps one process-wide host, and the app keeps its singletons (DataManager.Manager,
-// LHQManager.Manager …) for the life of its process, as on a phone: each app test class runs in a process of its own.
+// LHQManager.Manager …) for the life of its process, as on a phone: each app test runs in a process of its own.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 namespace JallaTra.Tests.App
@@ -18,15 +18,15 @@ namespace JallaTra.Tests.App
 
 	public class AppTestProcess
 	{
-		public static IEnumerable<object[]> Classes => typeof(AppTestProcess).Assembly.GetTypes()
-			.Where(t => t.GetMethods().Any(m => m.IsDefined(typeof(AppFactAttribute), false))).Select(t => new object[] { t.FullName });
+		public static IEnumerable<object[]> Tests => typeof(AppTestProcess).Assembly.GetTypes().SelectMany(t => t.GetMethods()
+			.Where(m => m.IsDefined(typeof(AppFactAttribute), false)).Select(m => new object[] { t.FullName + "." + m.Name }));
 
-		[Theory, MemberData(nameof(Classes))]
-		public void RunsAlone(string testClass)
+		[Theory, MemberData(nameof(Tests))]
+		public void RunsAlone(string test)
 		{
-			var run = new ProcessStartInfo("dotnet", $"vstest \"{typeof(AppTestProcess).Assembly.Location}\" --TestCaseFilter:\"FullyQualifiedName~{testClass}.\"")
+			var run = new ProcessStartInfo("dotnet", $"vstest \"{typeof(AppTestProcess).Assembly.Location}\" --TestCaseFilter:\"FullyQualifiedName={test}\"")
 				{ RedirectStandardOutput = true, RedirectStandardError = true };
-			run.Environment["JALLATRA_TEST_CLASS"] = testClass;
+			run.Environment["JALLATRA_TEST_CLASS"] = test;
 			using var p = Process.Start(run);
 			var err = p.StandardError.ReadToEndAsync();
 			var output = p.StandardOutput.ReadToEnd();

@@ -53,12 +53,12 @@ namespace JallaTra.Android
 			base.OnViewCreated(view, savedInstanceState);
 			if (Refresher != view)
 				Refresher = null;
+			UpdateData();
 		}
 
 		public override void OnResume()
 		{
 			base.OnResume();
-			UpdateData();
 		}
 	}
 }
