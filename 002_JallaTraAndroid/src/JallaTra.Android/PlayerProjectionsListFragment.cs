@@ -29,7 +29,7 @@ using AndroidX.Fragment.App;
 
 namespace JallaTra.Android
 {
-	public partial class PlayerProjectionsListFragment : BaseModelListFragment<IProjection, PlayerProjectionsCellHolder, PlayerProjectionsListAdapter>
+	public partial class PlayerProjectionsListFragment : BaseModelListFragment<ILegacyProjection, PlayerProjectionsCellHolder, PlayerProjectionsListAdapter>
 	{
 		public float highestPtPerSalary;
 		public float highestFloor;
@@ -39,8 +39,8 @@ namespace JallaTra.Android
 		public float maxSalary;
 		public float minSalary = 9.999999E+06f;
 
-		private IProjection[] myProjections;
-		private IProjection[] cleanProjections;
+		private ILegacyProjection[] myProjections;
+		private ILegacyProjection[] cleanProjections;
 		public bool isExpanded = false;
 		public bool pitcherSelected = false;
 		private string sendStatGroup;
@@ -48,15 +48,15 @@ namespace JallaTra.Android
 		public bool teamAllSelected = true;
 		private string currentProjectionSource = "JallaTra";
 		private bool useOptimal = true;
-		public List<IProjection> excludedPlayers = new List<IProjection>();
-		public List<IProjection> lockedPlayers = new List<IProjection>();
+		public List<ILegacyProjection> excludedPlayers = new List<ILegacyProjection>();
+		public List<ILegacyProjection> lockedPlayers = new List<ILegacyProjection>();
 		public string optimalLineupString = "";
 		public int screenwidth = 1000;
 		protected readonly ISettingsManager SettingsManager = new SettingsManager();
 
 		private TeamsTableListAdapter team_adapter;
 		private global::Android.App.ProgressDialog progressDialog;
-		public List<IProjection> myOptimalList = new List<IProjection>();
+		public List<ILegacyProjection> myOptimalList = new List<ILegacyProjection>();
 		public List<string> teamFilter = new List<string>();
 		private List<Button> positionButtons = new List<Button>();
 		private List<string> positionFilter = new List<string>();
@@ -756,7 +756,7 @@ namespace JallaTra.Android
 			List<string> headers = new List<string>();
             if (myProjections.Count() > 0)
             {
-				IProjection proj = myProjections[0];
+				ILegacyProjection proj = myProjections[0];
                 for (int i = 0; i < proj.allStats.Count; i++)
                 {
                     IStat thisStat = proj.allStats[i];
@@ -805,7 +805,7 @@ namespace JallaTra.Android
 		private void UpdateStatsFilter(){
 			if (myProjections.Count() > 0)
             {
-				IProjection proj = myProjections[0];
+				ILegacyProjection proj = myProjections[0];
 				sortingPosition = 0;
                 for (int i = 0; i < proj.last_two_seasons.Count; i++)
                 {
@@ -892,7 +892,7 @@ namespace JallaTra.Android
 				UpdateFilter();
 				return;
 			}
-			List<IProjection> thisProjList = cleanProjections.ToList();
+			List<ILegacyProjection> thisProjList = cleanProjections.ToList();
 
 			thisProjList = thisProjList.Where(proj => proj.player.first_name.ToLower().Contains(searchString.ToLower()) || 
             proj.player.last_name.ToLower().Contains(searchString.ToLower()) || 
@@ -906,19 +906,19 @@ namespace JallaTra.Android
 
 		public void UpdateFilter()
 		{
-			List<List<IProjection>> positionFilteredProjections = new List<List<IProjection>>();
+			List<List<ILegacyProjection>> positionFilteredProjections = new List<List<ILegacyProjection>>();
 			if (positionFilter != null && positionFilter.Count > 0)
 			{
 				foreach (var filterIter in positionFilter)
 				{
-					List<IProjection> thisProjList = cleanProjections.ToList();
+					List<ILegacyProjection> thisProjList = cleanProjections.ToList();
 
 					thisProjList = thisProjList.Where(proj => proj.schedule.GetPositionString(site_id).Contains(filterIter)).ToList();
 
 					positionFilteredProjections.Add(thisProjList);
 				}
 			}
-			List<IProjection> displayPositionFilteredProjections = new List<IProjection>();
+			List<ILegacyProjection> displayPositionFilteredProjections = new List<ILegacyProjection>();
 			if (positionFilteredProjections.Count > 0)
 			{
 				foreach (var filteredList in positionFilteredProjections)
@@ -938,7 +938,7 @@ namespace JallaTra.Android
 			{
 				foreach (var filterIter in teamFilter)
 				{
-					List<IProjection> thisProjList = displayPositionFilteredProjections.ToList();
+					List<ILegacyProjection> thisProjList = displayPositionFilteredProjections.ToList();
 
 					thisProjList = thisProjList.Where(proj => proj.getTeamHashTag().Contains(filterIter)).ToList();
 
@@ -1042,12 +1042,12 @@ namespace JallaTra.Android
 			if(myProjections == null){
 				return;
 			}
-			List<IProjection> thisProjList = myProjections.ToList();
+			List<ILegacyProjection> thisProjList = myProjections.ToList();
 
 			maxSalary = 0;
 			minSalary = 99999999;
-			List<IProjection> removeProjList = new List<IProjection>();
-			foreach (IProjection proj in thisProjList)
+			List<ILegacyProjection> removeProjList = new List<ILegacyProjection>();
+			foreach (ILegacyProjection proj in thisProjList)
             {
 				if(proj == null){
 					removeProjList.Add(proj);
@@ -1073,7 +1073,7 @@ namespace JallaTra.Android
 					this.minSalary = float.Parse(proj.schedule.GetSalary(site_id).salary);
 				}
             }
-			foreach (IProjection remove_proj in removeProjList)
+			foreach (ILegacyProjection remove_proj in removeProjList)
             {
 				thisProjList.Remove(remove_proj);
 			}
@@ -1089,7 +1089,7 @@ namespace JallaTra.Android
            ListAdapter.ModelObjects = thisProjList.ToArray();
 		}
 
-		private void updateRanges(List<IProjection> list)
+		private void updateRanges(List<ILegacyProjection> list)
 		{
 			ListAdapter.highestFloor = list.Max(t => t.getFloor(DataManager.Manager.PreferredSite.Id)) ?? 0;
 			ListAdapter.highestCeiling = list.Max(t => t.getCeiling(DataManager.Manager.PreferredSite.Id)) ?? 0;
@@ -1170,12 +1170,12 @@ namespace JallaTra.Android
 			};
 		}
 
-		private List<IProjection> cleanOptimal(List<IProjection> list)
+		private List<ILegacyProjection> cleanOptimal(List<ILegacyProjection> list)
 		{
-			var thisProjList = new List<IProjection>();
+			var thisProjList = new List<ILegacyProjection>();
 
 			//remove projections with invalid or empty salary
-			foreach (IProjection proj in list)
+			foreach (ILegacyProjection proj in list)
 			{
 				if(proj == null){
 					thisProjList.Add(proj);
@@ -1193,19 +1193,19 @@ namespace JallaTra.Android
 				proj.projection = proj.getProjection(site_id);
 				proj.deviationFloat = proj.getDeviationFloat(site_id);
 			}
-			foreach (IProjection proj in thisProjList)
+			foreach (ILegacyProjection proj in thisProjList)
             {
 				list.Remove(proj);
             }
 
 
 			//filter by teams here
-			var teamHashFilteredProjections = new List<List<IProjection>>();
+			var teamHashFilteredProjections = new List<List<ILegacyProjection>>();
 			if (teamFilter != null && teamFilter.Count > 0)
 			{
 				foreach (var filterIter in teamFilter)
 				{
-					List<IProjection> thisProjList2 = list.ToList();
+					List<ILegacyProjection> thisProjList2 = list.ToList();
 
 					thisProjList2 = thisProjList2.Where(proj => proj.getTeamHashTag().Contains(filterIter)).ToList();
 					teamHashFilteredProjections.Add(thisProjList2);
@@ -1243,7 +1243,7 @@ namespace JallaTra.Android
 			long outputCount = 10;
 
 			for (int i = 0; i < this.myOptimalList.Count; i++){
-				IProjection proj = myOptimalList[i];
+				ILegacyProjection proj = myOptimalList[i];
 				LBGenPlayer player = new LBGenPlayer();
 				player.fpts = proj.getProjection(site_id);
 				player.id = proj.id;
@@ -1334,7 +1334,7 @@ namespace JallaTra.Android
 
 		}
 
-		private void formatOptimal(List<IProjection> optimalList){
+		private void formatOptimal(List<ILegacyProjection> optimalList){
 			myOptimalList = cleanOptimal(optimalList.ToList());
 			if(!useOptimal){
 				formatGenLineups();
@@ -1353,7 +1353,7 @@ namespace JallaTra.Android
 
 			for (int i = 0; i < this.myOptimalList.Count; i++)
 			{
-				IProjection proj = myOptimalList[i];
+				ILegacyProjection proj = myOptimalList[i];
 				LBPlayer player = new LBPlayer();
 				player.fpts = proj.getProjection(site_id);
 				player.id = proj.id.ToString();
@@ -1446,14 +1446,14 @@ namespace JallaTra.Android
 
 		private void useExpertProjections(int post_id)
 		{
-			List<IProjection> thisProjList = cleanProjections.ToList();
+			List<ILegacyProjection> thisProjList = cleanProjections.ToList();
 			List<string> projStrings = new List<string>();
 			List<string> projStrings2 = new List<string>();
 			int slotCount = 0;
 			if (post_id == 1842806)
             {
 				slotCount = 0;
-				projStrings = DataManager.Manager.theBatList;
+				projStrings = DataManager.Manager.theBatList.ConvertAll(p => p.rg_id + "," + p.fpts);
 			}else if (post_id == 1797496)
 			{
 				slotCount = 1;
@@ -1467,7 +1467,7 @@ namespace JallaTra.Android
 			}else if (post_id == 2009661)
 			{
 				slotCount = 3;
-				projStrings = DataManager.Manager.theBlitzList;
+				projStrings = DataManager.Manager.theBlitzList.ConvertAll(p => p.rg_id + "," + p.fpts);
 			}
 			else if (post_id == 2047472 || post_id == 2047498)
 			{
@@ -1533,7 +1533,7 @@ namespace JallaTra.Android
 			SetProjections(cleanProjections);
 		}
 
-		private void SetProjections(IProjection[] projections)
+		private void SetProjections(ILegacyProjection[] projections)
 		{
 			Activity?.RunOnUiThread(() =>
 			 {
@@ -1576,9 +1576,9 @@ namespace JallaTra.Android
 
 			return DataManager.Manager.GetAllProjectionsForSport(null).ContinueWith(task =>
 			{
-				List<IProjection> myProjections = task.Result;
+				List<ILegacyProjection> myProjections = task.Result;
 				this.myProjections = myProjections.ToArray();
-                IProjection[] projections = this.myProjections.ToArray();
+                ILegacyProjection[] projections = this.myProjections.ToArray();
 				if (listAdapter != null)
 				{
 					activity?.RunOnUiThread(() =>
@@ -1586,13 +1586,13 @@ namespace JallaTra.Android
 						listAdapter.listActivity = this;
 						listAdapter.activity = this.Activity;
 					});
-					List<IProjection> thisProjList = projections.ToList();
+					List<ILegacyProjection> thisProjList = projections.ToList();
 
-					List<IProjection> removeProjList = new List<IProjection>();
+					List<ILegacyProjection> removeProjList = new List<ILegacyProjection>();
 
 					maxSalary = 0;
 					minSalary = 99999999;
-                    foreach (IProjection proj in thisProjList)
+                    foreach (ILegacyProjection proj in thisProjList)
                     {
                         if(proj == null){
                             removeProjList.Add(proj);
@@ -1621,7 +1621,7 @@ namespace JallaTra.Android
                             this.minSalary = float.Parse(proj.schedule.GetSalary(site_id).salary);
                         }
 						ProjectionSlateGame slateGame = new ProjectionSlateGame();
-						slateGame.id = proj.schedule.id;
+						slateGame.id = proj.schedule.id.ToString();
 						slateGame.date = proj.schedule.date;
 						slateGame.team_away = proj.schedule.team_away;
 						slateGame.team_home = proj.schedule.team_home;
@@ -1629,7 +1629,7 @@ namespace JallaTra.Android
 						gameList.Add(slateGame);
 
                     }
-                    foreach (IProjection remove_proj in removeProjList)
+                    foreach (ILegacyProjection remove_proj in removeProjList)
                     {
                         thisProjList.Remove(remove_proj);
                     }

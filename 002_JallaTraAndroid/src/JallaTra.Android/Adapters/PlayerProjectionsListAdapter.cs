@@ -12,7 +12,7 @@ using Android.OS;
 
 namespace JallaTra.Android
 {
-    public class PlayerProjectionsListAdapter : BaseModelListAdapter<IProjection, PlayerProjectionsCellHolder>
+    public class PlayerProjectionsListAdapter : BaseModelListAdapter<ILegacyProjection, PlayerProjectionsCellHolder>
     {
         public int sortingStat;
 		public PlayerProjectionsListFragment listActivity;
@@ -74,7 +74,7 @@ namespace JallaTra.Android
 
         public void sortBy (string sortString) {
             currentSort = sortString;
-            List<IProjection> projectionList = this.ModelObjects.ToList();
+            List<ILegacyProjection> projectionList = this.ModelObjects.ToList();
             SectionExpanded = Enumerable.Repeat(false, this.ModelObjects.Count).ToArray();
             if (listActivity != null) {
                 listActivity.isExpanded = false;
@@ -136,7 +136,7 @@ namespace JallaTra.Android
             }
         }
 
-        public override void ConfigureCell (PlayerProjectionsCellHolder cell, IProjection model, int position)
+        public override void ConfigureCell (PlayerProjectionsCellHolder cell, ILegacyProjection model, int position)
         {
             cell.listAdapter = this;
             cell.listPosition = position;

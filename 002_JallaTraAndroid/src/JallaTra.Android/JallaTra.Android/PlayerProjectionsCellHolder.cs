@@ -12,7 +12,7 @@ namespace JallaTra.Android
     using JallaTra.Core.Models;
     using System.Diagnostics;
 
-    public class PlayerProjectionsCellHolder : BaseModelListCellHolder<IProjection>
+    public class PlayerProjectionsCellHolder : BaseModelListCellHolder<ILegacyProjection>
     {
         public Color blue = Color.Argb(255, 153, 194, 255);
         public Color green = Color.Argb(255, 184, 255, 184);
@@ -30,7 +30,7 @@ namespace JallaTra.Android
         private bool isExcluded = false;
         private bool isOpening = false;
 
-        private IProjection thisProjection;
+        private ILegacyProjection thisProjection;
         public FrameLayout CellLayout { get; set; }
         private TextView playerName { get; set; }
         private TextView position { get; set; }
@@ -303,7 +303,7 @@ namespace JallaTra.Android
             }
         }
 
-        private string getValueForPostion(int stat_position, IProjection model, ViewGroup view, bool sorted)
+        private string getValueForPostion(int stat_position, ILegacyProjection model, ViewGroup view, bool sorted)
         {
             var highestPtPerSalary = this.listAdapter.highestPtPerSalary;
             var highestFloor = this.listAdapter.highestFloor;
@@ -397,7 +397,7 @@ namespace JallaTra.Android
             return "N/A";
         }
 
-        private FrameLayout getView(int position, IProjection model)
+        private FrameLayout getView(int position, ILegacyProjection model)
         {
             var positionString = this.listAdapter.defaultOrder[position];
 
@@ -435,7 +435,7 @@ namespace JallaTra.Android
             return newLayout;
         }
 
-        public override void UpdateWithItem(IProjection model)
+        public override void UpdateWithItem(ILegacyProjection model)
         {
             base.UpdateWithItem(model);
 
