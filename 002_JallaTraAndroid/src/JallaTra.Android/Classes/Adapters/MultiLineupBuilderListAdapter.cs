@@ -8,7 +8,7 @@ using Android.App;
 
 namespace JallaTra.Android
 {
-    public class MultiLineupBuilderListAdapter : BaseModelListAdapter<IProjection, MultiLineupBuilderCellHolder>
+    public class MultiLineupBuilderListAdapter : BaseModelListAdapter<ILegacyProjection, MultiLineupBuilderCellHolder>
     {
 
         public int sortingStat = 0;
@@ -68,7 +68,7 @@ namespace JallaTra.Android
 
         }
 
-        public override void ConfigureCell(MultiLineupBuilderCellHolder cell, IProjection model, int position)
+        public override void ConfigureCell(MultiLineupBuilderCellHolder cell, ILegacyProjection model, int position)
         {
             cell.listAdapter = this;
             cell.listPosition = position;
@@ -83,7 +83,7 @@ namespace JallaTra.Android
         public void sortBy(String sortString)
         {
             this.currentSort = sortString;
-            List<IProjection> tempModelObject = ModelObjects.ToList();
+            List<ILegacyProjection> tempModelObject = ModelObjects.ToList();
             SectionExpanded = Enumerable.Repeat(false, ModelObjects.Count).ToArray();
             if(listActivity != null)
             {

@@ -15,7 +15,7 @@ using AndroidX.Core.Content;
 using JallaTra.Core.Data;
 using JallaTra.Core.Models;
 using JallaTra.Android;
-using JallaTra.Core.Models.Attributes;
+//using JallaTra.Core.Models.Attributes;
 using JallaTra.Core.Push;
 using JallaTra.Core.Networking;
 using Square.Picasso;
@@ -31,7 +31,7 @@ using Java.Util;
 
 namespace JallaTra.Android
 {
-    public partial class MultiLineupBuilderFragment : BaseModelListFragment<IProjection, MultiLineupBuilderCellHolder, MultiLineupBuilderListAdapter>
+    public partial class MultiLineupBuilderFragment : BaseModelListFragment<ILegacyProjection, MultiLineupBuilderCellHolder, MultiLineupBuilderListAdapter>
     {
 
         public float highestPtPerSalary;
@@ -42,9 +42,9 @@ namespace JallaTra.Android
         public float highestProjPoints;
         public float maxSalary;
 
-        private IProjection[] myProjections;
+        private ILegacyProjection[] myProjections;
 
-        private IProjection[] cleanProjections;
+        private ILegacyProjection[] cleanProjections;
 
         public bool isExpanded = false;
         public bool teamAllSelected = true;
@@ -67,10 +67,10 @@ namespace JallaTra.Android
 
         private global::Android.App.ProgressDialog progressDialog;
 
-        public List<IProjection> myOptimalList = new List<IProjection>();
+        public List<ILegacyProjection> myOptimalList = new List<ILegacyProjection>();
 
-        public List<IProjection> excludedPlayers = new List<IProjection>();
-        public List<IProjection> lockedPlayers = new List<IProjection>();
+        public List<ILegacyProjection> excludedPlayers = new List<ILegacyProjection>();
+        public List<ILegacyProjection> lockedPlayers = new List<ILegacyProjection>();
 
         public int sortingPosition = 0;
         public string sortingStatName;
@@ -824,7 +824,7 @@ namespace JallaTra.Android
 
             if (myProjections.Count() > 0)
             {
-                IProjection proj = myProjections[0];
+                ILegacyProjection proj = myProjections[0];
                 for (int i = 0; i < proj.allStats.Count; i++)
                 {
                     IStat stat = proj.allStats[i];
@@ -878,7 +878,7 @@ namespace JallaTra.Android
         {
             if (myProjections.Count() > 0)
             {
-                IProjection proj = myProjections[0];
+                ILegacyProjection proj = myProjections[0];
                 sortingPosition = 0;
                 for (int i = 0; i < proj.last_two_seasons.Count; i++)
                 {
@@ -1003,7 +1003,7 @@ namespace JallaTra.Android
                 UpdateFilter();
                 return;
             }
-            List<IProjection> projList = cleanProjections.ToList();
+            List<ILegacyProjection> projList = cleanProjections.ToList();
 
             projList = projList.Where(proj => proj.player.first_name.ToLower().Contains(searchString.ToLower()) ||
             proj.player.last_name.ToLower().Contains(searchString.ToLower()) ||
@@ -1016,21 +1016,21 @@ namespace JallaTra.Android
 
         public void UpdateFilter()
         {
-            List<List<IProjection>> listsToRemove = new List<List<IProjection>>();
-            List<IProjection> toRemove;
+            List<List<ILegacyProjection>> listsToRemove = new List<List<ILegacyProjection>>();
+            List<ILegacyProjection> toRemove;
             if (positionFilter != null && positionFilter.Count > 0)
             {
                 foreach (string filterIter in positionFilter)
                 {
-                    List<IProjection> projListTemp = cleanProjections.Where(proj => proj.schedule.GetPositionString(site_id).Contains(filterIter)).ToList();
+                    List<ILegacyProjection> projListTemp = cleanProjections.Where(proj => proj.schedule.GetPositionString(site_id).Contains(filterIter)).ToList();
                     listsToRemove.Add(projListTemp);
                 }
             }
 
-            toRemove = new List<IProjection>();
+            toRemove = new List<ILegacyProjection>();
             if (listsToRemove.Count > 0)
             {
-                foreach (List<IProjection> list in listsToRemove)
+                foreach (List<ILegacyProjection> list in listsToRemove)
                 {
                     toRemove.AddRange(list);
                 }
@@ -1048,16 +1048,16 @@ namespace JallaTra.Android
             {
                 foreach (string filterIter in teamFilter)
                 {
-                    List<IProjection> projListTemp = toRemove.Where(proj => proj.getTeamHashTag().Contains(filterIter)).ToList();
+                    List<ILegacyProjection> projListTemp = toRemove.Where(proj => proj.getTeamHashTag().Contains(filterIter)).ToList();
                     listsToRemove.Add(projListTemp);
                 }
             }
 
             if (listsToRemove.Count > 0)
             {
-                foreach (List<IProjection> list in listsToRemove)
+                foreach (List<ILegacyProjection> list in listsToRemove)
                 {
-                    foreach (IProjection proj in list)
+                    foreach (ILegacyProjection proj in list)
                     {
                         toRemove.Remove(proj);
                     }
@@ -1172,14 +1172,14 @@ namespace JallaTra.Android
                 return;
             }
 
-            List<IProjection> optimalList = myProjections.ToList();
+            List<ILegacyProjection> optimalList = myProjections.ToList();
 
             maxSalary = 0;
             minSalary = 100000000;
 
-            List<IProjection> toRemove = new List<IProjection>();
+            List<ILegacyProjection> toRemove = new List<ILegacyProjection>();
 
-            foreach (IProjection item in optimalList)
+            foreach (ILegacyProjection item in optimalList)
             {
                 if (item == null)
                 {
@@ -1213,7 +1213,7 @@ namespace JallaTra.Android
                 }
             }
 
-            foreach (IProjection removeItem in toRemove)
+            foreach (ILegacyProjection removeItem in toRemove)
             {
                 optimalList.Remove(removeItem);
             }
@@ -1231,7 +1231,7 @@ namespace JallaTra.Android
             ListAdapter.ModelObjects = optimalList.ToArray();
         }
 
-        private void updateRanges(List<IProjection> list)
+        private void updateRanges(List<ILegacyProjection> list)
         {
             ListAdapter.highestFloor = list.Max(t => t.getFloor(DataManager.Manager.PreferredSite.Id)).GetValueOrDefault();
             ListAdapter.highestCeiling = list.Max(t => t.getCeiling(DataManager.Manager.PreferredSite.Id)).GetValueOrDefault();
@@ -1325,10 +1325,10 @@ namespace JallaTra.Android
             };
         }
 
-        private List<IProjection> cleanOptimal(List<IProjection> list)
+        private List<ILegacyProjection> cleanOptimal(List<ILegacyProjection> list)
         {
-            List<IProjection> toRemove = new List<IProjection>();
-            foreach (IProjection item in list)
+            List<ILegacyProjection> toRemove = new List<ILegacyProjection>();
+            foreach (ILegacyProjection item in list)
             {
                 if (item == null)
                 {
@@ -1353,28 +1353,28 @@ namespace JallaTra.Android
                 item.deviationFloat = item.getDeviationFloat(site_id);
             }
 
-            foreach (IProjection removeItem in toRemove)
+            foreach (ILegacyProjection removeItem in toRemove)
             {
                 list.Remove(removeItem);
             }
 
-            List<List<IProjection>> listsToRemove = new List<List<IProjection>>();
+            List<List<ILegacyProjection>> listsToRemove = new List<List<ILegacyProjection>>();
 
             //team filter
             if (teamFilter != null && teamFilter.Count > 0)
             {
                 foreach (string filterIter in teamFilter)
                 {
-                    List<IProjection> projListTemp = list.Where(proj => proj.getTeamHashTag().Contains(filterIter)).ToList();
+                    List<ILegacyProjection> projListTemp = list.Where(proj => proj.getTeamHashTag().Contains(filterIter)).ToList();
                     listsToRemove.Add(projListTemp);
                 }
             }
 
             if (listsToRemove.Count > 0)
             {
-                foreach (List<IProjection> listTemp in listsToRemove)
+                foreach (List<ILegacyProjection> listTemp in listsToRemove)
                 {
-                    foreach (IProjection proj in listTemp)
+                    foreach (ILegacyProjection proj in listTemp)
                     {
                         list.Remove(proj);
                     }
@@ -1403,7 +1403,7 @@ namespace JallaTra.Android
 
             for (int i = 0; i < myOptimalList.Count; i++)
             {
-                IProjection proj = myOptimalList[i];
+                ILegacyProjection proj = myOptimalList[i];
                 LBGenPlayer lbPlayer = new LBGenPlayer();
 
                 lbPlayer.fpts = proj.getProjection(site_id);
@@ -1417,7 +1417,7 @@ namespace JallaTra.Android
                     lbPlayer.isMlb = false;
                 }
 
-                List<IProjection> foundIterMon = lockedPlayers.Where(proj2 => proj2.id == proj.id).ToList();
+                List<ILegacyProjection> foundIterMon = lockedPlayers.Where(proj2 => proj2.id == proj.id).ToList();
 
                 if (excludedPlayers.Where(proj2 => proj2.id == proj.id).ToList().Count < 1)
                 {
@@ -1502,7 +1502,7 @@ namespace JallaTra.Android
 
             getOptimalLineup(resultPost);
         }
-        private void formatOptimal(List<IProjection> optimalList)
+        private void formatOptimal(List<ILegacyProjection> optimalList)
         {
             myOptimalList = cleanOptimal(optimalList.ToList());
 
@@ -1526,7 +1526,7 @@ namespace JallaTra.Android
 
             for (int i = 0; i < myOptimalList.Count; i++)
             {
-                IProjection proj = myOptimalList[i];
+                ILegacyProjection proj = myOptimalList[i];
                 LBPlayer lbPlayer = new LBPlayer();
                 lbPlayer.fpts = proj.getProjection(site_id);
                 lbPlayer.id = proj.id + "";
@@ -1539,7 +1539,7 @@ namespace JallaTra.Android
                     lbPlayer.isMlb = false;
                 }
 
-                List<IProjection> foundIterMon = lockedPlayers.Where(proj2 => proj2.id == proj.id).ToList();
+                List<ILegacyProjection> foundIterMon = lockedPlayers.Where(proj2 => proj2.id == proj.id).ToList();
 
                 if (excludedPlayers.Where(proj2 => proj2.id == proj.id).ToList().Count < 1)
                 {
@@ -1611,7 +1611,7 @@ namespace JallaTra.Android
         }
         private void useExpertProjections(int post_id)
         {
-            List<IProjection> projections = cleanProjections.ToList();
+            List<ILegacyProjection> projections = cleanProjections.ToList();
 
             List<string> expertList = new List<string>();
             List<string> expertListDK = new List<string>();
@@ -1621,7 +1621,7 @@ namespace JallaTra.Android
             if (post_id == 1842806)
             { //The BAT - only FanDuel
                 index = 0;
-                expertList = DataManager.Manager.theBatList;
+                expertList = DataManager.Manager.theBatList.ConvertAll(p => p.rg_id + "," + p.fpts);
             }
             else if (post_id == 1797496)
             { //Lucror NBA Projections - only FanDuel
@@ -1643,7 +1643,7 @@ namespace JallaTra.Android
             else if (post_id == 2009661)
             {//The Blitz Projections 
                 index = 3;
-                expertList = DataManager.Manager.theBlitzList;
+                expertList = DataManager.Manager.theBlitzList.ConvertAll(p => p.rg_id + "," + p.fpts);
             }
             else if (post_id == 2047472)
             {//The Seige NFL Projections 
@@ -1667,7 +1667,7 @@ namespace JallaTra.Android
                     {
 
                         string temp = value[DataManager.Manager.playerIDSlot[index]];
-                        List<IProjection> foundIterMon = projections.Where(proj2 => proj2.player_id.Equals(temp)).ToList();
+                        List<ILegacyProjection> foundIterMon = projections.Where(proj2 => proj2.player_id.Equals(temp)).ToList();
 
                         if (foundIterMon.Count > 0)
                         {
@@ -1684,7 +1684,7 @@ namespace JallaTra.Android
                     {
 
                         string temp = value[DataManager.Manager.playerIDSlot[index]];
-                        List<IProjection> foundIterMon = projections.Where(proj2 => proj2.player_id.Equals(temp)).ToList();
+                        List<ILegacyProjection> foundIterMon = projections.Where(proj2 => proj2.player_id.Equals(temp)).ToList();
 
                         if (foundIterMon.Count > 0)
                         {
@@ -1703,7 +1703,7 @@ namespace JallaTra.Android
                     {
 
                         string temp = value[DataManager.Manager.playerIDSlot[index]];
-                        List<IProjection> foundIterMon = projections.Where(proj2 => proj2.player_id.Equals(temp)).ToList();
+                        List<ILegacyProjection> foundIterMon = projections.Where(proj2 => proj2.player_id.Equals(temp)).ToList();
 
                         if (foundIterMon.Count > 0)
                         {
@@ -1722,7 +1722,7 @@ namespace JallaTra.Android
         }
 
 
-        private void SetProjections(IProjection[] projections)
+        private void SetProjections(ILegacyProjection[] projections)
         {
             Activity?.RunOnUiThread(() =>
             {
@@ -1770,9 +1770,9 @@ namespace JallaTra.Android
             return DataManager.Manager.UpdateProjections(Sport, sendStatGroup, null).ContinueWith(task =>
             {
                 //process projections first
-                myProjections = task.Result ?? new IProjection[0];
+                myProjections = task.Result ?? new ILegacyProjection[0];
 
-                IProjection[] array = myProjections.ToArray();
+                ILegacyProjection[] array = myProjections.ToArray();
 
                 //then optimize those projections for list
                 if (listAdapter != null)
@@ -1783,14 +1783,14 @@ namespace JallaTra.Android
                         listAdapter.activity = Activity;
                     });
 
-                    List<IProjection> local_projections = array.ToList();
+                    List<ILegacyProjection> local_projections = array.ToList();
 
-                    List<IProjection> toRemove = new List<IProjection>();
+                    List<ILegacyProjection> toRemove = new List<ILegacyProjection>();
 
                     maxSalary = 0;
                     minSalary = 100000000;
 
-                    foreach (IProjection item in local_projections)
+                    foreach (ILegacyProjection item in local_projections)
                     {
                         if (item == null)
                         {
@@ -1827,7 +1827,7 @@ namespace JallaTra.Android
                         }
 
                         ProjectionSlateGame game = new ProjectionSlateGame();
-                        game.id = item.schedule.id;
+                        game.id = item.schedule.id.ToString();
                         game.date = item.schedule.date;
                         game.team_away = item.schedule.team_away;
                         game.team_home = item.schedule.team_home;
@@ -1837,7 +1837,7 @@ namespace JallaTra.Android
 
                     }
 
-                    foreach (IProjection item in toRemove)
+                    foreach (ILegacyProjection item in toRemove)
                     {
                         local_projections.Remove(item);
                     }

@@ -12,7 +12,7 @@ namespace JallaTra.Android
 {
 
 
-    public class MultiLineupBuilderCellHolder : BaseModelListCellHolder<IProjection>
+    public class MultiLineupBuilderCellHolder : BaseModelListCellHolder<ILegacyProjection>
     {
         public FrameLayout CellLayout { get; set; }
 
@@ -79,7 +79,7 @@ namespace JallaTra.Android
 
         private bool isOpening = false;
 
-        private IProjection thisProjection;
+        private ILegacyProjection thisProjection;
 
         public Color blue = Color.Argb(255, 153, 194, 255);
         public Color green = Color.Argb(255, 184, 255, 184);
@@ -258,7 +258,7 @@ namespace JallaTra.Android
         }
 
         private string getValueForPostion(
-            int stat_position, IProjection model, ViewGroup view, bool sorted)
+            int stat_position, ILegacyProjection model, ViewGroup view, bool sorted)
         {
             var highestPtPerSalary = (float) listAdapter.highestPtPerSalary;
             var highestFloor = listAdapter.highestFloor;
@@ -357,7 +357,7 @@ namespace JallaTra.Android
 
         }
 
-        FrameLayout getView(int position, IProjection model)
+        FrameLayout getView(int position, ILegacyProjection model)
         {
             float ViewDensity = global::Android.App.Application.Context.Resources.DisplayMetrics.Density;
 
@@ -416,7 +416,7 @@ namespace JallaTra.Android
             return theView;
         }
 
-        public override void UpdateWithItem(IProjection model)
+        public override void UpdateWithItem(ILegacyProjection model)
         {
             base.UpdateWithItem(model);
             thisProjection = model;
