@@ -82,6 +82,7 @@ namespace JallaTra.Device
 					"push" => Firebase.Messaging.FirebaseMessagingService.Deliver(arg) ? null : "the app has no messaging service",
 					"link" => Link(arg),
 					"unplug" => Broadcast("android.media.AUDIO_BECOMING_NOISY"),
+					"media" => MainLooper.Invoke(() => { Host.SendBroadcast(Host.App, new Intent(Intent.ActionMediaButton).PutExtra(Intent.ExtraKeyEvent, new global::Android.Views.KeyEvent(global::Android.Views.KeyEventActions.Down, Enum.Parse<global::Android.Views.Keycode>(arg, true)))); return (string)null; }),
 					"wait" => Wait(arg),
 					"screen" => null,
 					_ => "commands: tap <id|text>, type <id> <text>, enter <id>, back, swipe <id>, scroll <id>, notifications, open <n>, push <json>, link <uri>, unplug, wait [ms], screen, quit",

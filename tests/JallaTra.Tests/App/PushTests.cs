@@ -33,6 +33,8 @@ namespace JallaTra.Tests.App
 			Assert.Contains("player: playing NBA Daily: pace and leverage", s);
 			s = p.Do("unplug");
 			Assert.Contains("player: paused NBA Daily: pace and leverage", s);
+			s = p.Do("media MediaPlayPause");                              // the headset's play/pause button
+			Assert.Contains("player: playing NBA Daily: pace and leverage", s);
 			Assert.DoesNotContain("CRASH", s);
 		}
 	}
