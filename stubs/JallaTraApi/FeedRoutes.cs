@@ -1,6 +1,6 @@
 // Stand-in for the JallaTra servers: the JSON and S3 feeds (json.sports-data.example projections, slate definitions,
 // CVR, expert tags, ads; s3.amazonaws.com/<bucket>/… offers, notes, CSV) and the web feeds (jallatra.com / news.example /
-// podcasts.example RSS, live-status.json).
+// podcasts.example RSS, live-status.json) and images.example (every picture the feeds name: a blank placeholder).
 using System.Security;
 using System.Text;
 using Newtonsoft.Json.Linq;
@@ -15,6 +15,7 @@ namespace JallaTra.Api
 		public static IEnumerable<Route> All(ApiServer server)
 		{
 			var d = server.Data;
+			yield return new Route(@"^images\.example$", "GET", @".+\.(jpg|png)", (r, m) => Reply.Text("<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"1\" height=\"1\"/>", "image/svg+xml"));
 			yield return new Route(Feeds, "GET", @"v2\.00/projected-stats/all/daily/([^/]+)/(\d+)/([\w-]+)\.json", (r, m) =>
 				Reply.Model(Projections(d, long.Parse(m.Groups[2].Value), Store.RequestDate(m.Groups[1].Value), m.Groups[3].Value)));
 			yield return new Route(Feeds, "GET", @"lineuphq/slate-definitions-v1\.json", (r, m) => Reply.Json(new

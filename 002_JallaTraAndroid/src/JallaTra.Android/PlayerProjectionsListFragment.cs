@@ -118,7 +118,7 @@ namespace JallaTra.Android
 			{
                 Sport = sportObject;
             }
-			MainTabActivity activity = (MainTabActivity)Activity;
+			MainActivity activity = (MainActivity)Activity;
 			site_id = DataManager.Manager.PreferredSite?.Id ?? 2;
 			if(site_id != 2 && site_id != 20){
 				site_id = 2;
@@ -185,7 +185,7 @@ namespace JallaTra.Android
 		{
            	        base.OnViewCreated(view, savedInstanceState);
 
-			((MainTabActivity)Activity).previousPage = 2;
+			((MainActivity)Activity).previousPage = 2;
 
 			SetupSettingsView(view, savedInstanceState);
 			SetupFooter(savedInstanceState);
@@ -318,7 +318,7 @@ namespace JallaTra.Android
 
             buildLineupButton.Click += (sender, e) =>
             {
-				MainTabActivity thisActivity = (MainTabActivity)Activity;
+				MainActivity thisActivity = (MainActivity)Activity;
 				if(DataManager.Manager.PreferredSite.Id != 2 && DataManager.Manager.PreferredSite.Id != 20 && DataManager.Manager.PreferredSite.Id != 43){
 					var message = "QuickBuild doesn't currently support the selected site";
 					Activity.RunOnUiThread(() =>
@@ -1014,7 +1014,7 @@ namespace JallaTra.Android
 				showPopup();
 				return;
 			}
-            MainTabActivity thisActivity = (MainTabActivity)Activity;
+            MainActivity thisActivity = (MainActivity)Activity;
 			if(Sport.Id == 2){
 				sendStatGroup = currentStatGroup;
             }else{

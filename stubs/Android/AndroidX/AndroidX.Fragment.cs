@@ -47,7 +47,7 @@ namespace AndroidX.Fragment.App
 		internal FragmentManager Manager;
 		internal int ContainerId;
 		internal ViewGroup ContainerView;
-		internal bool Detached, Hidden;
+		internal bool Detached, Hidden, InLayout; // InLayout: from a <fragment> tag, so in no container a transaction replaces
 		FragmentManager child;
 		public Fragment() { }
 		protected Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { }
@@ -163,7 +163,7 @@ namespace AndroidX.Fragment.App
 		/// <summary>A &lt;fragment&gt; tag: the fragment is created at once and its view takes the tag's id.</summary>
 		internal View AddFromLayout(Fragment f, int id, string tag, ViewGroup parent)
 		{
-			f.ContainerView = parent; f.ContainerId = id; f.Tag = tag; f.Manager = this; Added.Add(f);
+			f.ContainerView = parent; f.ContainerId = id; f.Tag = tag; f.Manager = this; f.InLayout = true; Added.Add(f);
 			MoveTo(f, Math.Max(2, Target(f)), layoutId: id);
 			return f.View;
 		}
@@ -244,7 +244,7 @@ namespace AndroidX.Fragment.App
 				{
 					case "add": fm.Add(o.f, o.c, o.tag); break;
 					case "replace":
-						foreach (var old in fm.Added.Where(x => x.ContainerId == o.c && x != o.f).ToList()) { o.removed.Add(old); fm.Remove(old, back); }
+						foreach (var old in fm.Added.Where(x => x.ContainerId == o.c && x != o.f && !x.InLayout).ToList()) { o.removed.Add(old); fm.Remove(old, back); }
 						if (!fm.Added.Contains(o.f)) fm.Add(o.f, o.c, o.tag);
 						break;
 					case "remove": fm.Remove(o.f, back); break;

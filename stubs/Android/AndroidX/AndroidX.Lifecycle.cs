@@ -91,6 +91,8 @@ namespace AndroidX.DrawerLayout.Widget
 		public bool Open { get; private set; }
 		public void SetDrawerListener(IDrawerListener l) => listener = l;
 		public void CloseDrawer(Android.Views.View drawer) => Open = false;
+		/// <summary>The first child is the content; a drawer (any later child) is off screen while closed.</summary>
+		public override void AddView(Android.Views.View child, int index) { base.AddView(child, index); if (ChildCount > 1 && !Open) child.Visibility = Android.Views.ViewStates.Gone; }
 		public partial interface IDrawerListener { }
 	}
 }

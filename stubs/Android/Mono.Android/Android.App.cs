@@ -161,8 +161,10 @@ namespace Android.App
 		public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) { OnStart(intent, startId); return StartCommandResult.Sticky; }
 		public virtual void OnTaskRemoved(Intent rootIntent) { }
 		public Notification ForegroundNotification { get; private set; }
-		public void StartForeground(int id, Notification notification) => ForegroundNotification = notification;
-		public void StopForeground(bool removeNotification) => ForegroundNotification = null;
+		int foregroundId;
+		/// <summary>A foreground service's notification stands on the shade until the service leaves the foreground.</summary>
+		public void StartForeground(int id, Notification notification) { foregroundId = id; ForegroundNotification = notification; NotificationManager.Post(id, notification); }
+		public void StopForeground(bool removeNotification) { ForegroundNotification = null; if (removeNotification) NotificationManager.Cancel(foregroundId); }
 		public void StopSelf() => MainLooper.Post(() => Host.Stopped(this));
 	}
 	public enum StartCommandResult { NotSticky = 2, Sticky = 1, RedeliverIntent = 3 }

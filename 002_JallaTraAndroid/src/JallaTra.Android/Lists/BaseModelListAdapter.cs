@@ -29,6 +29,6 @@ namespace JallaTra.Android
 
 		public override Java.Lang.Object GetItem(int position) => null;
 
-		public override long GetItemId(int position) => position;
+		public override long GetItemId(int position) => this[position] is JallaTra.Core.Models.IModelObject model ? model.Id : position;
 	}
 }

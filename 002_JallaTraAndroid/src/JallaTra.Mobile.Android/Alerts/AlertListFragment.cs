@@ -198,7 +198,7 @@ namespace JallaTra.Android
 
 			this.GetLayoutInflater(savedInstanceState);
 
-			_ = ((MainTabActivity)Activity).showAds;
+			_ = ((MainActivity)Activity).showAds;
 
 			this.View.SetBackgroundColor(Color.White);
 
@@ -358,7 +358,7 @@ namespace JallaTra.Android
 						Handler handler = new Handler();
 						Action timeoutCheckAction = () =>
 						{
-							var main = (MainTabActivity)Activity;
+							var main = (MainActivity)Activity;
 						};
 						handler.PostDelayed(timeoutCheckAction, 10000);
 					});
@@ -411,7 +411,7 @@ namespace JallaTra.Android
 
 		private void GetAlertItems(String url)
 		{
-			var mainActivity = (MainTabActivity)Activity;
+			var mainActivity = (MainActivity)Activity;
 			var currActivity = Activity;
 			var currContext = Activity;
 			var currAdapter = ListAdapter;

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
 using Android.Runtime;
 using AndroidX.Lifecycle;
 using JallaTra.Core.Models;
@@ -44,6 +46,18 @@ namespace JallaTra.Android.Classes.Data
         public IFeedItem GetCurrentPodcast()
         {
             return activePodcast;
+        }
+
+        /// <summary>Loads a page of episodes (the free and the premium feed, newest first) for the player's list.</summary>
+        public void updateSportAsync()
+        {
+            Task.Run(() =>
+            {
+                var feed = new Classes.UI.Podcasts.PodcastFragment();
+                var items = feed.GetFeedItems("https://podcasts.example/podcasts.rss?page=" + currentPage);
+                items.AddRange(feed.GetFeedItems("https://podcasts.example/podcasts.rss?premium=1&page=" + currentPage));
+                podcastList.PostValue(new PodcastListWrapper { podcasts = items.OrderByDescending(x => x.PubDate).ToList() });
+            });
         }
 
         public void GetUpcomingShows()

@@ -473,8 +473,7 @@ namespace JallaTra.Android
             var c = this.ListAdapter;
             var isRefreshing = (this.Refresher != null) ? this.Refresher.Refreshing : false;
             currentSport = Sport.Hashtag;
-            var loadFeedAsync = new loadFeed(this, mLoadingDialog);
-            loadFeedAsync.Execute();
+            Task.Run(() => addMorePodcastsAsync());
 
         }
 

@@ -285,7 +285,7 @@ namespace JallaTra.Android
 		public override void OnViewCreated(View view, Bundle savedInstanceState)
 		{
 			base.OnViewCreated(view, savedInstanceState);
-            navController = Navigation.FindNavController(Activity, Resource.Id.homePage);
+            navController = Navigation.FindNavController(Activity, Resource.Id.frameLayout);
 
 
 
