@@ -343,7 +343,7 @@ namespace Android.Widget
 		{
 			if (Adapter == null) return false;
 			var d = new App.Dialog(Context);
-			for (int i = 0; i < Adapter.Count; i++) { int p = i; d.Buttons.Add((Adapter.GetItem(i)?.ToString() ?? (Adapter.GetView(i, null, this) as TextView)?.Text, i, (s, e) => SetSelection(p))); }
+			for (int i = 0; i < Adapter.Count; i++) { int p = i; d.Buttons.Add((Adapter.GetView(i, null, this).Descendants().OfType<TextView>().FirstOrDefault()?.Text ?? Adapter.GetItem(i)?.ToString(), i, (s, e) => SetSelection(p))); }
 			d.Show();
 			return true;
 		}

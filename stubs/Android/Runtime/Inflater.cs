@@ -108,6 +108,7 @@ namespace Android.StandIn
 			if (A(e, "visibility") != null) v.Visibility = Visibility(A(e, "visibility"));
 			if (A(e, "enabled") == "false") v.Enabled = false;
 			if (A(e, "clickable") == "true") v.Clickable = true;
+			if (A(e, "tag") != null) v.Tag = A(e, "tag");
 			if (v is TextView t)
 			{
 				if (A(e, "text") != null) t.Text = Resx.Text(A(e, "text"));

@@ -17,6 +17,10 @@ namespace JallaTra.Tests.App
 			p.Do("tap Cancel");
 			s = p.Do("tap NBA Daily: pace and leverage");
 			Assert.Contains("player: playing NBA Daily: pace and leverage", s);
+			s = p.Do("tap iv_play_pause");
+			Assert.Contains("player: paused NBA Daily: pace and leverage", s);
+			s = p.Do("tap iv_play_pause");
+			Assert.Contains("player: playing NBA Daily: pace and leverage", s);
 			Assert.Contains("notifications: 1", s);
 			s = p.Do("open 1");
 			Assert.Contains("=== MainActivity · Alerts", s);
