@@ -23,6 +23,8 @@ namespace JallaTra.Device
 		/// <summary>Starts the servers' stand-in (unless apiUrl or JALLATRA_API names one), routes the app's network to it and launches the app.</summary>
 		public static Phone Start(string apiUrl = null, string dataDir = null)
 		{
+			// the app waits on its own requests from pool threads (sync over async), and the servers' stand-in shares this pool
+			System.Threading.ThreadPool.SetMinThreads(64, 64);
 			var p = new Phone { crashesSeen = MainLooper.Crashes.Count };
 			apiUrl ??= Environment.GetEnvironmentVariable("JALLATRA_API");
 			if (string.IsNullOrEmpty(apiUrl)) { p.server = ApiServer.Start(); apiUrl = p.server.BaseUrl; }

@@ -231,7 +231,7 @@ namespace Android.App
 		{
 			readonly Context ctx; string title, message; bool cancelable = true; View view;
 			readonly List<(string, int, EventHandler<DialogClickEventArgs>)> buttons = new List<(string, int, EventHandler<DialogClickEventArgs>)>();
-			public Builder(Context context) { ctx = context; }
+			public Builder(Context context) { ctx = context ?? throw new Java.Lang.NullPointerException("Attempt to invoke virtual method 'android.content.res.Resources$Theme android.content.Context.getTheme()' on a null object reference"); }
 			public Builder SetTitle(string t) { title = t; return this; }
 			public Builder SetTitle(int id) { title = ctx.GetString(id); return this; }
 			public Builder SetMessage(string m) { message = m; return this; }

@@ -115,4 +115,5 @@ namespace Java.Lang
 	}
 	public partial class IllegalStateException : RuntimeException { public IllegalStateException(string m) : base(m) { } }
 	public partial class IllegalArgumentException : RuntimeException { public IllegalArgumentException(string m) : base(m) { } }
+	public partial class NullPointerException : RuntimeException { public NullPointerException(string m) : base(m) { } }
 }

@@ -33,6 +33,9 @@ namespace JallaTra.Tests.App
 			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("jq-tabs").FullName);
 			var s = OpenFromNowPlaying(p);
 			Assert.Contains("Okafor cleared, no limitations #title", s);
+			s = p.Do("tap premium_layout");                             // a premium take: the code's premium prompt
+			Assert.Contains("--- dialog: Premium", s);
+			p.Do("tap cancel");
 
 			s = p.Do("tap Podcasts");                                   // the tab's own player
 			p.Do("tap Cancel");

@@ -544,7 +544,7 @@ namespace JallaTra.Android
 
         public void OnClick(View v)
         {
-            var activity = this.listAdapter.activity as MainTabActivity;
+            var activity = this.listAdapter.activity as MainActivity;
             global::Android.App.AlertDialog dialog = null;
             global::Android.App.AlertDialog.Builder alert = new global::Android.App.AlertDialog.Builder(activity);
             alert.SetTitle("Premium");
