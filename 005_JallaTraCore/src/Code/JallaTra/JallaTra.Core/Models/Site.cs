@@ -76,6 +76,6 @@ namespace JallaTra.Core.Models {
 		public string longName { get; set; }
 		public string attribution { get; set; }
 
-		public enum SiteTypes { FanDuel = 2, DraftKings = 20, Yahoo = 50, DraftCity = 71 }
+		public enum SiteTypes { FanDuel = 2, DraftKings = 20, Yahoo = 50, DraftCity = 71, FantasyDraft = 43 }
 	}
 }

@@ -8,7 +8,6 @@ using Android.Views;
 using Android.Widget;
 using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
-using JallaTra.Core.Interfaces.Data;
 
 namespace JallaTra.Android
 {

@@ -11,7 +11,6 @@ using Com.Bumptech.Glide;
 using Com.Bumptech.Glide.Request;
 using Java.Lang;
 using JallaTra.Core;
-using JallaTra.Core.Interfaces.Data;
 
 namespace JallaTra.Android
 {

@@ -16,14 +16,10 @@ using AndroidX.AppCompat.App;
 using AndroidX.AppCompat.Widget;
 using Java.Lang;
 using JallaTra.Android;
-using JallaTra.Android.Classes.Fragments.Chat;
 using JallaTra.Android.Classes.Fragments.Login;
 using JallaTra.Android.Classes.Fragments.NonCoreSports;
 using JallaTra.Android.Classes.Fragments.PlayerProjections;
 using JallaTra.Android.Classes.Fragments.PushSettings;
-using JallaTra.Core.Interfaces;
-using JallaTra.Core.Interfaces.Data;
-using JallaTra.Core.Interfaces.Push;
 using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
 using DataManager = JallaTra.Android.DataManager;
@@ -71,25 +67,25 @@ namespace JallaTra.Android
                 moreList.Add(weather);
                 moreList.Add(collbasketb);
 
-                MoreTabContainer chat = new MoreTabContainer("Chat", "chat", new ChatFragment(), false);
+                MoreTabContainer chat = new MoreTabContainer("Chat", "chat", new ChatWebView("https://fantasychat.example/chat"), false);
                 moreList.Add(chat);
 
                 string     sportIcon;
                 switch (DataManager.Manager.PreferredSport.Id)
                 {
-                    case (long)Sport.SportTypes.Mlb:
+                    case (long)Sport.SportTypes.MLB:
                         sportIcon = "icn_baseball";
                         break;
-                    case (long)Sport.SportTypes.Nfl:
+                    case (long)Sport.SportTypes.NFL:
                         sportIcon = "icn_football";
                         break;
-                    case (long)Sport.SportTypes.Nba:
+                    case (long)Sport.SportTypes.NBA:
                         sportIcon = "icn_basketball";
                         break;
-                    case (long)Sport.SportTypes.Nhl:
+                    case (long)Sport.SportTypes.NHL:
                         sportIcon = "icn_hockey";
                         break;
-                    case (long)Sport.SportTypes.Pgatour:
+                    case (long)Sport.SportTypes.PGA:
                         sportIcon = "icn_golf";
                         break;
                     default:
@@ -101,9 +97,9 @@ namespace JallaTra.Android
                 moreList.Add(lineups);
 
                 long userSiteSettings = DataManager.Manager.PreferredSite.Id;
-                MoreTabContainer fanduelLb = new MoreTabContainer("QuickBuild for FanDuel", "fd_icon", new LBMainFragment((int)Site.Types.FanDuel), true);
-                MoreTabContainer dkLb      = new MoreTabContainer("QuickBuild for DraftKings", "dk_icon", new LBMainFragment((int)Site.Types.DraftKings), false);
-                MoreTabContainer fdLb      = new MoreTabContainer("QuickBuild for Fantasy Draft", "fd2_icon", new LBMainFragment((int)Site.Types.FantasyDraft), false);
+                MoreTabContainer fanduelLb = new MoreTabContainer("QuickBuild for FanDuel", "fd_icon", new LBMainFragment((int)Site.SiteTypes.FanDuel), true);
+                MoreTabContainer dkLb      = new MoreTabContainer("QuickBuild for DraftKings", "dk_icon", new LBMainFragment((int)Site.SiteTypes.DraftKings), false);
+                MoreTabContainer fdLb      = new MoreTabContainer("QuickBuild for Fantasy Draft", "fd2_icon", new LBMainFragment((int)Site.SiteTypes.FantasyDraft), false);
 
                 DataManager.Manager.PreferredSite = DataManager.Manager.GetSite(userSiteSettings);
                 moreList.Add(fanduelLb);
