@@ -8,9 +8,6 @@ namespace JallaTra.Android.Classes.Fragments.MoreTab
 {
     public class LHQPurchaseFragment : Fragment
     {
-        public const string LHQ_SINGLE_SKU = "com.jallatra.lineuphq.subscription.single";
-        public const string LHQ_MULTI_SKU = "com.jallatra.lineuphq.subscription.multi";
-
         bool isMulti;
         bool isExpress;
 
@@ -43,7 +40,9 @@ namespace JallaTra.Android.Classes.Fragments.MoreTab
             view.FindViewById<Button>(Resource.Id.lhq_purchase_buy_button).Click += (sender, args) =>
             {
                 EventLogger.Logger.logEvent("lhq_purchase_page_buy_clicked");
-                (Activity as MainTabActivity)?.mBillingManager?.MakePurchase(isMulti ? LHQ_MULTI_SKU : LHQ_SINGLE_SKU);
+                // The chosen site's LineupHQ product as DataManager names it: com.jallatra.lhqfanduel… (one lineup), com.jallatra.qblhqfanduelmulti… (multiple).
+                string site = DataManager.Manager.PreferredSite.Name.ToLower();
+                (Activity as MainTabActivity)?.mBillingManager?.MakePurchase(isMulti ? "com.jallatra.qblhq" + site + "multi.subscription.duration1month" : "com.jallatra.lhq" + site + ".subscription.duration1month");
             };
         }
 
