@@ -1,9 +1,7 @@
-using Fragment = AndroidX.Fragment.App.Fragment;
-
 namespace JallaTra.Android
 {
-    // Named by LHQUserLineupFragment for the multi-lineup builder, which the start page does not offer (single lineups only).
-    public class LHQFilterFragment : Fragment
+    // The player pool, under the name LHQUserLineupFragment's up arrow gives it (its variable is playerPoolFrag).
+    public class LHQFilterFragment : LHQPlayerPoolParentFragment
     {
     }
 }

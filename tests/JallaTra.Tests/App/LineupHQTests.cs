@@ -4,8 +4,9 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job J: the bottom "LineupHQ" item offers only the purchase page (login first) without a LineupHQ product; a user with
-	// a granted product (the test's own call) logs in, picks a sport and lets the optimizer fill the lineup within the cap.
+	// Job J: the bottom "LineupHQ" item offers only the purchase pages (login first) without a LineupHQ product; a user with
+	// a granted product (the test's own call) logs in, picks a sport and lets the optimizer fill the lineup within the cap,
+	// then builds multiple lineups: the build rules' number of lineups comes back from the optimizer.
 	public class LineupHQTests
 	{
 		[AppFact]
@@ -17,7 +18,8 @@ namespace JallaTra.Tests.App
 			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: dir);
 
 			var s = p.Do("tap lhqFragment");
-			Assert.Contains("[Buy Now] #lhqx_buy_button", s);            // logged out: no product, only the purchase page
+			Assert.Contains("[Buy Single Lineups] #lhqx_buy_button", s);  // logged out: no product, only the purchase pages
+			Assert.Contains("[Buy Multiple Lineups] #lhqx_buy_multi_button", s);
 			Assert.DoesNotContain("#lhqx_build_button", s);
 			p.Do("tap lhqx_buy_button");
 			s = p.Do("tap lhq_purchase_login_button");
@@ -27,7 +29,7 @@ namespace JallaTra.Tests.App
 			p.Do("tap login_button");
 
 			s = p.Do("tap lhqFragment");
-			Assert.Contains("[Get Started] #lhqx_build_button", s);
+			Assert.Contains("[Build a Lineup] #lhqx_build_button", s);
 			s = p.Do("tap lhqx_build_button");
 			Assert.Contains("=== LHQActivity", s);
 			s = p.Do("tap NFL");
@@ -42,6 +44,20 @@ namespace JallaTra.Tests.App
 			var lhq = JallaTra.Android.LHQManager.Manager;
 			Assert.All(lhq.current_slots, slot => Assert.NotNull(slot.proj));
 			Assert.True(lhq.salaryRemaining >= 0);
+
+			p.Do("back");
+			p.Do("back");
+			s = p.Do("tap lhqx_build_multi_button");
+			s = p.Do("tap NFL");
+			Assert.Contains("[BUILD 20 LINEUPS] #multiLineupBtn", s);
+			p.Do("tap buildRulesBtn");
+			p.Do("type num_lineups_edit 3");
+			s = p.Do("tap save_rules_button");
+			Assert.Contains("[BUILD 3 LINEUPS] #multiLineupBtn", s);
+			s = p.Do("tap multiLineupBtn");
+			Assert.Contains("3 LINEUPS", s);
+			Assert.Equal(3, lhq.lineupList.Count);
+			Assert.All(lhq.lineupList, lineup => Assert.Equal(lhq.slots.Count, lineup.Count));
 		}
 	}
 }

@@ -103,7 +103,7 @@ namespace JallaTra.Android
 
                 var transaction = Activity.SupportFragmentManager.BeginTransaction();
 
-                transaction.Replace(Resource.Id.fragment_container, multiLineupParentFragment);
+                transaction.Replace(Resource.Id.fragment_lhq_container, multiLineupParentFragment);
                 transaction.AddToBackStack(null);
                 transaction.Commit();
             };
@@ -112,7 +112,7 @@ namespace JallaTra.Android
             {
                 var frag = new LHQBuildRulesFragment();
                 var transaction = Activity.SupportFragmentManager.BeginTransaction();
-                transaction.Replace(Resource.Id.fragment_container, frag);
+                transaction.Replace(Resource.Id.fragment_lhq_container, frag);
                 transaction.AddToBackStack(null);
                 transaction.Commit();
             };

@@ -19,7 +19,9 @@ namespace JallaTra.Android.Classes.Fragments.LineupHQ
         {
             base.OnViewCreated(view, savedInstanceState);
             view.FindViewById<Button>(Resource.Id.lhqx_build_button).SetOnClickListener(new OnClickBuildLineup(this, false));
+            view.FindViewById<Button>(Resource.Id.lhqx_build_multi_button).SetOnClickListener(new OnClickBuildLineup(this, true));
             view.FindViewById<Button>(Resource.Id.lhqx_buy_button).SetOnClickListener(new OnClickBuyProduct(this, false));
+            view.FindViewById<Button>(Resource.Id.lhqx_buy_multi_button).SetOnClickListener(new OnClickBuyProduct(this, true));
         }
 
         public override void OnResume()
@@ -27,10 +29,12 @@ namespace JallaTra.Android.Classes.Fragments.LineupHQ
             base.OnResume();
             EventLogger.Logger.setCurrentScreen(Activity, "LHQXStartPage");
 
-            // Building needs a LineupHQ product for the chosen site; without one only the purchase page is offered.
+            // Building (one lineup or multiple) needs a LineupHQ product for the chosen site; without one only the purchase page is offered.
             bool hasLHQ = DataManager.Manager.hasLHQproductBySite((int)DataManager.Manager.PreferredSite.Id);
             View.FindViewById<Button>(Resource.Id.lhqx_build_button).Visibility = hasLHQ ? ViewStates.Visible : ViewStates.Gone;
+            View.FindViewById<Button>(Resource.Id.lhqx_build_multi_button).Visibility = hasLHQ ? ViewStates.Visible : ViewStates.Gone;
             View.FindViewById<Button>(Resource.Id.lhqx_buy_button).Visibility = hasLHQ ? ViewStates.Gone : ViewStates.Visible;
+            View.FindViewById<Button>(Resource.Id.lhqx_buy_multi_button).Visibility = hasLHQ ? ViewStates.Gone : ViewStates.Visible;
         }
     }
 }
