@@ -1,4 +1,4 @@
-using System.Collections.Generic;
+using System;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -74,11 +74,11 @@ namespace JallaTra.Android
                         }
                     }
                 }
-                catch (HttpRequestException)
+                catch (Exception)
                 {
                 }
             }
-            Activity.RunOnUiThread(ShowLineups);
+            Activity?.RunOnUiThread(ShowLineups);
         }
 
         void ShowLineups()

@@ -55,7 +55,8 @@ namespace JallaTra.Tests.App
 			s = p.Do("tap save_rules_button");
 			Assert.Contains("[BUILD 3 LINEUPS] #multiLineupBtn", s);
 			s = p.Do("tap multiLineupBtn");
-			Assert.Contains("3 LINEUPS", s);
+			Assert.Contains("Lineup 3: ", s);
+			Assert.DoesNotContain("Lineup 4: ", s);
 			Assert.Equal(3, lhq.lineupList.Count);
 			Assert.All(lhq.lineupList, lineup => Assert.Equal(lhq.slots.Count, lineup.Count));
 		}
