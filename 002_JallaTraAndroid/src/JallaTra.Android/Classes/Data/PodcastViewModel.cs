@@ -14,24 +14,36 @@ namespace JallaTra.Android.Classes.Data
         public int currentPage = 1;
         public IFeedItem activePodcast;
         List<IFeedItem> mPodcasts = new List<IFeedItem>();
+        List<IFeedItem> mShown = new List<IFeedItem>();
         public MutableLiveData podcastList = new MutableLiveData();
         public MutableLiveData currentPodcast = new MutableLiveData();
         public MutableLiveData scheduledPodcasts = new MutableLiveData();
 
-        /// <summary>Publishes a page of episodes; a further page that came back empty ends the list (nothing to add).</summary>
+        /// <summary>Publishes a page of episodes; a further page that came back empty ends the list (nothing to add, the page
+        /// stays the last one shown).</summary>
         public void SetPodcastList(List<IFeedItem> items)
         {
             if (items.Count == 0 && currentPage > 1)
             {
+                currentPage--;
                 return;
             }
             mPodcasts = items;
             podcastList.PostValue(new JavaList<IFeedItem>(items));
         }
 
+        /// <summary>The first page: all its episodes (a copy, the adapter keeps its own list); a further page: those of its
+        /// episodes the list does not show yet, so a page delivered again (the screen resuming) adds nothing.</summary>
         public List<IFeedItem> GetPodcastList()
         {
-            return mPodcasts;
+            if (currentPage == 1)
+            {
+                mShown = new List<IFeedItem>(mPodcasts);
+                return new List<IFeedItem>(mPodcasts);
+            }
+            var added = mPodcasts.FindAll(item => !mShown.Exists(shown => shown.Link == item.Link));
+            mShown.AddRange(added);
+            return added;
         }
 
         public void SetCurrentPodcast(IFeedItem item)
