@@ -139,6 +139,7 @@ namespace JallaTra.Android
             if (mPlayer != null)
             {
                 mPlayer.Stop();
+                mPlayer.Prepare();
                 UpdatePlaybackState(PlaybackStateCompat.StateStopped);
             }
             return Task.CompletedTask;

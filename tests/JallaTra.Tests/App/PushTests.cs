@@ -35,6 +35,9 @@ namespace JallaTra.Tests.App
 			Assert.Contains("player: paused NBA Daily: pace and leverage", s);
 			s = p.Do("media MediaPlayPause");                              // the headset's play/pause button
 			Assert.Contains("player: playing NBA Daily: pace and leverage", s);
+			Assert.Contains("player: stopped NBA Daily: pace and leverage", p.Do("media MediaStop"));
+			s = p.Do("media MediaPlay");                                   // Play after Stop plays
+			Assert.Contains("player: playing NBA Daily: pace and leverage", s);
 			Assert.DoesNotContain("CRASH", s);
 		}
 	}
