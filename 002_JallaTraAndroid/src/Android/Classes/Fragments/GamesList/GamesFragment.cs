@@ -99,7 +99,7 @@ namespace JallaTra.Android.Classes.Fragments.GamesList
             base.OnResume();
             EventLogger.Logger.setCurrentScreen(Activity, "GamesPage");
             navController = AndroidX.Navigation.Navigation.FindNavController(Activity, Resource.Id.content);
-            var bottomNavigationView = Activity?.FindViewById<BottomNavigationView>(Resource.Id.bottom_nav);
+            var bottomNavigationView = Activity?.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation);
 
             if (bottomNavigationView is not null)
             {

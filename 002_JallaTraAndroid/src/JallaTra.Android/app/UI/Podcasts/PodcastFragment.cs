@@ -306,7 +306,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
             viewModel.currentPodcast.Observe(this, this);
             viewModel.scheduledPodcasts.Observe(this, this);
             mProgressBar.Visibility = ViewStates.Gone;
-            var bottomNav = Activity.FindViewById<BottomNavigationView>(Resource.Id.bottom_nav);
+            var bottomNav = Activity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation);
             if (bottomNav != null)
             {
                 bottomNav.Visibility = ViewStates.Visible;
