@@ -77,7 +77,7 @@ namespace JallaTra.Android
 			var transaction = manager.BeginTransaction ();
 			if (transaction == null)
 				return;
-			transaction.Replace (Resource.Id.frameLayout, fragment);
+			transaction.Replace (Resource.Id.common_list_container, fragment);
 			transaction.AddToBackStack ("");
 			transaction.Commit ();
 		}
