@@ -18,12 +18,6 @@ namespace JallaTra.Android
 
         public async void getSearch(string query)
         {
-            if (string.IsNullOrWhiteSpace(query))
-            {
-                Toast.MakeText(Activity, "Enter a player name to search.", ToastLength.Short).Show();
-                return;
-            }
-
             mProgressBar.Visibility = ViewStates.Visible;
             string url = GetString(Resource.String.secret_jallatra_base_url) + "alerts/search?key=YOUR_ALERTS_API_KEY&q=" + Uri.EscapeDataString(query);
             AlertSearch search = null;
