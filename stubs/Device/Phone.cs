@@ -27,10 +27,11 @@ namespace JallaTra.Device
 			System.Threading.ThreadPool.SetMinThreads(64, 64);
 			var p = new Phone { crashesSeen = MainLooper.Crashes.Count };
 			apiUrl ??= Environment.GetEnvironmentVariable("JALLATRA_API");
-			if (string.IsNullOrEmpty(apiUrl)) { p.server = ApiServer.Start(); apiUrl = p.server.BaseUrl; }
+			dataDir ??= Environment.GetEnvironmentVariable("JALLATRA_DATA") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "JallaTraDevice");
+			// the servers' stand-in keeps what users change (registered users, push devices, subscriptions) in the data folder
+			if (string.IsNullOrEmpty(apiUrl)) { p.server = ApiServer.Start(stateFile: Path.Combine(dataDir, "api-state.json")); apiUrl = p.server.BaseUrl; }
 			p.ApiUrl = apiUrl.TrimEnd('/');
 			NetworkRouting.Enable(p.ApiUrl);
-			dataDir ??= Environment.GetEnvironmentVariable("JALLATRA_DATA") ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "JallaTraDevice");
 			Host.Start(typeof(JallaTra.Android.Resource).Assembly, dataDir);
 			if (started) NewProcess();
 			started = true;

@@ -29,13 +29,15 @@ namespace JallaTra.Api
 			mRoutes.AddRange(GeneratorRoutes.All(this));
 		}
 
-		public static ApiServer Start(string urls = "http://127.0.0.1:0")
+		/// <summary>Starts the stand-in; with a state file, what users change (registered users, push devices, subscriptions) is kept in it across starts.</summary>
+		public static ApiServer Start(string urls = "http://127.0.0.1:0", string stateFile = null)
 		{
 			var builder = WebApplication.CreateSlimBuilder(new string[0]);
 			builder.WebHost.UseUrls(urls);
 			builder.Logging.ClearProviders();
 			var app = builder.Build();
 			var server = new ApiServer(app);
+			server.Data.Keep(stateFile);
 			app.Run(server.Handle);
 			app.StartAsync().GetAwaiter().GetResult();
 			server.BaseUrl = app.Urls.First().TrimEnd('/');
@@ -67,7 +69,7 @@ namespace JallaTra.Api
 					var m = route.Path.Match(req.Path);
 					if (!m.Success) continue;
 					if (route.Keyed && !Data.KeyOk(req)) { reply = Reply.Json(new { errors = new { key = "Invalid API key" } }, 401); break; }
-					lock (Data) reply = route.Handler(req, m);
+					lock (Data) { reply = route.Handler(req, m); if (req.Method != "GET") Data.Save(); }
 					break;
 				}
 				if (reply != null) break;
@@ -128,10 +130,11 @@ namespace JallaTra.Api
 		public static Reply NotFound(string what) => Json(new { errors = new { id = what + " not found" } }, 404);
 	}
 
-	/// <summary>The stand-in's content (data/*.json) and what it keeps in memory while it runs.</summary>
+	/// <summary>The stand-in's content (data/*.json) and what users change, kept in memory and, when a state file is given, in that file.</summary>
 	sealed class Store
 	{
 		public readonly JObject Slate = Load("slate.json"), Content = Load("content.json");
+		string mStateFile;
 		public readonly List<User> Users;
 		public readonly Dictionary<string, string> Devices = new Dictionary<string, string>();     // device id -> token
 		public readonly Dictionary<string, string[]> Subscriptions = new Dictionary<string, string[]>(); // sub id -> device, topic
@@ -144,6 +147,30 @@ namespace JallaTra.Api
 				Id = (int)u["id"], Username = (string)u["username"], Email = (string)u["email"], Password = (string)u["password"],
 				Name = (string)u["name"], CreatedAt = DateTime.UtcNow.AddDays(-(int)u["days_ago"])
 			}).ToList();
+		}
+
+		/// <summary>Reads what an earlier start kept in the state file (if any) and keeps the changes there from now on.</summary>
+		public void Keep(string stateFile)
+		{
+			mStateFile = stateFile;
+			if (stateFile == null || !File.Exists(stateFile)) return;
+			var state = JObject.Parse(File.ReadAllText(stateFile));
+			Users.AddRange(state["users"].ToObject<List<User>>().Where(u => User(u.Username) == null));
+			foreach (var p in state["devices"].ToObject<Dictionary<string, string>>()) Devices[p.Key] = p.Value;
+			foreach (var p in state["subscriptions"].ToObject<Dictionary<string, string[]>>()) Subscriptions[p.Key] = p.Value;
+			foreach (var p in state["alert_subscriptions"].ToObject<Dictionary<string, JObject>>()) AlertSubscriptions[p.Key] = p.Value;
+		}
+
+		public void Save()
+		{
+			if (mStateFile == null) return;
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(mStateFile)));
+			var stored = Content["users"].Select(u => (int)u["id"]).ToList();
+			File.WriteAllText(mStateFile, JsonConvert.SerializeObject(new
+			{
+				users = Users.Where(u => !stored.Contains(u.Id)).Select(u => new { u.Id, u.Username, u.Email, u.Password, u.Name, u.CreatedAt }),
+				devices = Devices, subscriptions = Subscriptions, alert_subscriptions = AlertSubscriptions
+			}, Formatting.Indented));
 		}
 
 		static JObject Load(string name)
@@ -176,15 +203,22 @@ namespace JallaTra.Api
 		public long SportOfTeam(long teamId) => (long)Team(teamId)["sport"];
 		public JToken GameOfTeam(long teamId) => Slate["games"].First(g => (long)g["home"] == teamId || (long)g["away"] == teamId);
 
-		/// <summary>Start time of a game: today (local) at its hour, `day` days ahead when given.</summary>
-		public DateTime GameStart(JToken game) => DateTime.Today.AddDays((int?)game["day"] ?? 0).AddHours((int)game["hour"]).ToUniversalTime();
+		/// <summary>Start time of a game: its `hours` after the current hour (`day` days ahead when given), so it is always ahead of the clock.</summary>
+		public DateTime GameStart(JToken game)
+		{
+			var now = DateTime.UtcNow;
+			return new DateTime(now.Year, now.Month, now.Day, now.Hour, 0, 0, DateTimeKind.Utc).AddDays((int?)game["day"] ?? 0).AddHours((int)game["hours"]);
+		}
+
+		/// <summary>The day whose slate a game belongs to: today (local), `day` days ahead when given, also when it starts after midnight.</summary>
+		public static DateTime GameDay(JToken game) => DateTime.Today.AddDays((int?)game["day"] ?? 0);
 
 		/// <summary>Games of a sport on a date (null = the next slate of that sport).</summary>
 		public IEnumerable<JToken> Games(long sportId, DateTime? date)
 		{
 			var games = Slate["games"].Where(g => (long)g["sport"] == sportId).ToList();
-			if (date == null) return games.Where(g => GameStart(g).ToLocalTime().Date == games.Min(x => GameStart(x).ToLocalTime().Date));
-			return games.Where(g => GameStart(g).ToLocalTime().Date == date.Value.Date);
+			if (date == null) return games.Where(g => GameDay(g) == games.Min(GameDay));
+			return games.Where(g => GameDay(g) == date.Value.Date);
 		}
 
 		/// <summary>A date or week in a request: a date → that day; a week number or nothing → the sport's next slate.</summary>
