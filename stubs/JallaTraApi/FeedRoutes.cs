@@ -35,8 +35,8 @@ namespace JallaTra.Api
 				}))
 			}));
 			yield return new Route(Feeds, "GET", @"v1\.00/cvr/([^/]+)/(\w+)/(\w+)/tier(\d+)\.json", (r, m) => Cvr(d, m.Groups[2].Value, m.Groups[3].Value, int.Parse(m.Groups[4].Value)));
-			yield return new Route(Feeds, "GET", @"(v2\.00/slates/\w+/(\w+)(?:/[\w-]+)?-tags|expert-rankings/(\w+)|expert-tags/(\w+))\.json", (r, m) =>
-				ExpertTags(d, m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Success ? m.Groups[3].Value : m.Groups[4].Success ? m.Groups[4].Value : null));
+			yield return new Route(Feeds, "GET", @"(v2\.00/slates/\w+/(\w+)(?:/[\w-]+)?-tags|expert-tags/(\w+))\.json", (r, m) =>
+				ExpertTags(d, m.Groups[2].Success ? m.Groups[2].Value : m.Groups[3].Success ? m.Groups[3].Value : null));
 			yield return new Route(Feeds, "GET", @"(showAdsAndroid|homePageBannerAndroid|showSharpsideAds|showSharpsideAdsAndroid)\.json", (r, m) => Ads(d));
 			yield return new Route(Any, "GET", @"(.+/)?live-status\.json", (r, m) => LiveStatus(d));
 
@@ -76,12 +76,14 @@ namespace JallaTra.Api
 				var site = d.Site(r.Q("site") ?? "draftkings"); var sport = d.Sport(m.Groups[1].Value);
 				return Reply.Json(new[] { site == null || sport == null ? null : Slate(d, site["id"].ToString(), (long)sport["id"]) }.Where(x => x != null));
 			});
+			// an expert source's grid (a post id): each player's points on the site, moved by that source's own difference in the data
 			yield return new Route(Feeds, "GET", @"grids/(\d+)\.json", (r, m) =>
 			{
 				var site = d.Site(r.Q("site") ?? "draftkings")?["id"]?.ToString() ?? "20";
 				return Reply.Json(d.Slate["players"].Where(p => p["fpts"][site] != null).Select(p => new
 				{
-					partner_id = p["id"].ToString(), rg_id = p["id"].ToString(), fpts = p["fpts"][site].ToString(), ownership = p["own"]
+					partner_id = p["id"].ToString(), rg_id = p["id"].ToString(), ownership = p["own"],
+					fpts = Math.Round((double)p["fpts"][site] + ((double?)p["src"]?[m.Groups[1].Value] ?? 0), 1).ToString(System.Globalization.CultureInfo.InvariantCulture)
 				}));
 			});
 			yield return new Route(Web, "GET", @"featured/category/([\w-]+)\.rss", (r, m) => Articles(d, r, m.Groups[1].Value));
@@ -109,7 +111,7 @@ namespace JallaTra.Api
 			return new
 			{
 				importId = (long.Parse(siteId) * 100 + sportId).ToString(), name = "Main", type = "classic", sport = ((string)d.Sport(sportId.ToString())["name"]).ToLowerInvariant(),
-				date = d.GameStart(games[0]).ToLocalTime().ToString("yyyy-MM-dd"), source = ((string)d.Site(siteId)["name"]).ToLowerInvariant(),
+				date = Store.GameDay(games[0]).ToString("yyyy-MM-dd"), source = ((string)d.Site(siteId)["name"]).ToLowerInvariant(),
 				slate_path = $"https://jallatra.com/slates/{d.Sport(sportId.ToString())["name"].ToString().ToLowerInvariant()}.json?site={d.Site(siteId)["name"].ToString().ToLowerInvariant()}",
 				hidden = false, @default = true, isFirst = true,
 				games = games.Select(g => new { scheduleId = g["id"].ToString(), teamAwayId = g["away"].ToString(), teamHomeId = g["home"].ToString() })
@@ -127,9 +129,9 @@ namespace JallaTra.Api
 					var fpts = ((JObject)p["fpts"]).Properties().ToDictionary(f => f.Name, f => (double)f.Value);
 					return (object)new
 					{
-						id = (long)p["id"] * 10 + 1, schedule_id = g["id"].ToString(), player_id = p["id"].ToString(), deviation = "0.15",
+						id = (long)p["id"] * 10 + 1, schedule_id = g["id"].ToString(), player_id = p["id"].ToString(), deviation = (string)p["dev"],
 						player = new { id = (long)p["id"], first_name = (string)p["first"], last_name = (string)p["last"], team_id = p["team"].ToString(),
-							sport_id = sportId.ToString(), hand = "R", position = (string)p["pos"], xml_id = "p" + p["id"] },
+							sport_id = sportId.ToString(), hand = (string)p["hand"], position = (string)p["pos"], xml_id = "p" + p["id"] },
 						schedule = new
 						{
 							id = (long)g["id"], sport_id = sportId.ToString(), date = Store.Stamp(d.GameStart(g)), team_home = Team("home"), team_away = Team("away"),
@@ -141,7 +143,7 @@ namespace JallaTra.Api
 							})
 						},
 						fpts, ownership = p["own"], ecr = new { }, vegas = new { }, stats = new { },
-						floor = 0.6, ceiling = 0.6 /* fractions of the projection: the app shows floor*proj and proj+ceiling*proj */
+						floor = (double)p["floor"], ceiling = (double)p["ceil"] /* fractions of the projection: the app shows floor*proj and proj+ceiling*proj */
 					};
 				}).ToList();
 		}

@@ -1,6 +1,6 @@
 // Stand-in for the JallaTra servers: the lineup generator (generator.example/generator/optimal and /generate).
-// It builds lineups from the request's pool and rules (slots, salary cap, locks, likes, randomness) by a
-// cheapest-lineup start followed by upgrade swaps within the cap.
+// It builds the highest-projected lineups from the request's pool and rules (slots, salary cap, locks, exposures, randomness)
+// by an exact search (the pools are small).
 using Newtonsoft.Json.Linq;
 
 namespace JallaTra.Api
@@ -24,33 +24,41 @@ namespace JallaTra.Api
 			_ => new[] { slot }
 		};
 
-		sealed class P { public string Id; public double Fpts, Score, Salary; public string[] Pos; public bool Locked; }
+		sealed class P { public JToken Src; public string Id; public double Fpts, Score, Salary; public string[] Pos; public bool Locked; public int Left; }
 
-		static Reply Build(JObject rules)
+		/// <summary>The top-level rules (LBObject: slots, salaryCap, outputCount) or the multiple-lineups form (LBGenObject: the rules in
+		/// `data`, its slots in data.lineup.positions, each lineup's players given whole).</summary>
+		static Reply Build(JObject request)
 		{
-			var slots = (rules["slots"] as JArray ?? new JArray()).Select(s => (name: (string)s["posName"],
+			var gen = request["data"] as JObject;
+			var rules = gen ?? request;
+			var slots = (rules["slots"] as JArray ?? rules["lineup"]?["positions"] as JArray ?? new JArray()).Select(s => (name: (string)s["posName"],
 				opts: (s["posOpts"]?.Select(o => (string)o).ToArray() ?? new[] { (string)s["posName"] }).SelectMany(Options).Distinct().ToArray())).ToList();
 			double cap = (double?)rules["salaryCap"] ?? 0;
-			int randomness = (int?)rules["randomness"] ?? 0, count = Math.Max(1, (int?)rules["outputCount"] ?? 1);
-			// exposure limits: a player at maxLiked 0 is left out, unless no player carries a limit (QuickBuild sends none: all 0)
-			var raw = rules["pool"] as JArray ?? new JArray();
+			int randomness = (int?)rules["randomness"] ?? 0, count = Math.Max(1, (int?)rules["outputCount"] ?? 1), maxExposure = (int?)rules["maxExposure"] ?? 0;
+			// exposure limits (percent of the lineups): a player at maxLiked 0 is left out, unless no player carries a limit (QuickBuild sends none: all 0)
+			var raw = request["pool"] as JArray ?? new JArray();
 			bool limits = raw.Any(p => ((int?)p["maxLiked"] ?? 0) > 0);
+			var random = new Random(raw.Count * 31 + randomness);
 			var pool = raw.Where(p => !limits || ((int?)p["maxLiked"] ?? 100) > 0).Select(p => new P
 			{
-				Id = (string)p["id"], Fpts = (double?)p["fpts"] ?? 0, Salary = (double?)p["salary"] ?? 0, Locked = (bool?)p["locked"] ?? false,
-				Pos = p["pos"]?.Select(x => (string)x).ToArray() ?? new string[0]
+				Src = p, Id = (string)p["id"], Fpts = (double?)p["fpts"] ?? 0, Salary = (double?)p["salary"] ?? 0, Locked = (bool?)p["locked"] ?? false,
+				Pos = p["pos"]?.Select(x => (string)x).ToArray() ?? new string[0],
+				Left = (int)Math.Ceiling(count * Math.Min(limits ? (int?)p["maxLiked"] ?? 100 : 100, maxExposure > 0 ? maxExposure : 100) / 100.0)
 			}).ToList();
-			var random = new Random(pool.Count * 31 + randomness);
+			foreach (var p in pool) p.Score = p.Fpts * (1 + (random.NextDouble() * 2 - 1) * randomness / 200.0);
 			var lineups = new List<object>();
-			var seen = new HashSet<string>();
-			for (int attempt = 0; lineups.Count < count && attempt < count * 5; attempt++)
+			var seen = new List<string>();
+			while (lineups.Count < count)
 			{
-				foreach (var p in pool) p.Score = p.Fpts * (1 + (random.NextDouble() * 2 - 1) * (randomness + (attempt > 0 ? 15 : 0)) / 200.0);
-				var picked = Fill(slots, pool, cap);
-				if (picked == null || !seen.Add(string.Join(",", picked.Select(p => p.Id).OrderBy(x => x)))) continue;
+				// the best lineup not given yet among the players still under their exposure
+				var picked = Best(slots, pool.Where(p => p.Left > 0).ToList(), cap, seen.Count + 1).FirstOrDefault(l => !seen.Contains(Key(l)));
+				if (picked == null) break;
+				seen.Add(Key(picked));
+				foreach (var p in picked) p.Left--;
 				lineups.Add(new
 				{
-					positions = picked.Select((p, i) => new { player = p.Id, posName = slots[i].name, posOpts = slots[i].opts }),
+					positions = picked.Select((p, i) => new { player = gen != null ? p.Src : (object)p.Id, posName = slots[i].name, posOpts = slots[i].opts }),
 					salary = (long)picked.Sum(p => p.Salary), projPts = Math.Round(picked.Sum(p => p.Fpts), 2), numLiked = 0,
 					date = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), totalProjOwn = 0
 				});
@@ -58,34 +66,50 @@ namespace JallaTra.Api
 			return Reply.Json(new { status = lineups.Count > 0 ? "success" : "failed", lineups });
 		}
 
-		/// <summary>One player per slot (same order as the slots) within the cap, or null.</summary>
-		static P[] Fill(List<(string name, string[] opts)> slots, List<P> pool, double cap)
+		static string Key(P[] lineup) => string.Join(",", lineup.Select(p => p.Id).OrderBy(x => x));
+
+		/// <summary>The `top` highest-scoring distinct lineups (one player per slot, same order as the slots) within the cap that hold
+		/// every locked player, best first: an exact search over the pool, bounded by the best score each open slot could still add.</summary>
+		static List<P[]> Best(List<(string name, string[] opts)> slots, List<P> pool, double cap, int top)
 		{
-			bool Fits(P p, int slot) => p.Pos.Any(slots[slot].opts.Contains);
+			var fits = slots.Select(s => pool.Where(p => p.Pos.Any(s.opts.Contains)).OrderByDescending(p => p.Score).ToList()).ToList();
+			// scarcest slots first; slots alike stand next to each other and take their players in pool order, so a set is tried once per arrangement
+			var order = Enumerable.Range(0, slots.Count).OrderBy(i => fits[i].Count).ThenBy(i => string.Join("/", slots[i].opts)).ToArray();
+			var bestAfter = new double[order.Length + 1];
+			var cheapestAfter = new double[order.Length + 1];
+			for (int k = order.Length - 1; k >= 0; k--)
+			{
+				bestAfter[k] = bestAfter[k + 1] + (fits[order[k]].Count > 0 ? fits[order[k]].Max(p => p.Score) : 0);
+				cheapestAfter[k] = cheapestAfter[k + 1] + (fits[order[k]].Count > 0 ? fits[order[k]].Min(p => p.Salary) : 0);
+			}
+			int locks = pool.Count(p => p.Locked);
+			var found = new List<(double score, P[] lineup)>();
 			var lineup = new P[slots.Count];
-			foreach (var p in pool.Where(p => p.Locked))
+			var used = new HashSet<P>();
+			void Search(int k, double score, double salary, int locked)
 			{
-				var slot = Enumerable.Range(0, slots.Count).Where(i => lineup[i] == null && Fits(p, i)).OrderBy(i => slots[i].opts.Length).DefaultIfEmpty(-1).First();
-				if (slot < 0) return null;
-				lineup[slot] = p;
+				if (found.Count >= top && score + bestAfter[k] <= found[found.Count - 1].score) return;
+				if (salary + cheapestAfter[k] > cap || locks - locked > order.Length - k) return;
+				if (k == order.Length)
+				{
+					var key = Key(lineup);
+					if (found.Any(f => Key(f.lineup) == key)) return;
+					found.Insert(found.Count(f => f.score >= score), (score, (P[])lineup.Clone()));
+					if (found.Count > top) found.RemoveAt(top);
+					return;
+				}
+				int slot = order[k];
+				bool alike = k > 0 && fits[order[k - 1]].Count == fits[slot].Count && slots[order[k - 1]].opts.SequenceEqual(slots[slot].opts);
+				foreach (var p in fits[slot])
+				{
+					if (used.Contains(p) || (alike && fits[slot].IndexOf(p) < fits[slot].IndexOf(lineup[order[k - 1]]))) continue;
+					lineup[slot] = p; used.Add(p);
+					Search(k + 1, score + p.Score, salary + p.Salary, locked + (p.Locked ? 1 : 0));
+					used.Remove(p); lineup[slot] = null;
+				}
 			}
-			// the cheapest lineup first (scarcest slots first), then the best-gain swap that fits under the cap, until none is left
-			foreach (var slot in Enumerable.Range(0, slots.Count).Where(i => lineup[i] == null).OrderBy(i => pool.Count(p => Fits(p, i))).ToList())
-			{
-				lineup[slot] = pool.Where(p => !lineup.Contains(p) && Fits(p, slot)).OrderBy(p => p.Salary).FirstOrDefault();
-				if (lineup[slot] == null) return null;
-			}
-			if (lineup.Sum(p => p.Salary) > cap) return null;
-			while (true)
-			{
-				var swaps = Enumerable.Range(0, slots.Count).Where(i => !lineup[i].Locked).SelectMany(i => pool
-					.Where(p => !lineup.Contains(p) && Fits(p, i) && p.Score > lineup[i].Score && lineup.Sum(x => x.Salary) - lineup[i].Salary + p.Salary <= cap)
-					.Select(p => (slot: i, player: p, gain: p.Score - lineup[i].Score)));
-				var best = swaps.OrderByDescending(x => x.gain).FirstOrDefault();
-				if (best.player == null) break;
-				lineup[best.slot] = best.player;
-			}
-			return lineup;
+			if (slots.Count > 0) Search(0, 0, 0, 0);
+			return found.Select(f => f.lineup).ToList();
 		}
 	}
 }

@@ -128,7 +128,7 @@ namespace JallaTra.Api
 				id = (long)a["id"], title = (string)a["title"], analysis = (string)a["analysis"], parsed_analysis = "<p>" + a["analysis"] + "</p>",
 				priority_tag_id = (55 + Array.IndexOf(Priorities, (string)a["priority"])).ToString(), created_at = at, updated_at = at,
 				source_name = (string)a["source_name"], source_url = (string)a["source_url"], product_id = (string)a["product_id"],
-				user = new { id = 77, username = "mkeller", name = "Mia Keller" },
+				user = new { id = (long)a["author_id"], username = (string)a["author"], name = (string)a["author_name"] },
 				players = a["players"].Select(id => d.Player((long)id)).Select(p => new
 				{
 					id = (long)p["id"], first_name = (string)p["first"], last_name = (string)p["last"], xml_id = "p" + p["id"],
