@@ -42,6 +42,7 @@ namespace JallaTra.Tests.App
 			var lhq = JallaTra.Android.LHQManager.Manager;
 			Assert.All(lhq.current_slots, slot => Assert.NotNull(slot.proj));
 			Assert.True(lhq.salaryRemaining >= 0);
+			Assert.Equal(124.3, Math.Round(lhq.current_slots.Sum(slot => slot.proj.getProjection(2)), 1)); // the slate's best lineup under the cap
 		}
 	}
 }

@@ -33,8 +33,11 @@ namespace JallaTra.Tests.App
 			Assert.Contains("Theo Marchetti #player_name", s);
 			Assert.Contains("Proj. Pts", s);
 
-			s = p.Do("tap Floor");                                    // sort by a stat
+			s = p.Do("tap Floor");                                    // sort by a stat: each player's own floor
 			Assert.Contains("Floor #stat_label", s);
+			Assert.True(s.IndexOf("Ike Nwosu") < s.IndexOf("Theo Marchetti"));
+			s = p.Do("tap Proj. Pts");
+			Assert.True(s.IndexOf("Theo Marchetti") < s.IndexOf("Ike Nwosu"));
 		}
 	}
 }

@@ -20,7 +20,7 @@ namespace JallaTra.Tests.App
 			s = p.Do("tap Main (2 games)");
 			Assert.Contains("=== LBActivity", s);
 			Assert.Contains("ListView #android:list (9 items)", s);          // QB, RB, RB, WR, WR, WR, TE, FLEX, D
-			Assert.Contains("$100 Remaining", s);                            // 60000 cap
+			Assert.Contains("$0 Remaining", s);                              // 60000 cap
 			Assert.Contains("I Forge #name", s);
 
 			s = p.Do("back");                                                 // the builder ignores back; Restart leaves
