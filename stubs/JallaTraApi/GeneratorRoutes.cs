@@ -26,7 +26,7 @@ namespace JallaTra.Api
 
 		sealed class P { public JToken Src; public string Id; public double Fpts, Score, Salary; public string[] Pos; public bool Locked; public int Left; }
 
-		/// <summary>The top-level rules (LBObject: slots, salaryCap, outputCount) or the multiple-lineups form (LBGenObject: the rules in
+		/// <summary>The top-level rules (LBObject: slots, salaryCap, outputCount; a run of `total` lineups comes back whole) or the multiple-lineups form (LBGenObject: the rules in
 		/// `data`, its slots in data.lineup.positions, each lineup's players given whole).</summary>
 		static Reply Build(JObject request)
 		{
@@ -35,7 +35,7 @@ namespace JallaTra.Api
 			var slots = (rules["slots"] as JArray ?? rules["lineup"]?["positions"] as JArray ?? new JArray()).Select(s => (name: (string)s["posName"],
 				opts: (s["posOpts"]?.Select(o => (string)o).ToArray() ?? new[] { (string)s["posName"] }).SelectMany(Options).Distinct().ToArray())).ToList();
 			double cap = (double?)rules["salaryCap"] ?? 0;
-			int randomness = (int?)rules["randomness"] ?? 0, count = Math.Max(1, (int?)rules["outputCount"] ?? 1), maxExposure = (int?)rules["maxExposure"] ?? 0;
+			int randomness = (int?)rules["randomness"] ?? 0, count = Math.Max(1, Math.Max((int?)rules["outputCount"] ?? 1, (int?)rules["total"] ?? 0)), maxExposure = (int?)rules["maxExposure"] ?? 0;
 			// exposure limits (percent of the lineups): a player at maxLiked 0 is left out, unless no player carries a limit (QuickBuild sends none: all 0)
 			var raw = request["pool"] as JArray ?? new JArray();
 			bool limits = raw.Any(p => ((int?)p["maxLiked"] ?? 0) > 0);
