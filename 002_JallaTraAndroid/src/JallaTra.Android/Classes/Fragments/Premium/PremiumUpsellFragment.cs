@@ -193,6 +193,13 @@ namespace JallaTra.Android.Classes.Fragments.Premium
             SetPrices();
         }
 
+        public override void OnPause() {
+            base.OnPause();
+
+            if (!(Activity is PremiumUpsellActivity))
+                Activity.FindViewById<BottomNavigationView>(Resource.Id.bottom_navigation).Visibility = ViewStates.Visible;
+        }
+
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
         {
             base.OnCreateOptionsMenu(menu, inflater);
