@@ -16,6 +16,8 @@ namespace JallaTra.Android
 
 		public virtual bool RefreshEnabled => true;
 
+		public virtual bool UpdateOnViewCreated => true;
+
 		public Refresh.SwipeRefreshLayout Refresher { get; private set; }
 
 		public new TAdapter ListAdapter
@@ -53,7 +55,8 @@ namespace JallaTra.Android
 			base.OnViewCreated(view, savedInstanceState);
 			if (Refresher != view)
 				Refresher = null;
-			UpdateData();
+			if (UpdateOnViewCreated)
+				UpdateData();
 		}
 
 		public override void OnResume()

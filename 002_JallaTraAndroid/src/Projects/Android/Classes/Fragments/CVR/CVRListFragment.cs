@@ -594,6 +594,8 @@ namespace JallaTra.Android.Classes.Fragments.CVR
 
 		#region Override BaseModelListFragment Methods
 
+		public override bool UpdateOnViewCreated => false;
+
 		public override int ContentViewResourceId
 		{
 			get
