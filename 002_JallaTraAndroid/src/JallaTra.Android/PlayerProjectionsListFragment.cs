@@ -1453,7 +1453,8 @@ namespace JallaTra.Android
 			if (post_id == 1842806)
             {
 				slotCount = 0;
-				projStrings = DataManager.Manager.theBatList.ConvertAll(p => p.rg_id + "," + p.fpts);
+				projStrings = DataManager.Manager.theBatList.ConvertAll(p => p.rg_id + "," + p.fpts).Prepend("player_id,fpts").ToList();
+				DataManager.Manager.fdProjSlot[slotCount] = DataManager.Manager.dkProjSlot[slotCount] = DataManager.Manager.fdraftProjSlot[slotCount] = 1;
 			}else if (post_id == 1797496)
 			{
 				slotCount = 1;
@@ -1467,7 +1468,8 @@ namespace JallaTra.Android
 			}else if (post_id == 2009661)
 			{
 				slotCount = 3;
-				projStrings = DataManager.Manager.theBlitzList.ConvertAll(p => p.rg_id + "," + p.fpts);
+				projStrings = DataManager.Manager.theBlitzList.ConvertAll(p => p.rg_id + "," + p.fpts).Prepend("player_id,fpts").ToList();
+				DataManager.Manager.fdProjSlot[slotCount] = DataManager.Manager.dkProjSlot[slotCount] = DataManager.Manager.fdraftProjSlot[slotCount] = 1;
 			}
 			else if (post_id == 2047472 || post_id == 2047498)
 			{

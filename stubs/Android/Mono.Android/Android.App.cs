@@ -208,12 +208,13 @@ namespace Android.App
 		public virtual void Show() { if (IsShowing) return; IsShowing = true; lock (Host.Dialogs) Host.Dialogs.Add(this); }
 		public virtual void Dismiss() { if (!IsShowing) return; IsShowing = false; lock (Host.Dialogs) Host.Dialogs.Remove(this); DismissEvent?.Invoke(this, EventArgs.Empty); }
 		public void Cancel() => Dismiss();
-		internal void CopyFrom(Dialog d) { Title = d.Title; Message = d.Message; Cancelable = d.Cancelable; Buttons.AddRange(d.Buttons); ContentView = d.ContentView; }
+		internal bool ChoiceItems;
+		internal void CopyFrom(Dialog d) { Title = d.Title; Message = d.Message; Cancelable = d.Cancelable; Buttons.AddRange(d.Buttons); ContentView = d.ContentView; ChoiceItems = d.ChoiceItems; }
 		/// <summary>The device taps a button (by its text) or a list item.</summary>
 		public bool Tap(string text)
 		{
 			foreach (var b in Buttons.ToArray())
-				if (string.Equals(b.text, text, StringComparison.OrdinalIgnoreCase)) { b.handler?.Invoke(this, new DialogClickEventArgs(b.which)); Dismiss(); return true; }
+				if (string.Equals(b.text, text, StringComparison.OrdinalIgnoreCase)) { b.handler?.Invoke(this, new DialogClickEventArgs(b.which)); if (!ChoiceItems || b.which < 0) Dismiss(); return true; }
 			return false;
 		}
 	}
@@ -229,7 +230,7 @@ namespace Android.App
 
 		public partial class Builder : Java.Lang.Object
 		{
-			readonly Context ctx; string title, message; bool cancelable = true; View view;
+			readonly Context ctx; string title, message; bool cancelable = true, choice; View view;
 			readonly List<(string, int, EventHandler<DialogClickEventArgs>)> buttons = new List<(string, int, EventHandler<DialogClickEventArgs>)>();
 			public Builder(Context context) { ctx = context ?? throw new Java.Lang.NullPointerException("Attempt to invoke virtual method 'android.content.res.Resources$Theme android.content.Context.getTheme()' on a null object reference"); }
 			public Builder SetTitle(string t) { title = t; return this; }
@@ -242,8 +243,8 @@ namespace Android.App
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> h) { buttons.Add((text, -2, h)); return this; }
 			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> h) { buttons.Add((text, -3, h)); return this; }
 			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> h) { for (int i = 0; i < items.Length; i++) buttons.Add((items[i], i, h)); return this; }
-			public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> h) => SetItems(items, h);
-			public AlertDialog Create() { var d = new AlertDialog(ctx); d.Set(title, message, cancelable, buttons); if (view != null) d.SetContentView(view); return d; }
+			public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> h) { choice = true; return SetItems(items, h); }
+			public AlertDialog Create() { var d = new AlertDialog(ctx) { ChoiceItems = choice }; d.Set(title, message, cancelable, buttons); if (view != null) d.SetContentView(view); return d; }
 			public AlertDialog Show() { var d = Create(); d.Show(); return d; }
 		}
 	}

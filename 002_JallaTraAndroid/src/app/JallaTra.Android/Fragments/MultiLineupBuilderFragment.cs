@@ -1621,7 +1621,8 @@ namespace JallaTra.Android
             if (post_id == 1842806)
             { //The BAT - only FanDuel
                 index = 0;
-                expertList = DataManager.Manager.theBatList.ConvertAll(p => p.rg_id + "," + p.fpts);
+                expertList = DataManager.Manager.theBatList.ConvertAll(p => p.rg_id + "," + p.fpts).Prepend("player_id,fpts").ToList();
+                DataManager.Manager.fdProjSlot[index] = DataManager.Manager.dkProjSlot[index] = DataManager.Manager.fdraftProjSlot[index] = 1;
             }
             else if (post_id == 1797496)
             { //Lucror NBA Projections - only FanDuel
@@ -1643,7 +1644,8 @@ namespace JallaTra.Android
             else if (post_id == 2009661)
             {//The Blitz Projections 
                 index = 3;
-                expertList = DataManager.Manager.theBlitzList.ConvertAll(p => p.rg_id + "," + p.fpts);
+                expertList = DataManager.Manager.theBlitzList.ConvertAll(p => p.rg_id + "," + p.fpts).Prepend("player_id,fpts").ToList();
+                DataManager.Manager.fdProjSlot[index] = DataManager.Manager.dkProjSlot[index] = DataManager.Manager.fdraftProjSlot[index] = 1;
             }
             else if (post_id == 2047472)
             {//The Seige NFL Projections 

@@ -758,7 +758,8 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             if (post_id == 1842806)
             {
                 sportSlot = 0;
-                projectionList = DataManager.Manager.theBatList.ConvertAll(p => p.rg_id + "," + p.fpts);
+                projectionList = DataManager.Manager.theBatList.ConvertAll(p => p.rg_id + "," + p.fpts).Prepend("player_id,fpts").ToList();
+                DataManager.Manager.fdProjSlot[sportSlot] = DataManager.Manager.dkProjSlot[sportSlot] = DataManager.Manager.fdraftProjSlot[sportSlot] = 1;
             }
             else if (post_id == 1797496)
             {
@@ -774,7 +775,8 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             else if (post_id == 2009661)
             {
                 sportSlot = 3;
-                projectionList = DataManager.Manager.theBlitzList.ConvertAll(p => p.rg_id + "," + p.fpts);
+                projectionList = DataManager.Manager.theBlitzList.ConvertAll(p => p.rg_id + "," + p.fpts).Prepend("player_id,fpts").ToList();
+                DataManager.Manager.fdProjSlot[sportSlot] = DataManager.Manager.dkProjSlot[sportSlot] = DataManager.Manager.fdraftProjSlot[sportSlot] = 1;
             }
             else if (post_id == 2047472)
             {
