@@ -5,7 +5,8 @@ using Xunit;
 namespace JallaTra.Tests.App
 {
 	// Job I: a premium user (the test's own grant) opens NBA projections from the Tools hub. On a site without an NBA
-	// slate (Yahoo) the screen says there is nothing to show; on FanDuel it lists the players, sortable by a stat.
+	// slate (Yahoo) the screen says there is nothing to show; on FanDuel it lists the players, sortable by a stat. An expert
+	// source (The BLITZ, its product granted) gives each NFL player its own points: ids are not read as points, none is skipped.
 	public class ProjectionsTests
 	{
 		[AppFact]
@@ -14,15 +15,26 @@ namespace JallaTra.Tests.App
 			var dir = Directory.CreateTempSubdirectory("j3-proj").FullName;
 			using var api = ApiServer.Start();
 			api.GrantProduct("demo", 500);
+			api.GrantProduct("demo", 380);                            // The BLITZ
 			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: dir);
-			p.Do("tap toolsFragment");
+			p.Do("tap moreFragment");
+			p.Do("tap login_button");
 			p.Do("type login_username demo");
 			p.Do("type login_password demo123");
 			p.Do("tap login_button");
+			p.Do("tap projection_stats_button");
+			p.Do("tap source_icon");
+			p.Do("tap The BLITZ ($)");
+			var s = p.Do("tap OK");
+			Assert.Contains("(18 items)", s);
+			Assert.Contains("Cal Brennan #player_name", s);
+			Assert.DoesNotContain("125.38", s);                       // Tobin Vale's id 1003 / $8.0K
+			p.Do("back");
+			p.Do("tap toolsFragment");
 
 			p.Do("tap NBA");
 			p.Do("tap Yahoo");                                        // site menu: Yahoo has no NBA salaries
-			var s = p.Do("tap Projections");
+			s = p.Do("tap Projections");
 			Assert.Contains("No projections available currently for NBA", s);
 			p.Do("tap OK");
 			p.Do("back");

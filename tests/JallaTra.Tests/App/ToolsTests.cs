@@ -4,8 +4,9 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job H: the bottom "Tools" item is gated; a user with a granted product (the test's own call) logs in at the gate
-	// and gets the Premium Tools hub (a tab per sport, the tool rows), whose first row opens the consensus value rankings.
+	// Job H: the bottom "Tools" item is gated by the premium sales page; a user with a granted product (the test's own call)
+	// logs in from it and gets the Premium Tools hub (a tab per sport, the tool rows), staying logged in; its first row
+	// opens the consensus value rankings, the slate's players once each.
 	public class ToolsTests
 	{
 		[AppFact]
@@ -17,7 +18,9 @@ namespace JallaTra.Tests.App
 			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: dir);
 
 			var s = p.Do("tap toolsFragment");
-			Assert.Contains("#login_username", s);                     // logged out: the gate sends the user to login
+			Assert.Contains("#login_upsell_price", s);                 // logged out: the gate shows the sales page
+			s = p.Do("tap login_upsell_price");
+			Assert.Contains("#login_username", s);
 
 			p.Do("type login_username demo");
 			p.Do("type login_password wrong");
@@ -26,13 +29,20 @@ namespace JallaTra.Tests.App
 			p.Do("tap Ok");
 
 			p.Do("type login_password demo123");
-			s = p.Do("tap login_button");
-			Assert.Contains("#premium_tabs", s);                       // back on Tools, now with access
+			p.Do("tap login_button");
+			s = p.Do("back");                                          // back from the sales page: not the gate again
+			Assert.DoesNotContain("#login_upsell_price", s);
+			s = p.Do("tap toolsFragment");
+			Assert.Contains("#premium_tabs", s);                       // Tools, now with access
 			Assert.Contains("Projected Ownership", s);
+			Assert.Contains("Logout", p.Do("tap moreFragment"));       // the hub kept the user logged in
+			p.Do("tap toolsFragment");
 
 			s = p.Do("tap Consensus Value Rankings");                  // a tool row opens the consensus value rankings
 			Assert.Contains("QB #cvr_header_position", s);
 			Assert.Contains("Cal Brennan #cvr_name", s);
+			Assert.Contains("(18 items)", s);                          // the slate's 18 players, each once
+			Assert.Equal(18, s.Split("#cvr_name").Length - 1);
 		}
 	}
 }
