@@ -20,7 +20,7 @@ namespace JallaTra.Android.Classes.Fragments.Premium
             var siteId = DataManager.Manager.PreferredSite.Id;
             var lhq = LHQManager.Manager;
             var slateResponse = await DataManager.Manager.SlateClient.GetAsync<JsonResponse<Slate>>(new HttpRequest("notes/note_slate_" + siteId + "_" + sport.Id));
-            var slates = JObject.Parse(slateResponse.ResponseString)["data"]?["message"]?.ToObject<Dictionary<string, Slate>>();
+            var slates = (JObject.Parse(slateResponse.ResponseString)["data"] as JObject)?["message"]?.ToObject<Dictionary<string, Slate>>();
             var slate = lhq.parseSlates(slates).FirstOrDefault();
             var definitions = JsonConvert.DeserializeObject<LBSlateDefinitionsObject>(await DataManager.Manager.getGenericSlots());
             LBSportDefinitions sportDefinitions = null;
