@@ -20,6 +20,7 @@ namespace AndroidX.Navigation
 		public string ClassName { get; }
 		public string Label { get; }
 		internal readonly Dictionary<int, (int dest, int popUpTo, bool inclusive)> Actions = new Dictionary<int, (int, int, bool)>();
+		internal bool IsActivity;
 		public override string ToString() => Resx.IdName(Id);
 	}
 
@@ -61,8 +62,8 @@ namespace AndroidX.Navigation
 					var a = (Resx.Ref((string)e.Attribute(Resx.App + "destination")), Resx.Ref((string)e.Attribute(Resx.App + "popUpTo")), (string)e.Attribute(Resx.App + "popUpToInclusive") == "true");
 					if (e.Parent.Name.LocalName == "navigation") global[id] = a; else dests[Resx.Ref((string)e.Parent.Attribute(Resx.A + "id"))].Actions[id] = a;
 				}
-				else if (e.Name.LocalName is "fragment" or "dialog")
-					dests[id] = new NavDestination(id, (string)e.Attribute(Resx.A + "name"), (string)e.Attribute(Resx.A + "label"));
+				else if (e.Name.LocalName is "fragment" or "dialog" or "activity")
+					dests[id] = new NavDestination(id, (string)e.Attribute(Resx.A + "name"), (string)e.Attribute(Resx.A + "label")) { IsActivity = e.Name.LocalName == "activity" };
 			}
 			Push(StartId, null);
 		}
@@ -80,6 +81,7 @@ namespace AndroidX.Navigation
 			if (!dests.TryGetValue(dest, out var d))
 				throw new Java.Lang.IllegalArgumentException($"Navigation action/destination {Resx.IdName(resId)} cannot be found from the current destination {CurrentDestination}");
 			var t = Resx.FindType(d.ClassName ?? "") ?? throw new Java.Lang.RuntimeException($"Fragment class {d.ClassName} of destination {d} not found");
+			if (d.IsActivity) { host.StartActivity(new Android.Content.Intent(host.Activity, t).PutExtras(args ?? new Bundle())); return; }
 			if (popUpTo != 0 && stack.Any(s => s.d.Id == popUpTo))
 				while (stack.Count > 0 && (stack[^1].d.Id != popUpTo || inclusive)) { bool last = stack[^1].d.Id == popUpTo; Pop(); if (last) break; }
 			if (navOptions?.SingleTop == true && CurrentDestination?.Id == dest) { Sync(); return; }

@@ -102,6 +102,7 @@ namespace Android.Content
 		public Intent PutExtra(string name, long value) { X.PutLong(name, value); return this; }
 		public Intent PutExtra(string name, string[] value) { X.Map[name] = value; return this; }
 		public Intent PutExtra(string name, Bundle value) { X.PutBundle(name, value); return this; }
+		public Intent PutExtras(Bundle extras) { X.PutAll(extras); return this; }
 		public Intent PutExtra(string name, Java.Lang.Object value) { X.Map[name] = value; return this; }
 		public string GetStringExtra(string name) => extras?.GetString(name);
 		public long GetLongExtra(string name, long def) => extras != null && extras.Map.TryGetValue(name, out var v) ? v is long l ? l : v is int i ? i : def : def;
