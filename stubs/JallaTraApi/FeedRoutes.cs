@@ -16,8 +16,8 @@ namespace JallaTra.Api
 		{
 			var d = server.Data;
 			yield return new Route(@"^images\.example$", "GET", @".+\.(jpg|png)", (r, m) => Reply.Text("<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"1\" height=\"1\"/>", "image/svg+xml"));
-			yield return new Route(Feeds, "GET", @"v2\.00/projected-stats/all/daily/([^/]+)/(\d+)/([\w-]+)\.json", (r, m) =>
-				Reply.Model(Projections(d, long.Parse(m.Groups[2].Value), Store.RequestDate(m.Groups[1].Value), m.Groups[3].Value)));
+			yield return new Route(Feeds, "GET", @"v2\.00/projected-stats/all/daily/([^/]+)/(\d+)(?:/([\w-]+)\.json)?", (r, m) =>
+				Reply.Model(Projections(d, long.Parse(m.Groups[2].Value), Store.RequestDate(m.Groups[1].Value), m.Groups[3].Success ? m.Groups[3].Value : null)));
 			yield return new Route(Feeds, "GET", @"lineuphq/slate-definitions-v1\.json", (r, m) => Reply.Json(new
 			{
 				slateoptions = d.Slate["sites"].SelectMany(s => ((JObject)s["positions"]).Properties().Select(p => new
@@ -119,7 +119,7 @@ namespace JallaTra.Api
 		static IEnumerable<object> Projections(Store d, long sportId, DateTime? date, string group)
 		{
 			var games = d.Games(sportId, date).ToList();
-			return d.Slate["players"].Where(p => (string)p["group"] == group).Select(p => (p, g: games.FirstOrDefault(g => (long)g["home"] == (long)p["team"] || (long)g["away"] == (long)p["team"])))
+			return d.Slate["players"].Where(p => group == null || (string)p["group"] == group).Select(p => (p, g: games.FirstOrDefault(g => (long)g["home"] == (long)p["team"] || (long)g["away"] == (long)p["team"])))
 				.Where(x => x.g != null).Select(x =>
 				{
 					var (p, g) = x;

@@ -50,13 +50,19 @@ namespace JallaTra.Core.Networking.Generic
         public PlayerProjectionsRequest(long sportId, int week, string stat_group, long? siteId)
             : base("projections", DailyLineupsRequest.SportQuery(sportId, "week", week.ToString(), siteId))
         {
-            QueryParameters.Add("stat_group", stat_group);
+            if (stat_group != null)
+            {
+                QueryParameters.Add("stat_group", stat_group);
+            }
         }
 
         public PlayerProjectionsRequest(long sportId, string stat_group, DateTime date, long? siteId)
             : base("projections", DailyLineupsRequest.SportQuery(sportId, "date", date.ToString("yyyy-MM-dd"), siteId))
         {
-            QueryParameters.Add("stat_group", stat_group);
+            if (stat_group != null)
+            {
+                QueryParameters.Add("stat_group", stat_group);
+            }
         }
     }
 
