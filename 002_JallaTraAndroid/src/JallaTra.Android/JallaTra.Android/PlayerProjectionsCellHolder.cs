@@ -238,7 +238,7 @@ namespace JallaTra.Android
 
             playerName.Click += (a, b) =>
             {
-                var projection = (Projection)this.thisProjection;
+                var projection = (ILegacyProjection)this.thisProjection;
 
                 var defaultType = this.listAdapter.activity.ApplicationContext?.Resources?.GetString(Resource.String.app_player_type_default);
                 var type = this.listAdapter.activity.ApplicationContext?.Resources?.GetString(Resource.String.app_player_type_player);

@@ -192,7 +192,7 @@ namespace JallaTra.Android
 
             playerName.Click += (a, b) =>
             {
-                Projection projection = (Projection) thisProjection;
+                ILegacyProjection projection = (ILegacyProjection) thisProjection;
                 var GRStringObject = listAdapter.activity.ApplicationContext?.Resources?.GetString(Resource.String.gr_url);
                 var slugString = listAdapter.activity.ApplicationContext?.Resources?.GetString(Resource.String.profile_url);
                 var final_url = $@"{GRStringObject}/{slugString}/{projection.ProfileSlug}";
