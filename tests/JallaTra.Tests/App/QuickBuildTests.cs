@@ -1,3 +1,7 @@
+using Android.StandIn;
+using Android.Views;
+using Android.Widget;
+using JallaTra.Api;
 using JallaTra.Device;
 using Xunit;
 
@@ -32,6 +36,71 @@ namespace JallaTra.Tests.App
 			s = p.Do("tap addButton");                                        // the first: H Gulls, locked
 			Assert.Contains("H Gulls #name", s);
 			Assert.DoesNotContain("I Forge #name", s);
+		}
+
+		// Job Z: QuickBuild Lineup Pro (More) with NFL and NBA granted: the pool by points per $1000, its filters and search,
+		// DraftKings and NBA pools, an unpaid sport's prompt, a player's page.
+		[AppFact]
+		public void QuickBuildLineupPro_ListsThePool_FiltersIt_AndOpensAPlayer()
+		{
+			var dir = Directory.CreateTempSubdirectory("jz-builder").FullName;
+			using var api = ApiServer.Start();
+			api.GrantProduct("demo", 501);
+			api.GrantProduct("demo", 503);
+			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: dir);
+			// the salary slider and the search box (no id) are reached as a finger would
+			void OnScreen<T>(Func<T, bool> which, Action<T> act) where T : View => MainLooper.Invoke(() => act(Host.Top.Window.DecorView.Descendants().OfType<T>().First(which)));
+
+			p.Do("tap moreFragment");
+			p.Do("tap login_button");
+			p.Do("type login_username demo");
+			p.Do("type login_password demo123");
+			p.Do("tap login_button");
+			p.Do("tap moreFragment");
+			var s = p.Do("tap quickbuild_lineup_pro");
+			Assert.Contains("[NFL] #nflButton", s);
+			Assert.DoesNotContain("#statGroupButton1", s);                   // MLB only
+			s = p.Do("tap action_settings");
+			Assert.Contains("ListView #android:list (18 items)", s);
+			Assert.Matches("Cal Brennan(.|\n)*2.72 #Position1Value(.|\n)*Tobin Vale(.|\n)*Wes Kowalski", s);
+
+			p.Do("tap action_settings");
+			p.Do("tap Teams");
+			p.Do("tap Deselect All");
+			p.Do("tap Select All");                                           // every team, also games already begun
+			p.Do("tap QB");
+			Assert.Contains("(3 items)", p.Do("tap action_settings"));
+			p.Do("tap action_settings");
+			p.Do("tap QB");
+			p.Do("tap RB");
+			p.Do("tap WR");
+			p.Do("tap RMC");                                                  // the RMC row: that team out
+			s = p.Do("tap action_settings");
+			Assert.Contains("(8 items)", s);
+			Assert.DoesNotContain("Marco Reyes", s);
+			p.Do("tap action_settings");
+			OnScreen<SeekBar>(b => b.Id == JallaTra.Android.Resource.Id.maxSalarySeekBar, b => b.Drag(2000));
+			s = p.Do("tap action_settings");
+			Assert.Contains("(3 items)", s);                                 // RB/WR up to $6.2K
+			Assert.Contains("Andre Pike", s);
+			OnScreen<EditText>(e => e.Hint == "Search", e => e.Text = "okafor");
+			Assert.Contains("(1 items)", p.Do("screen"));
+			OnScreen<EditText>(e => e.Hint == "Search", e => e.Text = "");
+
+			s = p.Do("tap DraftKings");
+			Assert.Contains("$7.8K #Salary", s);
+			p.Do("tap action_settings");
+			p.Do("tap NBA");
+			s = p.Do("tap action_settings");
+			Assert.Contains("ListView #android:list (4 items)", s);
+			Assert.Contains("Ike Nwosu", s);
+			p.Do("tap action_settings");
+			s = p.Do("tap MLB");
+			Assert.Contains("This feature isn't available for your account.", s);
+			p.Do("tap Cancel");
+			p.Do("tap action_settings");
+			s = p.Do("tap Ike Nwosu");
+			Assert.Contains("WebView #web_view https://jallatra.example/players/ike-nwosu-", s);
 		}
 	}
 }
