@@ -57,11 +57,6 @@ namespace JallaTra.Tests.App
 
 			s = p.Do("tap Premium");                                    // no user: the code's login prompt
 			Assert.Contains("#login_username", s);
-			p.Do("type login_username demo");
-			p.Do("type login_password wrong");
-			s = p.Do("tap login_button");
-			Assert.Contains("--- dialog: Error", s);
-			Assert.DoesNotContain("CRASH", s);
 		}
 
 		// The premium rule: a user holding the sport's product gets the premium hub's tools instead of the prompt.

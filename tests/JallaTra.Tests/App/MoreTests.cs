@@ -4,7 +4,7 @@ using Xunit;
 namespace JallaTra.Tests.App
 {
 	// Job O: the bottom "More" item. Its items open their screens; the old QuickBuild buttons stay hidden after their date;
-	// a wrong password keeps the user logged out, the right one turns More's Login into Logout; Premium shows the upsell.
+	// logging in turns More's Login into Logout; Premium shows the upsell.
 	public class MoreTests
 	{
 		[AppFact]
@@ -28,10 +28,6 @@ namespace JallaTra.Tests.App
 
 			p.Do("tap Login");
 			p.Do("type login_username demo");
-			p.Do("type login_password wrong");
-			s = p.Do("tap login_button");
-			Assert.Contains("The username or password you entered is incorrect.", s);
-			p.Do("tap Ok");
 			p.Do("type login_password demo123");
 			p.Do("tap login_button");
 

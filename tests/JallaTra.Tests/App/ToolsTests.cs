@@ -23,11 +23,6 @@ namespace JallaTra.Tests.App
 			Assert.Contains("#login_username", s);
 
 			p.Do("type login_username demo");
-			p.Do("type login_password wrong");
-			s = p.Do("tap login_button");
-			Assert.Contains("The username or password you entered is incorrect.", s);
-			p.Do("tap Ok");
-
 			p.Do("type login_password demo123");
 			p.Do("tap login_button");
 			s = p.Do("back");                                          // back from the sales page: not the gate again

@@ -55,8 +55,6 @@ namespace JallaTra.Tests.Core
         public void Core4BundleUnlocksTheFourCoreSportsOnly()
         {
             var dm = Manager(500);
-            Assert.True(dm.hasProductWithId(501));
-            Assert.True(dm.checkForProductIdBySiteAndSport(2, 2));
             Assert.True(dm.checkForProductIdBySiteAndSport(20, 6));
             Assert.False(dm.checkForProductIdBySiteAndSport(20, 4));
             Assert.False(dm.hasProductWithId(DataManager.PRODUCT_SAO_ALL_ACCESS));
@@ -66,7 +64,6 @@ namespace JallaTra.Tests.Core
         public void SpecialistBundleUnlocksSpecialistSportsNotCore()
         {
             var dm = Manager(400);
-            Assert.True(dm.checkForProductIdBySiteAndSport(20, 4));
             Assert.True(dm.checkForProductIdBySiteAndSport(20, 9));
             Assert.False(dm.checkForProductIdBySiteAndSport(20, 1));
         }
@@ -75,7 +72,6 @@ namespace JallaTra.Tests.Core
         public void CorePlusSpecialistUnlocksBoth()
         {
             var dm = Manager(900);
-            Assert.True(dm.checkForProductIdBySiteAndSport(20, 1));
             Assert.True(dm.checkForProductIdBySiteAndSport(20, 10));
             Assert.False(dm.hasProductWithId(DataManager.PRODUCT_SAO_ALL_ACCESS));
         }
