@@ -101,18 +101,18 @@ namespace Android.StandIn
 			var top = Top;
 			var attr = type.GetCustomAttribute<ActivityAttribute>();
 			var same = Activities.LastOrDefault(a => a.GetType() == type);
-			if (same != null && (same == top && (attr?.LaunchMode == Android.Content.PM.LaunchMode.SingleTop || intent.Flags.HasFlag(ActivityFlags.SingleTop))
+			if (same != null && !intent.Flags.HasFlag(ActivityFlags.ClearTask) && (same == top && (attr?.LaunchMode == Android.Content.PM.LaunchMode.SingleTop || intent.Flags.HasFlag(ActivityFlags.SingleTop))
 				|| intent.Flags.HasFlag(ActivityFlags.ReorderToFront) || intent.Flags.HasFlag(ActivityFlags.ClearTop)))
 			{
+				top.PerformPause();
 				if (same != top)
 				{
-					top.PerformPause();
 					if (intent.Flags.HasFlag(ActivityFlags.ClearTop)) foreach (var a in Activities.SkipWhile(a => a != same).Skip(1).ToArray()) Destroy(a);
 					else { Activities.Remove(same); Activities.Add(same); top.PerformStop(); }
 					same.PerformRestart();
 				}
 				same.PerformNewIntent(intent);
-				if (same != top) same.PerformResume();
+				same.PerformResume();
 				return same;
 			}
 			var act = (Activity)Activator.CreateInstance(type, true);
