@@ -75,6 +75,7 @@ namespace JallaTra.Device
 				{
 					"tap" => MainLooper.Invoke(() => Tap(arg)),
 					"type" => MainLooper.Invoke(() => Type(arg)),
+					"seek" => MainLooper.Invoke(() => { var a = arg.Split(' '); Find<SeekBar>(a[0]).Drag(int.Parse(a[1])); return (string)null; }),
 					"enter" => MainLooper.Invoke(() => Find<TextView>(arg).OnEditorAction(global::Android.Views.InputMethods.ImeAction.Done) ? null : "the key did nothing"),
 					"back" => MainLooper.Invoke(Back),
 					"swipe" => MainLooper.Invoke(() => Swipe(arg)),
@@ -85,9 +86,10 @@ namespace JallaTra.Device
 					"link" => Link(arg),
 					"unplug" => Broadcast("android.media.AUDIO_BECOMING_NOISY"),
 					"media" => MainLooper.Invoke(() => { Host.SendBroadcast(Host.App, new Intent(Intent.ActionMediaButton).PutExtra(Intent.ExtraKeyEvent, new global::Android.Views.KeyEvent(global::Android.Views.KeyEventActions.Down, Enum.Parse<global::Android.Views.Keycode>(arg, true)))); return (string)null; }),
+					"location" => MainLooper.Invoke(() => { var a = arg.Split(' ', 3); global::Android.Locations.Location.SetDevice(double.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture), double.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture), a.Length > 2 ? a[2] : null); return (string)null; }),
 					"wait" => Wait(arg),
 					"screen" => null,
-					_ => "commands: tap <id|text>, type <id> <text>, enter <id>, back, swipe <id>, scroll <id>, notifications, open <n>, push <json>, link <uri>, unplug, wait [ms], screen, quit",
+					_ => "commands: tap <id|text>, type <id|hint> <text>, seek <id> <value>, enter <id>, back, swipe <id>, scroll <id>, notifications, open <n>, push <json>, link <uri>, unplug, location <lat> <lon> <state>, wait [ms], screen, quit",
 				};
 			}
 			catch (Exception e) { msg = "error: " + (e is TargetInvocationException t ? t.InnerException : e).Message; }
@@ -107,6 +109,7 @@ namespace JallaTra.Device
 			var shown = new[] { root, bar }.Where(r => r != null).SelectMany(r => r.Descendants()).Where(IsShown).ToList();
 			return shown.LastOrDefault(v => string.Equals(Name(v), key, StringComparison.OrdinalIgnoreCase))
 				?? shown.LastOrDefault(v => v is TextView t && string.Equals(t.Text?.Trim(), key, StringComparison.OrdinalIgnoreCase))
+				?? shown.LastOrDefault(v => v is EditText e && string.Equals(e.Hint, key, StringComparison.OrdinalIgnoreCase))
 				?? shown.LastOrDefault(v => v is TextView t && t.Text != null && t.Text.Contains(key, StringComparison.OrdinalIgnoreCase));
 		}
 
@@ -120,7 +123,7 @@ namespace JallaTra.Device
 
 		static bool IsShown(View v)
 		{
-			for (var x = v; x != null; x = x.Parent as View) if (x.Visibility != ViewStates.Visible) return false;
+			for (var x = v; x != null; x = x.Parent as View) if (x.Visibility != ViewStates.Visible || x.Parent is AndroidX.ViewPager.Widget.ViewPager p && p.Offscreen(x)) return false;
 			return true;
 		}
 
@@ -166,11 +169,11 @@ namespace JallaTra.Device
 			return null;
 		}
 
-		static string Swipe(string key) => (key == "" ? Root.Descendants().OfType<AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout>().First() : Find<AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout>(key)).Swipe() ? null : "nothing to refresh";
+		static string Swipe(string key) => (key == "" ? Root.Descendants().OfType<AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout>().First(IsShown) : Find<AndroidX.SwipeRefreshLayout.Widget.SwipeRefreshLayout>(key)).Swipe() ? null : "nothing to refresh";
 
 		static string Scroll(string key)
 		{
-			var v = key == "" ? Root.Descendants().FirstOrDefault(x => x is AdapterView || x is AndroidX.RecyclerView.Widget.RecyclerView) : FindView(key);
+			var v = key == "" ? Root.Descendants().FirstOrDefault(x => (x is AdapterView || x is AndroidX.RecyclerView.Widget.RecyclerView) && IsShown(x)) : FindView(key);
 			for (var x = v; x != null; x = x.Parent as View)
 			{
 				if (x is AdapterView a) { a.Scroll(); return null; }
@@ -224,6 +227,7 @@ namespace JallaTra.Device
 				sb.AppendLine("--- dialog" + (d.Title != null ? ": " + d.Title : ""));
 				if (d.Message != null) sb.AppendLine("  " + d.Message);
 				if (d.ContentView != null) Print(sb, d.ContentView, 1);
+				for (int i = 0; i < d.Choices.Count; i++) sb.AppendLine($"  ({(i == d.CheckedItem ? "x" : " ")}) {d.Choices[i]}");
 				if (d.Buttons.Count > 0) sb.AppendLine("  " + string.Join(" ", d.Buttons.Select(b => $"[{b.text}]")));
 			}
 			lock (Host.Toasts) { foreach (var t in Host.Toasts.Skip(toastsSeen)) sb.AppendLine("toast: " + t); toastsSeen = Host.Toasts.Count; }
@@ -241,7 +245,7 @@ namespace JallaTra.Device
 
 		static void Print(StringBuilder sb, View v, int depth)
 		{
-			if (v.Visibility != ViewStates.Visible) return;
+			if (v.Visibility != ViewStates.Visible || v.Parent is AndroidX.ViewPager.Widget.ViewPager p && p.Offscreen(v)) return;
 			string line = v.Id == global::Android.Resource.Id.Content ? null : Describe(v);
 			if (line != null) { sb.Append(' ', depth * 2).AppendLine(line); depth++; }
 			if (v is ViewGroup g)

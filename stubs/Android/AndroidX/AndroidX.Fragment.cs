@@ -27,7 +27,7 @@ namespace AndroidX.Fragment.App
 		public ComponentName ComponentName => new ComponentName(this, GetType());
 		internal override void DispatchState(int state) => fm?.Dispatch();
 		IEnumerable<Fragment> MenuFragments(FragmentManager m) => m == null ? Enumerable.Empty<Fragment>()
-			: m.Added.Where(f => f.State >= 3 && !f.Hidden).SelectMany(f => (f.HasOptionsMenu ? new[] { f } : new Fragment[0]).Concat(MenuFragments(f.ChildFragmentManagerIfAny())));
+			: m.Added.Where(f => f.State >= 3 && !f.Hidden && f.MenuVisible).SelectMany(f => (f.HasOptionsMenu ? new[] { f } : new Fragment[0]).Concat(MenuFragments(f.ChildFragmentManagerIfAny())));
 		internal override List<object> MenuOwners() => base.MenuOwners().Concat(MenuFragments(fm)).ToList();
 		internal override void CreateMenu(IMenu menu) { base.CreateMenu(menu); foreach (var f in MenuFragments(fm)) f.OnCreateOptionsMenu(menu, MenuInflater); }
 		internal override bool ItemSelected(IMenuItem item) => base.ItemSelected(item) || MenuFragments(fm).Any(f => f.OnOptionsItemSelected(item));
@@ -48,6 +48,7 @@ namespace AndroidX.Fragment.App
 		internal int ContainerId;
 		internal ViewGroup ContainerView;
 		internal bool Detached, Hidden, InLayout; // InLayout: from a <fragment> tag, so in no container a transaction replaces
+		internal bool MenuVisible = true; // setMenuVisibility: a pager shows only its current page's options menu
 		FragmentManager child;
 		public Fragment() { }
 		protected Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { }
@@ -109,6 +110,7 @@ namespace AndroidX.Fragment.App
 		{
 			if (View?.FindViewById(Android.Resource.Id.List) is not ListView l) throw new Java.Lang.RuntimeException("Your content must have a ListView whose id attribute is 'android.R.id.list'");
 			if (adapter != null) l.Adapter = adapter;
+			l.EmptyView = View.FindViewById(Android.Resource.Id.Empty); l.Dirty = true;
 			l.ItemClickHook = (v, p) => OnListItemClick(l, v, p, l.RawAdapter?.GetItemId(p) ?? p);
 		}
 	}
@@ -156,6 +158,7 @@ namespace AndroidX.Fragment.App
 		internal void Attach(Fragment f, ViewGroup container, string tag)
 		{
 			f.ContainerView = container; f.Detached = false;
+			if (f.View != null && f.View.Parent != container) { (f.View.Parent as ViewGroup)?.RemoveView(f.View); container.AddView(f.View); } // a new pager view of a re-created parent view
 			if (!Added.Contains(f)) Add(f, container.Id, tag); else MoveTo(f, Target(f));
 		}
 		internal void Detach(Fragment f, bool destroy) { if (destroy) Remove(f, false); else { f.Detached = true; MoveTo(f, Target(f)); } }
@@ -274,12 +277,14 @@ namespace AndroidX.Fragment.App
 		}
 	}
 
-	/// <summary>Pages are fragments; the current one is added to the pager's fragment manager and shown in the pager.</summary>
+	/// <summary>Pages are fragments added to the pager's fragment manager under the tag android:switcher:&lt;pager id&gt;:&lt;item id&gt;, and found
+	/// again by it; only the primary (current) page's options menu shows.</summary>
 	public abstract partial class FragmentPagerAdapter : ViewPager.Widget.PagerAdapter
 	{
 		public const int BehaviorSetUserVisibleHint = 0, BehaviorResumeOnlyCurrentFragment = 1;
 		protected readonly FragmentManager Fm;
 		readonly Dictionary<int, Fragment> made = new Dictionary<int, Fragment>();
+		Fragment primary;
 		protected FragmentPagerAdapter(FragmentManager fm) { Fm = fm; }
 		protected FragmentPagerAdapter(FragmentManager fm, int behavior) { Fm = fm; }
 		public abstract Fragment GetItem(int position);
@@ -287,9 +292,20 @@ namespace AndroidX.Fragment.App
 		internal virtual bool DestroyHidden => false;
 		public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
 		{
-			if (!made.TryGetValue(position, out var f)) made[position] = f = GetItem(position);
-			Fm.Attach(f, container, $"android:switcher:{container.Id}:{GetItemId(position)}");
+			var tag = $"android:switcher:{container.Id}:{GetItemId(position)}";
+			Fragment f;
+			if (!DestroyHidden) f = Fm.Added.FirstOrDefault(x => x.Tag == tag) ?? GetItem(position);
+			else if (!made.TryGetValue(position, out f)) made[position] = f = GetItem(position);
+			if (f != primary) f.MenuVisible = false;
+			Fm.Attach(f, container, tag);
 			return f;
+		}
+		public override void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object obj)
+		{
+			if (obj == primary) return;
+			if (primary != null) primary.MenuVisible = false;
+			primary = obj as Fragment;
+			if (primary != null) primary.MenuVisible = true;
 		}
 		public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object obj)
 		{

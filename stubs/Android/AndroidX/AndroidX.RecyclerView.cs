@@ -138,43 +138,50 @@ namespace AndroidX.ViewPager.Widget
 		public void NotifyDataSetChanged() { foreach (var p in Observers.ToArray()) p.Changed(); }
 	}
 
-	/// <summary>Shows the current page only (the adapter instantiates it when the screen is drawn).</summary>
+	/// <summary>Holds the current page and OffscreenPageLimit (at least 1) pages each side of it, instantiated by the adapter when the
+	/// screen is drawn; the device shows the current one.</summary>
 	public partial class ViewPager : ViewGroup
 	{
-		PagerAdapter adapter; int current, shownPos = -1; Java.Lang.Object shown; bool dirty;
+		PagerAdapter adapter; int current; bool dirty;
+		readonly Dictionary<int, Java.Lang.Object> items = new Dictionary<int, Java.Lang.Object>();
 		internal Action PagesChanged, PageChanged;
 		public ViewPager(Context context) : base(context) { }
 		public ViewPager(Context context, IAttributeSet attrs) : base(context) { }
 		public PagerAdapter Adapter
 		{
 			get => adapter;
-			set { if (adapter != null && shown != null) { adapter.DestroyItem(this, shownPos, shown); shown = null; } adapter?.Observers.Remove(this); adapter = value; value?.Observers.Add(this); current = 0; Changed(); }
+			set { if (adapter != null) foreach (var i in items) adapter.DestroyItem(this, i.Key, i.Value); items.Clear(); adapter?.Observers.Remove(this); adapter = value; value?.Observers.Add(this); current = 0; Changed(); }
 		}
 		public int OffscreenPageLimit { get; set; }
 		public int CurrentItem { get => current; set => SetCurrentItem(value, true); }
 		public void SetCurrentItem(int item, bool smoothScroll)
 		{
 			if (adapter != null) item = Math.Max(0, Math.Min(item, adapter.Count - 1));
-			if (item == current && shown != null) return;
+			if (item == current && items.ContainsKey(current)) return;
 			current = item; dirty = true;
 			PageChanged?.Invoke();
 		}
 		internal void Changed() { dirty = true; if (adapter != null && current >= adapter.Count) current = Math.Max(0, adapter.Count - 1); PagesChanged?.Invoke(); }
 		internal override void Layout()
 		{
-			if (dirty && adapter != null)
+			while (dirty && adapter != null)
 			{
 				dirty = false;
-				if (shown != null && shownPos != current) { adapter.DestroyItem(this, shownPos, shown); shown = null; }
-				if (adapter.Count > 0)
+				int limit = Math.Max(1, OffscreenPageLimit), at = current;
+				foreach (var i in items.Where(i => Math.Abs(i.Key - at) > limit || i.Key >= adapter.Count).ToList()) { adapter.DestroyItem(this, i.Key, i.Value); items.Remove(i.Key); }
+				// as populate(): the current page first, then those before it, then those after it
+				var want = new[] { at }.Concat(Enumerable.Range(1, limit).Select(d => at - d)).Concat(Enumerable.Range(1, limit).Select(d => at + d));
+				foreach (var pos in want.Where(p => p >= 0 && p < adapter.Count && !items.ContainsKey(p)))
 				{
-					shown = adapter.InstantiateItem(this, current); shownPos = current;
-					if (shown is View v && v.Parent == null) AddView(v);
-					adapter.SetPrimaryItem(this, current, shown);
+					var o = items[pos] = adapter.InstantiateItem(this, pos);
+					if (o is View v && v.Parent == null) AddView(v);
 				}
+				if (items.TryGetValue(at, out var cur)) adapter.SetPrimaryItem(this, at, cur);
 			}
 			base.Layout();
 		}
+		/// <summary>Whether the child is a page other than the current one (off the screen's edge).</summary>
+		public bool Offscreen(View child) => adapter != null && items.Any(i => i.Key != current && adapter.IsViewFromObject(child, i.Value));
 	}
 }
 

@@ -145,7 +145,7 @@ namespace Android.App
 		readonly Activity a;
 		internal Window(Activity a) { this.a = a; }
 		public View DecorView => a.Content;
-		internal void Layout() { a.UpdateMenu(); a.Content.Layout(); a.MenuBar?.Layout(); }
+		internal void Layout() { a.Content.Layout(); a.UpdateMenu(); a.MenuBar?.Layout(); } // the menu after the pages the content's layout adds
 		public void SetSoftInputMode(SoftInput mode) { }
 	}
 
@@ -198,6 +198,10 @@ namespace Android.App
 		public bool IsShowing { get; private set; }
 		public FrameLayout ContentView { get; private set; }
 		public readonly List<(string text, int which, EventHandler<DialogClickEventArgs> handler)> Buttons = new List<(string, int, EventHandler<DialogClickEventArgs>)>();
+		/// <summary>Single-choice rows: a tap checks the row and leaves the dialog open.</summary>
+		public readonly List<string> Choices = new List<string>();
+		public int CheckedItem { get; private set; } = -1;
+		EventHandler<DialogClickEventArgs> choiceHandler;
 		public event EventHandler DismissEvent;
 		public virtual void SetTitle(string title) => Title = title;
 		public void SetMessage(string message) => Message = message;
@@ -208,13 +212,17 @@ namespace Android.App
 		public virtual void Show() { if (IsShowing) return; IsShowing = true; lock (Host.Dialogs) Host.Dialogs.Add(this); }
 		public virtual void Dismiss() { if (!IsShowing) return; IsShowing = false; lock (Host.Dialogs) Host.Dialogs.Remove(this); DismissEvent?.Invoke(this, EventArgs.Empty); }
 		public void Cancel() => Dismiss();
-		internal void CopyFrom(Dialog d) { Title = d.Title; Message = d.Message; Cancelable = d.Cancelable; Buttons.AddRange(d.Buttons); ContentView = d.ContentView; }
+		internal void CopyFrom(Dialog d) { Title = d.Title; Message = d.Message; Cancelable = d.Cancelable; Buttons.AddRange(d.Buttons); ContentView = d.ContentView; SetChoices(d.Choices, d.CheckedItem, d.choiceHandler); }
+		internal void SetChoices(IEnumerable<string> items, int checkedItem, EventHandler<DialogClickEventArgs> h) { Choices.AddRange(items); CheckedItem = checkedItem; choiceHandler = h; }
 		/// <summary>The device taps a button (by its text) or a list item.</summary>
 		public bool Tap(string text)
 		{
 			foreach (var b in Buttons.ToArray())
 				if (string.Equals(b.text, text, StringComparison.OrdinalIgnoreCase)) { b.handler?.Invoke(this, new DialogClickEventArgs(b.which)); Dismiss(); return true; }
-			return false;
+			int c = Choices.FindIndex(x => string.Equals(x, text, StringComparison.OrdinalIgnoreCase));
+			if (c < 0) return false;
+			CheckedItem = c; choiceHandler?.Invoke(this, new DialogClickEventArgs(c));
+			return true;
 		}
 	}
 
@@ -230,6 +238,7 @@ namespace Android.App
 		public partial class Builder : Java.Lang.Object
 		{
 			readonly Context ctx; string title, message; bool cancelable = true; View view;
+			string[] choices = new string[0]; int checkedItem = -1; EventHandler<DialogClickEventArgs> choiceHandler;
 			readonly List<(string, int, EventHandler<DialogClickEventArgs>)> buttons = new List<(string, int, EventHandler<DialogClickEventArgs>)>();
 			public Builder(Context context) { ctx = context ?? throw new Java.Lang.NullPointerException("Attempt to invoke virtual method 'android.content.res.Resources$Theme android.content.Context.getTheme()' on a null object reference"); }
 			public Builder SetTitle(string t) { title = t; return this; }
@@ -242,8 +251,8 @@ namespace Android.App
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> h) { buttons.Add((text, -2, h)); return this; }
 			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> h) { buttons.Add((text, -3, h)); return this; }
 			public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> h) { for (int i = 0; i < items.Length; i++) buttons.Add((items[i], i, h)); return this; }
-			public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> h) => SetItems(items, h);
-			public AlertDialog Create() { var d = new AlertDialog(ctx); d.Set(title, message, cancelable, buttons); if (view != null) d.SetContentView(view); return d; }
+			public Builder SetSingleChoiceItems(string[] items, int checkedItem, EventHandler<DialogClickEventArgs> h) { choices = items; this.checkedItem = checkedItem; choiceHandler = h; return this; }
+			public AlertDialog Create() { var d = new AlertDialog(ctx); d.Set(title, message, cancelable, buttons); d.SetChoices(choices, checkedItem, choiceHandler); if (view != null) d.SetContentView(view); return d; }
 			public AlertDialog Show() { var d = Create(); d.Show(); return d; }
 		}
 	}

@@ -175,9 +175,10 @@ namespace Android.Widget
 	{
 		public ProgressBar(Context context) : base(context) { }
 		public ProgressBar(Context context, IAttributeSet attrs) : base(context) { }
-		public int Max { get; set; } = 100;
+		int max = 100, progress;
+		public int Max { get => max; set { max = value; if (progress > value) progress = value; } } // as setMax: the progress stays within it
 		public int Min { get; set; }
-		public virtual int Progress { get; set; }
+		public virtual int Progress { get => progress; set => progress = Math.Max(Min, Math.Min(max, value)); }
 	}
 	public abstract partial class AbsSeekBar : ProgressBar { protected AbsSeekBar(Context context) : base(context) { } protected AbsSeekBar(Context context, IAttributeSet attrs) : base(context) { } }
 	public partial class SeekBar : AbsSeekBar
@@ -193,8 +194,8 @@ namespace Android.Widget
 		public void Drag(int value)
 		{
 			StartTrackingTouch?.Invoke(this, new StartTrackingTouchEventArgs(this)); listener?.OnStartTrackingTouch(this);
-			Progress = Math.Max(Min, Math.Min(Max, value));
-			ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, true)); listener?.OnProgressChanged(this, Progress, true);
+			int old = Progress; Progress = value;
+			if (Progress != old) { ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, true)); listener?.OnProgressChanged(this, Progress, true); }
 			StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs(this)); listener?.OnStopTrackingTouch(this);
 		}
 		public partial interface IOnSeekBarChangeListener { void OnProgressChanged(SeekBar seekBar, int progress, bool fromUser); void OnStartTrackingTouch(SeekBar seekBar); void OnStopTrackingTouch(SeekBar seekBar); }
@@ -243,6 +244,8 @@ namespace Android.Widget
 	public abstract partial class AdapterView : ViewGroup
 	{
 		internal bool Dirty;
+		/// <summary>setEmptyView: shown instead of the list while the adapter has no items.</summary>
+		internal View EmptyView;
 		/// <summary>How many rows are on screen (the device's "scroll" shows more).</summary>
 		public int Shown = 20;
 		/// <summary>Row views by position, from the last draw.</summary>
@@ -272,7 +275,11 @@ namespace Android.Widget
 		}
 		internal override void Layout()
 		{
-			if (Dirty) { Dirty = false; Rebuild(); }
+			if (Dirty)
+			{
+				Dirty = false; Rebuild();
+				if (EmptyView != null) { bool empty = (RawAdapter?.Count ?? 0) == 0; EmptyView.Visibility = empty ? ViewStates.Visible : ViewStates.Gone; Visibility = empty ? ViewStates.Gone : ViewStates.Visible; }
+			}
 			base.Layout();
 		}
 		internal virtual void Rebuild()

@@ -57,7 +57,8 @@ namespace JallaTra.Tests.App
 			Assert.Contains("#login_username", s);
 			p.Do("type login_username demo");
 			p.Do("type login_password demo123");
-			s = p.Do("tap login_button");
+			p.Do("tap login_button");
+			s = p.Do("swipe");                                                 // back on the alerts, which reload at the page they reached: pull to refresh
 			Assert.Contains("Wind and snow push the Gulls toward a run-heavy plan", s);
 			Assert.DoesNotContain("RG Premium Members", s);
 
