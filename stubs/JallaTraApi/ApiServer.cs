@@ -174,7 +174,6 @@ namespace JallaTra.Api
 		public JToken Team(long id) => Slate["teams"].First(t => (long)t["id"] == id);
 		public JToken Player(long id) => Slate["players"].FirstOrDefault(p => (long)p["id"] == id);
 		public long SportOfTeam(long teamId) => (long)Team(teamId)["sport"];
-		public JToken GameOfTeam(long teamId) => Slate["games"].First(g => (long)g["home"] == teamId || (long)g["away"] == teamId);
 
 		/// <summary>Start time of a game: today (local) at its hour, `day` days ahead when given.</summary>
 		public DateTime GameStart(JToken game) => DateTime.Today.AddDays((int?)game["day"] ?? 0).AddHours((int)game["hour"]).ToUniversalTime();

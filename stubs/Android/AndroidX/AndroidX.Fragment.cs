@@ -161,7 +161,7 @@ namespace AndroidX.Fragment.App
 			if (f.View != null && f.View.Parent != container) { (f.View.Parent as ViewGroup)?.RemoveView(f.View); container.AddView(f.View); } // a new pager view of a re-created parent view
 			if (!Added.Contains(f)) Add(f, container.Id, tag); else MoveTo(f, Target(f));
 		}
-		internal void Detach(Fragment f, bool destroy) { if (destroy) Remove(f, false); else { f.Detached = true; MoveTo(f, Target(f)); } }
+		internal void Detach(Fragment f) { f.Detached = true; MoveTo(f, Target(f)); }
 
 		/// <summary>A &lt;fragment&gt; tag: the fragment is created at once and its view takes the tag's id.</summary>
 		internal View AddFromLayout(Fragment f, int id, string tag, ViewGroup parent)
@@ -252,7 +252,7 @@ namespace AndroidX.Fragment.App
 						break;
 					case "remove": fm.Remove(o.f, back); break;
 					case "show": case "hide": Hide(o.f, o.op == "hide"); break;
-					case "detach": fm.Detach(o.f, false); break;
+					case "detach": fm.Detach(o.f); break;
 					case "attach": o.f.Detached = false; fm.Dispatch(); break;
 				}
 			if (back) fm.Pushed(this);
@@ -272,7 +272,7 @@ namespace AndroidX.Fragment.App
 					case "remove": fm.Add(o.f, o.f.ContainerId, null); break;
 					case "show": case "hide": Hide(o.f, o.op == "show"); break;
 					case "detach": o.f.Detached = false; fm.Dispatch(); break;
-					case "attach": fm.Detach(o.f, false); break;
+					case "attach": fm.Detach(o.f); break;
 				}
 		}
 	}
@@ -281,21 +281,15 @@ namespace AndroidX.Fragment.App
 	/// again by it; only the primary (current) page's options menu shows.</summary>
 	public abstract partial class FragmentPagerAdapter : ViewPager.Widget.PagerAdapter
 	{
-		public const int BehaviorSetUserVisibleHint = 0, BehaviorResumeOnlyCurrentFragment = 1;
 		protected readonly FragmentManager Fm;
-		readonly Dictionary<int, Fragment> made = new Dictionary<int, Fragment>();
 		Fragment primary;
 		protected FragmentPagerAdapter(FragmentManager fm) { Fm = fm; }
-		protected FragmentPagerAdapter(FragmentManager fm, int behavior) { Fm = fm; }
 		public abstract Fragment GetItem(int position);
 		public virtual long GetItemId(int position) => position;
-		internal virtual bool DestroyHidden => false;
 		public override Java.Lang.Object InstantiateItem(ViewGroup container, int position)
 		{
 			var tag = $"android:switcher:{container.Id}:{GetItemId(position)}";
-			Fragment f;
-			if (!DestroyHidden) f = Fm.Added.FirstOrDefault(x => x.Tag == tag) ?? GetItem(position);
-			else if (!made.TryGetValue(position, out f)) made[position] = f = GetItem(position);
+			var f = Fm.Added.FirstOrDefault(x => x.Tag == tag) ?? GetItem(position);
 			if (f != primary) f.MenuVisible = false;
 			Fm.Attach(f, container, tag);
 			return f;
@@ -309,15 +303,8 @@ namespace AndroidX.Fragment.App
 		}
 		public override void DestroyItem(ViewGroup container, int position, Java.Lang.Object obj)
 		{
-			if (obj is Fragment f) Fm.Detach(f, DestroyHidden);
-			if (DestroyHidden) made.Remove(position);
+			if (obj is Fragment f) Fm.Detach(f);
 		}
 		public override bool IsViewFromObject(View view, Java.Lang.Object obj) => (obj as Fragment)?.View == view;
-	}
-	public abstract partial class FragmentStatePagerAdapter : FragmentPagerAdapter
-	{
-		protected FragmentStatePagerAdapter(FragmentManager fm) : base(fm) { }
-		protected FragmentStatePagerAdapter(FragmentManager fm, int behavior) : base(fm) { }
-		internal override bool DestroyHidden => true;
 	}
 }

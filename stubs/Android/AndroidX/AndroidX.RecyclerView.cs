@@ -125,7 +125,6 @@ namespace AndroidX.ViewPager.Widget
 {
 	public abstract partial class PagerAdapter : Java.Lang.Object
 	{
-		public const int PositionUnchanged = -1, PositionNone = -2;
 		internal readonly List<ViewPager> Observers = new List<ViewPager>();
 		public abstract int Count { get; }
 		public virtual Java.Lang.ICharSequence GetPageTitleFormatted(int position) => null;
@@ -134,7 +133,6 @@ namespace AndroidX.ViewPager.Widget
 		public virtual void DestroyItem(ViewGroup container, int position, Java.Lang.Object obj) { }
 		public virtual void SetPrimaryItem(ViewGroup container, int position, Java.Lang.Object obj) { }
 		public virtual bool IsViewFromObject(View view, Java.Lang.Object obj) => view == obj;
-		public virtual int GetItemPosition(Java.Lang.Object obj) => PositionUnchanged;
 		public void NotifyDataSetChanged() { foreach (var p in Observers.ToArray()) p.Changed(); }
 	}
 

@@ -77,9 +77,6 @@ namespace Java.Lang
 	{
 		public long Value;
 		public Long(long v) { Value = v; }
-		public static Long ValueOf(long v) => new Long(v);
-		public static Long GetLong(string name) => long.TryParse(System.Environment.GetEnvironmentVariable(name), out var v) ? new Long(v) : null;
-		public long LongValue() => Value;
 		public override string ToString() => Value.ToString();
 	}
 
