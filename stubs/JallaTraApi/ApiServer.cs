@@ -201,7 +201,6 @@ namespace JallaTra.Api
 		public JToken Team(long id) => Slate["teams"].First(t => (long)t["id"] == id);
 		public JToken Player(long id) => Slate["players"].FirstOrDefault(p => (long)p["id"] == id);
 		public long SportOfTeam(long teamId) => (long)Team(teamId)["sport"];
-		public JToken GameOfTeam(long teamId) => Slate["games"].First(g => (long)g["home"] == teamId || (long)g["away"] == teamId);
 
 		/// <summary>Start time of a game: its `hours` after the current hour (`day` days ahead when given), so it is always ahead of the clock.</summary>
 		public DateTime GameStart(JToken game)
