@@ -14,9 +14,6 @@ namespace JallaTra.Tests.App
 		{
 			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("j1-alerts").FullName);
 
-			p.Do("tap moreFragment");
-			p.Do("tap login_button");                                          // opening Login logs out (the app keeps one user per process)
-			p.Do("tap home");
 			var s = p.Do("tap viewAllAlertsBtn");
 			Assert.Contains("RecyclerView #alert_recyclerView (9 items)", s);
 			Assert.Contains("Premium Take: fade the Gulls passing game #premium_title", s);
@@ -61,9 +58,6 @@ namespace JallaTra.Tests.App
 			s = p.Do("swipe");                                                 // back on the alerts, which reload at the page they reached: pull to refresh
 			Assert.Contains("Wind and snow push the Gulls toward a run-heavy plan", s);
 			Assert.DoesNotContain("RG Premium Members", s);
-
-			p.Do("tap moreFragment");
-			p.Do("tap login_button");                                          // log out again for the tests that follow
 		}
 	}
 }

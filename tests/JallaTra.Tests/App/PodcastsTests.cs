@@ -59,9 +59,6 @@ namespace JallaTra.Tests.App
 			s = p.Do("tap Premium: NBA Late Swap");
 			Assert.DoesNotContain("--- dialog: Premium", s);
 			Assert.Contains("player: playing Premium: NBA Late Swap", s);
-
-			p.Do("tap moreFragment");
-			p.Do("tap Logout");                                          // opening the login screen logs out
 		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Text.RegularExpressions;
 using JallaTra.Api;
 using JallaTra.Device;
 using Xunit;
@@ -9,6 +10,9 @@ namespace JallaTra.Tests.App
 	// source (The BLITZ, its product granted) gives each NFL player its own points: ids are not read as points, none is skipped.
 	public class ProjectionsTests
 	{
+		static string Points(string screen, string player) =>
+			Regex.Match(screen, Regex.Escape(player) + @" #player_name(.|\n)*?Proj\. Pts\n([\d.]+) #stat_info").Groups[2].Value;
+
 		[AppFact]
 		public void NbaProjections_WarnOnASiteWithoutSalaries_ThenListAndSortOnFanDuel()
 		{
@@ -22,12 +26,12 @@ namespace JallaTra.Tests.App
 			p.Do("type login_username demo");
 			p.Do("type login_password demo123");
 			p.Do("tap login_button");
-			p.Do("tap projection_stats_button");
+			Assert.Equal("23.4", Points(p.Do("tap projection_stats_button"), "Cal Brennan"));
 			p.Do("tap source_icon");
 			p.Do("tap The BLITZ ($)");
 			var s = p.Do("tap OK");
 			Assert.Contains("(18 items)", s);
-			Assert.Contains("Cal Brennan #player_name", s);
+			Assert.Equal("24.3", Points(s, "Cal Brennan"));             // The BLITZ's own points
 			Assert.DoesNotContain("125.38", s);                       // Tobin Vale's id 1003 / $8.0K
 			p.Do("back");
 			p.Do("tap toolsFragment");

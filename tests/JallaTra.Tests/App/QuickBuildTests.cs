@@ -30,12 +30,16 @@ namespace JallaTra.Tests.App
 			s = p.Do("back");                                                 // the builder ignores back; Restart leaves
 			Assert.Contains("=== LBActivity", s);
 
-			p.Do("tap excludeButton");                                        // the last row's: the defense
+			p.Do("tap excludeButton");                                        // the last row's: the defense, I Forge, out
 			s = p.Do("tap Select a player");
 			Assert.Contains("ListView #android:list (2 items)", s);          // the two defenses
-			s = p.Do("tap addButton");                                        // the first: H Gulls, locked
+			MainLooper.Invoke(() => Host.Top.Window.DecorView.Descendants().OfType<ViewGroup>()  // H Gulls' add button: locked
+				.Last(row => row.Descendants().Any(v => v is TextView t && t.Text == "H Gulls") && row.Descendants().Any(v => v.Id == JallaTra.Android.Resource.Id.addButton))
+				.Descendants().First(v => v.Id == JallaTra.Android.Resource.Id.addButton).PerformClick());
+			s = p.Do("screen");                                               // the best lineup around the locked pick
 			Assert.Contains("H Gulls #name", s);
 			Assert.DoesNotContain("I Forge #name", s);
+			Assert.Contains("123.5 FP", s);
 		}
 
 		// Job Z: QuickBuild Lineup Pro (More) with NFL and NBA granted: the pool by points per $1000, its filters and search,
@@ -48,9 +52,6 @@ namespace JallaTra.Tests.App
 			api.GrantProduct("demo", 501);
 			api.GrantProduct("demo", 503);
 			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: dir);
-			// the salary slider and the search box (no id) are reached as a finger would
-			void OnScreen<T>(Func<T, bool> which, Action<T> act) where T : View => MainLooper.Invoke(() => act(Host.Top.Window.DecorView.Descendants().OfType<T>().First(which)));
-
 			p.Do("tap moreFragment");
 			p.Do("tap login_button");
 			p.Do("type login_username demo");
@@ -66,8 +67,6 @@ namespace JallaTra.Tests.App
 
 			p.Do("tap action_settings");
 			p.Do("tap Teams");
-			p.Do("tap Deselect All");
-			p.Do("tap Select All");                                           // every team, also games already begun
 			p.Do("tap QB");
 			Assert.Contains("(3 items)", p.Do("tap action_settings"));
 			p.Do("tap action_settings");
@@ -79,13 +78,12 @@ namespace JallaTra.Tests.App
 			Assert.Contains("(8 items)", s);
 			Assert.DoesNotContain("Marco Reyes", s);
 			p.Do("tap action_settings");
-			OnScreen<SeekBar>(b => b.Id == JallaTra.Android.Resource.Id.maxSalarySeekBar, b => b.Drag(2000));
+			p.Do("seek maxSalarySeekBar 2000");
 			s = p.Do("tap action_settings");
 			Assert.Contains("(3 items)", s);                                 // RB/WR up to $6.2K
 			Assert.Contains("Andre Pike", s);
-			OnScreen<EditText>(e => e.Hint == "Search", e => e.Text = "okafor");
-			Assert.Contains("(1 items)", p.Do("screen"));
-			OnScreen<EditText>(e => e.Hint == "Search", e => e.Text = "");
+			Assert.Contains("(1 items)", p.Do("type Search okafor"));
+			p.Do("type Search");
 
 			s = p.Do("tap DraftKings");
 			Assert.Contains("$7.8K #Salary", s);
