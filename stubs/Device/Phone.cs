@@ -90,7 +90,7 @@ namespace JallaTra.Device
 					"location" => MainLooper.Invoke(() => { var a = arg.Split(' ', 3); global::Android.Locations.Location.SetDevice(double.Parse(a[0], System.Globalization.CultureInfo.InvariantCulture), double.Parse(a[1], System.Globalization.CultureInfo.InvariantCulture), a.Length > 2 ? a[2] : null); return (string)null; }),
 					"wait" => Wait(arg),
 					"screen" => null,
-					_ => "commands: tap <id|text>, type <id|hint> <text>, seek <id> <value>, enter <id>, back, swipe <id>, scroll <id>, notifications, open <n>, push <json>, link <uri>, unplug, location <lat> <lon> <state>, wait [ms], screen, quit",
+					_ => "commands: tap <id|text>, type <id|hint> <text>, seek <id> <value>, enter <id>, back, swipe <id>, scroll <id>, notifications, open <n>, push <json>, link <uri>, unplug, media <key>, location <lat> <lon> <state>, wait [ms], screen, quit",
 				};
 			}
 			catch (Exception e) { msg = "error: " + (e is TargetInvocationException t ? t.InnerException : e).Message; }

@@ -49,6 +49,7 @@ namespace AndroidX.Fragment.App
 		internal ViewGroup ContainerView;
 		internal bool Detached, Hidden, InLayout; // InLayout: from a <fragment> tag, so in no container a transaction replaces
 		internal bool MenuVisible = true; // setMenuVisibility: a pager shows only its current page's options menu
+		internal Dictionary<int, int> SavedPages; // the view state kept while the view is gone (back stack): each pager's current page
 		FragmentManager child;
 		public Fragment() { }
 		protected Fragment(IntPtr javaReference, Android.Runtime.JniHandleOwnership transfer) { }
@@ -197,7 +198,10 @@ namespace AndroidX.Fragment.App
 							f.ViewMade();
 							f.OnViewCreated(v, null);
 						}
-						f.OnActivityCreated(null); f.State = 2; f.DispatchChild(); break;
+						f.OnActivityCreated(null);
+						foreach (var p in f.SavedPages == null || v == null ? Enumerable.Empty<ViewPager.Widget.ViewPager>() : v.Descendants().OfType<ViewPager.Widget.ViewPager>())
+							if (f.SavedPages.TryGetValue(p.Id, out var page)) { if (p.Adapter != null) p.SetCurrentItem(page, false); else p.Restored = page; }
+						f.SavedPages = null; f.State = 2; f.DispatchChild(); break;
 					case 2: f.OnStart(); f.State = 3; f.DispatchChild(); break;
 					case 3: f.OnResume(); f.State = 4; f.DispatchChild(); break;
 				}
@@ -206,7 +210,7 @@ namespace AndroidX.Fragment.App
 				{
 					case 4: f.State = 3; f.DispatchChild(); f.OnPause(); break;
 					case 3: f.State = 2; f.DispatchChild(); f.OnStop(); break;
-					case 2: f.State = 1; f.DispatchChild(); f.OnDestroyView(); (f.View?.Parent as ViewGroup)?.RemoveView(f.View); f.View = null; break;
+					case 2: f.State = 1; f.SavedPages = f.View?.Descendants().OfType<ViewPager.Widget.ViewPager>().Where(p => p.Id != 0).DistinctBy(p => p.Id).ToDictionary(p => p.Id, p => p.CurrentItem); f.DispatchChild(); f.OnDestroyView(); (f.View?.Parent as ViewGroup)?.RemoveView(f.View); f.View = null; break;
 					case 1: f.State = 0; f.DispatchChild(); f.OnDestroy(); f.OnDetach(); break;
 				}
 		}

@@ -141,6 +141,7 @@ namespace AndroidX.ViewPager.Widget
 	public partial class ViewPager : ViewGroup
 	{
 		PagerAdapter adapter; int current; bool dirty;
+		internal int Restored = -1; // the page its saved view state names, taken by the first adapter set (as mRestoredCurItem)
 		readonly Dictionary<int, Java.Lang.Object> items = new Dictionary<int, Java.Lang.Object>();
 		internal Action PagesChanged, PageChanged;
 		public ViewPager(Context context) : base(context) { }
@@ -148,7 +149,7 @@ namespace AndroidX.ViewPager.Widget
 		public PagerAdapter Adapter
 		{
 			get => adapter;
-			set { if (adapter != null) foreach (var i in items) adapter.DestroyItem(this, i.Key, i.Value); items.Clear(); adapter?.Observers.Remove(this); adapter = value; value?.Observers.Add(this); current = 0; Changed(); }
+			set { if (adapter != null) foreach (var i in items) adapter.DestroyItem(this, i.Key, i.Value); items.Clear(); adapter?.Observers.Remove(this); adapter = value; value?.Observers.Add(this); current = value != null && Restored >= 0 ? Restored : 0; if (value != null) Restored = -1; Changed(); }
 		}
 		public int OffscreenPageLimit { get; set; }
 		public int CurrentItem { get => current; set => SetCurrentItem(value, true); }
