@@ -330,7 +330,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
 
         private void SetPodcastControlUI()
         {
-            string id = Preferences.Get("PODCAST_ID", null);
+            string id = new SettingsManager().Read<string>("PODCAST_ID");
             if (!string.IsNullOrEmpty(id))
             {
                 if (mAdapter?.GetFeedItemById(id) != null)
@@ -648,7 +648,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
                 }
             }
 
-            string id = Preferences.Get("PODCAST_ID", null);
+            string id = new SettingsManager().Read<string>("PODCAST_ID");
             if (!string.IsNullOrEmpty(id))
             {
                 if(mAdapter?.GetFeedItemById(id) != null)
