@@ -132,7 +132,7 @@ namespace JallaTra.Api
 				players = a["players"].Select(id => d.Player((long)id)).Select(p => new
 				{
 					id = (long)p["id"], first_name = (string)p["first"], last_name = (string)p["last"], xml_id = "p" + p["id"],
-					sport_id = d.SportOfTeam((long)p["team"]).ToString(), slug = (p["first"] + "-" + p["last"] + "-" + p["id"]).ToLowerInvariant().Replace(' ', '-'),
+					sport_id = d.SportOfTeam((long)p["team"]).ToString(), slug = (p["first"] + "-" + p["last"]).ToLowerInvariant().Replace(' ', '-'),
 					team = new { id = (long)p["team"], name = (string)d.Team((long)p["team"])["name"] }, pivot = new { player_id = p["id"].ToString() },
 					projected_stats = ((JObject)p["sal"]).Properties().Select(x => new { site_id = long.Parse(x.Name), fpts = (double?)p["fpts"]?[x.Name] ?? 0, salary = (double)x.Value })
 				})

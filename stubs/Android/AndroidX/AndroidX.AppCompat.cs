@@ -136,7 +136,7 @@ namespace AndroidX.AppCompat.Widget
 			var box = new SearchAutoComplete(context) { Id = Resx.Ref("@id/search_src_text") };
 			var close = new ImageView(context) { Id = Resx.Ref("@id/search_close_btn") };
 			box.TextChanged += (s, e) => listener?.OnQueryTextChange(box.Text);
-			box.EditorAction += (s, e) => e.Handled = listener?.OnQueryTextSubmit(box.Text) ?? false;
+			box.EditorAction += (s, e) => e.Handled = !string.IsNullOrWhiteSpace(box.Text) && (listener?.OnQueryTextSubmit(box.Text) ?? false);
 			close.Click += (s, e) => box.Text = "";
 			AddView(box); AddView(new ImageView(context) { Id = Resx.Ref("@id/search_mag_icon") }); AddView(close);
 		}
