@@ -56,7 +56,7 @@ namespace JallaTra.Tests.App
 			p.Do("type login_password demo123");
 			p.Do("tap login_button");
 			var s = p.Do("tap podcastFragment");
-			s = p.Do("tap Premium: NBA Late Swap");
+			s = p.Do("tap Subscribers-only late news show.");          // its row: the player's title also names the episode tapped last
 			Assert.DoesNotContain("--- dialog: Premium", s);
 			Assert.Contains("player: playing Premium: NBA Late Swap", s);
 		}
