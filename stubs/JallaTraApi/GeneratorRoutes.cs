@@ -53,6 +53,9 @@ namespace JallaTra.Api
 			{
 				// the best lineup not given yet among the players still under their exposure
 				var picked = Best(slots, pool.Where(p => p.Left > 0).ToList(), cap, seen.Count + 1).FirstOrDefault(l => !seen.Contains(Key(l)));
+				// allowRelaxedExposures: when the limits leave no new lineup, the best new one with the fewest players past their limit
+				for (int over = 1; picked == null && ((bool?)rules["allowRelaxedExposures"] ?? false) && over <= slots.Count; over++)
+					picked = Best(slots, pool, cap, seen.Count + 1, over).FirstOrDefault(l => !seen.Contains(Key(l)));
 				if (picked == null) break;
 				seen.Add(Key(picked));
 				foreach (var p in picked) p.Left--;
@@ -69,8 +72,9 @@ namespace JallaTra.Api
 		static string Key(P[] lineup) => string.Join(",", lineup.Select(p => p.Id).OrderBy(x => x));
 
 		/// <summary>The `top` highest-scoring distinct lineups (one player per slot, same order as the slots) within the cap that hold
-		/// every locked player, best first: an exact search over the pool, bounded by the best score each open slot could still add.</summary>
-		static List<P[]> Best(List<(string name, string[] opts)> slots, List<P> pool, double cap, int top)
+		/// every locked player and at most `over` players past their exposure, best first: an exact search over the pool, bounded by
+		/// the best score each open slot could still add.</summary>
+		static List<P[]> Best(List<(string name, string[] opts)> slots, List<P> pool, double cap, int top, int over = 0)
 		{
 			var fits = slots.Select(s => pool.Where(p => p.Pos.Any(s.opts.Contains)).OrderByDescending(p => p.Score).ToList()).ToList();
 			// scarcest slots first; slots alike stand next to each other and take their players in pool order, so a set is tried once per arrangement
@@ -86,8 +90,9 @@ namespace JallaTra.Api
 			var found = new List<(double score, P[] lineup)>();
 			var lineup = new P[slots.Count];
 			var used = new HashSet<P>();
-			void Search(int k, double score, double salary, int locked)
+			void Search(int k, double score, double salary, int locked, int past)
 			{
+				if (past > over) return;
 				if (found.Count >= top && score + bestAfter[k] <= found[found.Count - 1].score) return;
 				if (salary + cheapestAfter[k] > cap || locks - locked > order.Length - k) return;
 				if (k == order.Length)
@@ -104,11 +109,11 @@ namespace JallaTra.Api
 				{
 					if (used.Contains(p) || (alike && fits[slot].IndexOf(p) < fits[slot].IndexOf(lineup[order[k - 1]]))) continue;
 					lineup[slot] = p; used.Add(p);
-					Search(k + 1, score + p.Score, salary + p.Salary, locked + (p.Locked ? 1 : 0));
+					Search(k + 1, score + p.Score, salary + p.Salary, locked + (p.Locked ? 1 : 0), past + (p.Left > 0 ? 0 : 1));
 					used.Remove(p); lineup[slot] = null;
 				}
 			}
-			if (slots.Count > 0) Search(0, 0, 0, 0);
+			if (slots.Count > 0) Search(0, 0, 0, 0, 0);
 			return found.Select(f => f.lineup).ToList();
 		}
 	}

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 
 using Android.Views;
-using Android.Widget;
 
 using Newtonsoft.Json;
 
@@ -46,11 +45,6 @@ namespace JallaTra.Android
                 }
             }
 
-            if (players.Count == 0)
-            {
-                Toast.MakeText(Activity, "No players found for \"" + query + "\".", ToastLength.Short).Show();
-                return;
-            }
             ShowPlayerSearchSheeetDialog(players);
         }
 

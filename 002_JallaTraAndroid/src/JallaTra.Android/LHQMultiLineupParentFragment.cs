@@ -66,11 +66,21 @@ namespace JallaTra.Android
                         {
                             break;
                         }
-                        foreach (LBLineups lineup in lbResult.lineups.Take(lhq.num_lineups - lhq.lineupList.Count))
+                        int held = lhq.lineupList.Count;
+                        foreach (LBLineups lineup in lbResult.lineups)
                         {
                             var positions = lineup.positions.Where(pos => lhq.optimalList.Any(proj => proj.player.id.ToString().Equals(pos.player))).ToList();
-                            lhq.lineupList.Add(positions.Select(pos => lhq.optimalList.First(proj => proj.player.id.ToString().Equals(pos.player))).ToList());
-                            lhq.posList.Add(positions.Select(pos => pos.posName).ToList());
+                            var players = positions.Select(pos => lhq.optimalList.First(proj => proj.player.id.ToString().Equals(pos.player))).ToList();
+                            // a lineup already held (the same players) is not added again
+                            if (lhq.lineupList.Count < lhq.num_lineups && !lhq.lineupList.Any(kept => kept.Count == players.Count && !kept.Except(players).Any()))
+                            {
+                                lhq.lineupList.Add(players);
+                                lhq.posList.Add(positions.Select(pos => pos.posName).ToList());
+                            }
+                        }
+                        if (lhq.lineupList.Count == held)
+                        {
+                            break;
                         }
                     }
                 }

@@ -367,6 +367,7 @@ namespace Android.Widget
 		public event EventHandler<DismissEventArgs> DismissEvent;
 		public void Show()
 		{
+			if (!((Menu)Menu).Items.Any(i => i.IsVisible)) return; // an empty menu shows nothing (Android's popup has no size)
 			var d = new App.Dialog(ctx);
 			foreach (var it in ((Menu)Menu).Items.Where(i => i.IsVisible)) { var item = it; d.Buttons.Add((item.TitleFormatted, item.ItemId, (s, e) => MenuItemClick?.Invoke(this, new MenuItemClickEventArgs(true, item)))); }
 			d.DismissEvent += (s, e) => DismissEvent?.Invoke(this, new DismissEventArgs(this));

@@ -5,7 +5,7 @@ using Xunit;
 namespace JallaTra.Tests.App
 {
 	// Job E: home "view all alerts" -> the alert feed (ALL + a tab per sport) from the servers' stand-in: premium takes stay
-	// collapsed behind the code's Login / Learn More prompt, the priority menu filters, the player search finds nobody for a
+	// collapsed behind the code's Login / Learn More prompt, the priority menu filters, the player search offers nobody for a
 	// wrong name and opens a player's updates from its popup.
 	public class AlertsTests
 	{
@@ -29,7 +29,7 @@ namespace JallaTra.Tests.App
 
 			p.Do("type search_src_text Zzyzx");
 			s = p.Do("enter search_src_text");
-			Assert.Contains("toast: No players found for \"Zzyzx\".", s);
+			Assert.DoesNotContain("--- dialog", s);                               // a wrong name: no player to pick
 
 			p.Do("type search_src_text okafor");
 			s = p.Do("enter search_src_text");

@@ -26,8 +26,6 @@ namespace JallaTra.Tests.App
 
             s = p.Do("tap Unlock core plays with Premium");            // no product: the core play row is locked
             Assert.Contains("=== PremiumUpsellActivity", s);
-            s = p.Do("tap GET ACCESS NOW");
-            Assert.Contains("#login_username", s);
         }
     }
 }

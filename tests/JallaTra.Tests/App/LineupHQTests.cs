@@ -6,7 +6,7 @@ namespace JallaTra.Tests.App
 {
 	// Job J: the bottom "LineupHQ" item offers only the purchase pages (login first) without a LineupHQ product; a user with
 	// a granted product (the test's own call) logs in, picks a sport and lets the optimizer fill the lineup within the cap,
-	// then builds multiple lineups: the build rules' number of lineups comes back from the optimizer.
+	// then builds multiple lineups: the build rules' number of distinct lineups comes back from the optimizer.
 	public class LineupHQTests
 	{
 		[AppFact]
@@ -53,6 +53,7 @@ namespace JallaTra.Tests.App
 			Assert.Contains("[BUILD 20 LINEUPS] #multiLineupBtn", s);
 			p.Do("tap buildRulesBtn");
 			p.Do("type num_lineups_edit 3");
+			p.Do("type max_exposure_edit 50");                            // at most 2 of 3: the third lineup breaks the limits least
 			s = p.Do("tap save_rules_button");
 			Assert.Contains("[BUILD 3 LINEUPS] #multiLineupBtn", s);
 			s = p.Do("tap multiLineupBtn");
@@ -60,6 +61,7 @@ namespace JallaTra.Tests.App
 			Assert.DoesNotContain("Lineup 4: ", s);
 			Assert.Equal(3, lhq.lineupList.Count);
 			Assert.All(lhq.lineupList, lineup => Assert.Equal(lhq.slots.Count, lineup.Count));
+			Assert.Equal(3, lhq.lineupList.Select(lineup => string.Join(",", lineup.Select(proj => proj.player.id).Order())).Distinct().Count());
 		}
 	}
 }

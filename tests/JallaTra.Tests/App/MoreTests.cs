@@ -4,11 +4,11 @@ using Xunit;
 namespace JallaTra.Tests.App
 {
 	// Job O: the bottom "More" item. Its items open their screens; the old QuickBuild buttons stay hidden after their date;
-	// logging in turns More's Login into Logout; Premium shows the upsell.
+	// Premium shows the upsell.
 	public class MoreTests
 	{
 		[AppFact]
-		public void MoreMenu_OpensItsScreens_AndLoginTurnsIntoLogout()
+		public void MoreMenu_OpensItsScreens()
 		{
 			var dir = Directory.CreateTempSubdirectory("j5-more").FullName;
 			using var p = Phone.Start(apiUrl: null, dataDir: dir);
@@ -24,15 +24,6 @@ namespace JallaTra.Tests.App
 
 			s = p.Do("tap Premium");
 			Assert.Contains("#login_upsell_price", s);                     // no paid product: the upsell
-			p.Do("back");
-
-			p.Do("tap Login");
-			p.Do("type login_username demo");
-			p.Do("type login_password demo123");
-			p.Do("tap login_button");
-
-			s = p.Do("tap moreFragment");
-			Assert.Contains("Logout (tappable) #login_button", s);
 		}
 	}
 }

@@ -48,15 +48,14 @@ namespace JallaTra.Tests.App
 			api.GrantProduct("demo", 503);
 			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: Directory.CreateTempSubdirectory("j2-podcasts-paid").FullName);
 
-			p.Do("tap podcastFragment");
-			p.Do("tap Cancel");
-			p.Do("tap Premium: NBA Late Swap");
-			p.Do("tap Login");
+			p.Do("tap moreFragment");
+			p.Do("tap login_button");
 			p.Do("type login_username demo");
 			p.Do("type login_password demo123");
 			p.Do("tap login_button");
-			var s = p.Do("tap podcastFragment");
-			s = p.Do("tap Subscribers-only late news show.");          // its row: the player's title also names the episode tapped last
+			p.Do("tap podcastFragment");
+			p.Do("tap Cancel");
+			var s = p.Do("tap Subscribers-only late news show.");          // its row: the player's title also names the episode tapped last
 			Assert.DoesNotContain("--- dialog: Premium", s);
 			Assert.Contains("player: playing Premium: NBA Late Swap", s);
 		}

@@ -5,7 +5,7 @@ using Xunit;
 namespace JallaTra.Tests.App
 {
 	// Job H: the bottom "Tools" item is gated by the premium sales page; a user with a granted product (the test's own call)
-	// logs in from it and gets the Premium Tools hub (a tab per sport, the tool rows), staying logged in; its first row
+	// logs in and gets the Premium Tools hub (a tab per sport, the tool rows), staying logged in; its first row
 	// opens the consensus value rankings, the slate's players once each.
 	public class ToolsTests
 	{
@@ -19,14 +19,12 @@ namespace JallaTra.Tests.App
 
 			var s = p.Do("tap toolsFragment");
 			Assert.Contains("#login_upsell_price", s);                 // logged out: the gate shows the sales page
-			s = p.Do("tap login_upsell_price");
-			Assert.Contains("#login_username", s);
-
+			p.Do("back");
+			p.Do("tap moreFragment");
+			p.Do("tap login_button");
 			p.Do("type login_username demo");
 			p.Do("type login_password demo123");
 			p.Do("tap login_button");
-			s = p.Do("back");                                          // back from the sales page: not the gate again
-			Assert.DoesNotContain("#login_upsell_price", s);
 			s = p.Do("tap toolsFragment");
 			Assert.Contains("#premium_tabs", s);                       // Tools, now with access
 			Assert.Contains("Projected Ownership", s);

@@ -19,13 +19,16 @@ namespace JallaTra.Android.Classes.Data
         public MutableLiveData currentPodcast = new MutableLiveData();
         public MutableLiveData scheduledPodcasts = new MutableLiveData();
 
-        /// <summary>Publishes a page of episodes; a further page that came back empty ends the list (nothing to add, the page
-        /// stays the last one shown).</summary>
+        /// <summary>Publishes a page of episodes; an empty answer while episodes are shown ends the list (nothing to add, the
+        /// list stays and the page stays the last one shown).</summary>
         public void SetPodcastList(List<IFeedItem> items)
         {
-            if (items.Count == 0 && currentPage > 1)
+            if (items.Count == 0 && (currentPage > 1 || mShown.Count > 0))
             {
-                currentPage--;
+                if (currentPage > 1)
+                {
+                    currentPage--;
+                }
                 return;
             }
             mPodcasts = items;
