@@ -3,7 +3,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job K: home "View all games" lists today's games with their Vegas totals (LineupsActivity); the game deep link opens
+	// Job K: More -> Today's Lineups opens a game's detail on any sport's tab; home "View all games" lists today's games with their Vegas totals (LineupsActivity); the game deep link opens
 	// the game detail: the away/home lineups with each player's salary on the chosen site;
 	// projected ownership stays locked for a user without the product (the code's Login / Learn More prompt).
 	public class GamesTests
@@ -14,8 +14,17 @@ namespace JallaTra.Tests.App
 			var dir = Directory.CreateTempSubdirectory("j4-games").FullName;
 			using var p = Phone.Start(apiUrl: null, dataDir: dir);
 
+			p.Do("tap moreFragment");                                    // More -> Today's Lineups: a game on a later tab opens its detail
+			p.Do("tap todays_lineups_button");
+			p.Do("tap NBA");
+			var s = p.Do("tap BAY");
+			Assert.Contains("[SUM Lineup]*", s);
+			Assert.Contains("Ike Nwosu #player_name_text_view", s);
+			p.Do("back");
+			p.Do("tap home");
+
 			p.Do("tap NFL");                                             // home: the sport's games, "View all games"
-			var s = p.Do("tap viewAllLineupsBtn");
+			s = p.Do("tap viewAllLineupsBtn");
 			Assert.Contains("=== LineupsActivity", s);
 			Assert.Contains("RecyclerView #gamesRecycler (2 items)", s);
 			Assert.Contains("44.50 #lineup_summary_over_under_value", s); // Vegas total of HCG v RMC

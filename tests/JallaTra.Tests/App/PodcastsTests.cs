@@ -21,8 +21,12 @@ namespace JallaTra.Tests.App
 			Assert.Contains("Would you like push notifications when Grinders Live Starts?", s);
 			s = p.Do("tap Sure");
 			Assert.DoesNotContain("--- dialog", s);
-			p.Do("link rglineups://games?sport_id=1&schedule_id=9001");   // another screen, then back: the episodes once
-			Assert.Contains("RecyclerView #recycler_view (5 items)", p.Do("back"));
+			for (int i = 0; i < 10; i++)                                 // another screen, then back: the episodes once, each time
+			{
+				p.Do("tap Subscribers-only late news show.");
+				p.Do("tap Learn More");
+				Assert.Contains("RecyclerView #recycler_view (5 items)", p.Do("back"));
+			}
 
 			s = p.Do("tap NBA Daily: pace and leverage");               // downloaded, then played
 			Assert.Contains("player: playing NBA Daily: pace and leverage", s);

@@ -4,7 +4,7 @@ using Xunit;
 namespace JallaTra.Tests.App
 {
     // Job A: the launcher opens MainTabActivity; its start logs the saved user in again, keeps the news topic ("marketing")
-    // subscribed on the push device and subscribes the location topic of the phone's state.
+    // subscribed on the push device and subscribes the location topic of the phone's state; Premium offers that state's deal.
     public class StartTests
     {
         [AppFact]
@@ -32,6 +32,9 @@ namespace JallaTra.Tests.App
             Assert.Contains("\"com.jallatra.settingsmanager.marketing\":\"true\"", settings);   // the push API knew the saved device
             Assert.Contains("\"com.jallatra.settingsmanager.STATE\":\"\\u0022nj\\u0022\"", settings);
             Assert.Contains("alerts-rg-location-nj", File.ReadAllText(Path.Combine(dir, "api-state.json")));
+
+            Assert.Contains("Free month of Premium", again.Do("tap premium_button"));   // the state's offer, with the user's id
+            Assert.Contains("WebView #web_view https://partners.example/partners/draftkings-mobile?source=jallatra&user_id=4101", again.Do("tap element_logo_image"));
         }
     }
 }
