@@ -1704,6 +1704,7 @@ namespace JallaTra.Android
 						 {
 							 teamsTableList.ItemClick -= TeamListClick;
 							 teamsTableList.ItemClick += TeamListClick;
+							 listAdapter.cellArray = new PlayerProjectionsCellHolder[cleanProjections.Length];
 							 UpdateFilter();
 							 team_adapter.NotifyDataSetChanged();
 						 });
