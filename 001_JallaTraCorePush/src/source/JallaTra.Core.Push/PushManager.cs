@@ -20,6 +20,7 @@ namespace JallaTra.Core.Push
 
         protected readonly PushApiClient ApiClient;
         protected readonly ISettingsManager SettingsManager;
+        private readonly object subscriptionsLock = new object();
         protected PushDevice PushDevice { get; private set; }
         public string getDeviceToken()
         {
@@ -99,7 +100,7 @@ namespace JallaTra.Core.Push
                 }
 
                 return Task.FromResult<object>(null);
-            });
+            }).Unwrap();
         }
 
         public Task<PushTopic[]> GetTopics()
@@ -158,8 +159,11 @@ namespace JallaTra.Core.Push
                 {
                     var subscription = new PushTopicSubscription(subscriptionIdentifier, topicIdentifier);
 
-                    this.PushDevice.AddSubscription(subscription);
-                    PersistPushDevice();
+                    lock (subscriptionsLock)
+                    {
+                        this.PushDevice.AddSubscription(subscription);
+                        PersistPushDevice();
+                    }
 
                      this.SaveSubscription(subscriptionIdentifier, user_id, user_product_id);
                 }
@@ -197,8 +201,11 @@ namespace JallaTra.Core.Push
                 if (result)
                 {
                     DeleteSubscription(subscription.Identifier);
-                    this.PushDevice.RemoveSubscription(subscription);
-                    PersistPushDevice();
+                    lock (subscriptionsLock)
+                    {
+                        this.PushDevice.RemoveSubscription(subscription);
+                        PersistPushDevice();
+                    }
                 }
 
                 return result;
