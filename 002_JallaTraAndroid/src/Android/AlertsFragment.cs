@@ -206,7 +206,17 @@ namespace JallaTra.Android
             {
                 DataManager.Manager.getAlerts(url, currentPage, tag, "20").ContinueWith(task =>
                 {
-                    var info = (task.Result ?? new AlertData());
+                    if (task.Exception != null || task.IsCanceled || task.Result?.data == null)
+                    {
+                        Activity?.RunOnUiThread(() =>
+                        {
+                            Toast.MakeText(Activity, "An error occurred. Please try again later.", ToastLength.Short).Show();
+                            mProgressBar.Visibility = ViewStates.Gone;
+                            mRefresher.Refreshing = false;
+                        });
+                        return;
+                    }
+                    var info = task.Result;
                     results = info.data.results;
 
                     Activity?.RunOnUiThread(() =>
@@ -228,7 +238,7 @@ namespace JallaTra.Android
 
         }
 
-        public void GetMoreAlerts()
+        public async void GetMoreAlerts()
         {
             mProgressBar.Visibility = ViewStates.Visible;
             currentPage = currentPage + 1;
@@ -244,10 +254,20 @@ namespace JallaTra.Android
                     return DataManager.Manager.getAlerts(url, currentPage, tag, "20");
                 });
 
-            if (task.Result != null)
+            AlertData result = null;
+            try
             {
-                mProgressBar.Visibility = ViewStates.Gone;
-                mRecyclerAdapter.AddData(task.Result.data.results);
+                result = await task;
+            }
+            catch (Exception)
+            {
+                Toast.MakeText(Activity, "An error occurred. Please try again later.", ToastLength.Short).Show();
+            }
+
+            mProgressBar.Visibility = ViewStates.Gone;
+            if (result?.data != null)
+            {
+                mRecyclerAdapter.AddData(result.data.results);
             }
         }
 
