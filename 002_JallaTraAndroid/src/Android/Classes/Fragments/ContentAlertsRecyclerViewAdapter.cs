@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
@@ -18,6 +19,8 @@ namespace JallaTra.Android
         Activity activity;
         List<ContentListItem> mOffersList = new List<ContentListItem>();
         private SettingsManager _settingsManager = new SettingsManager();
+        private bool _ignoreCheckedChange;
+        private Dictionary<ContentAlertViewHolder, EventHandler<CompoundButton.CheckedChangeEventArgs>> _checkedHandlers = new Dictionary<ContentAlertViewHolder, EventHandler<CompoundButton.CheckedChangeEventArgs>>();
 
         public ContentAlertsRecyclerViewAdapter(List<ContentListItem> offerList, Activity activity) {
             this.mOffersList = offerList;
@@ -58,9 +61,14 @@ namespace JallaTra.Android
                     var isSubscribed = pushManager.GetSubscriptionForTopic(thisTopic) != null;
 
                     isSubscribed = _settingsManager.Read<bool?>(thisTopic.Identifier) ?? isSubscribed;
+                    if (_checkedHandlers.TryGetValue(vh, out var oldHandler)) {
+                        vh.checkBox.CheckedChange -= oldHandler;
+                    }
                     vh.checkBox.Checked = isSubscribed;
 
-                    vh.checkBox.CheckedChange += (sender, args) => { updateSubscription(thisTopic, vh); };
+                    EventHandler<CompoundButton.CheckedChangeEventArgs> handler = (sender, args) => { if (!_ignoreCheckedChange) updateSubscription(thisTopic, vh); };
+                    _checkedHandlers[vh] = handler;
+                    vh.checkBox.CheckedChange += handler;
                 } else {
                     Log.Debug(Class.SimpleName, "offerMessage is null");
                 }
@@ -126,7 +134,9 @@ namespace JallaTra.Android
                                    _settingsManager.Write(thisTopic.Identifier, success);
                                    _settingsManager.Read<bool?>(thisTopic.Identifier);
 
+                                   _ignoreCheckedChange = true;
                                    vh.checkBox.Checked = success;
+                                   _ignoreCheckedChange = false;
                                });
                            });
             } else {
@@ -139,7 +149,9 @@ namespace JallaTra.Android
                                activity.RunOnUiThread(() => {
                                    _settingsManager.Write(thisTopic.Identifier, !success);
 
+                                   _ignoreCheckedChange = true;
                                    vh.checkBox.Checked = !success;
+                                   _ignoreCheckedChange = false;
                                });
                            });
             }
