@@ -21,12 +21,21 @@ namespace JallaTra.Android.Classes.Fragments.ExpertRankings
             ExpertRankingsChildFragment expertRankingsChildFragment = new ExpertRankingsChildFragment();
             expertRankingsChildFragment.key = key;
             expertRankingsChildFragment.pos = pos;
+            Bundle args = new Bundle();
+            args.PutString("key", key);
+            args.PutInt("pos", pos);
+            expertRankingsChildFragment.Arguments = args;
             return expertRankingsChildFragment;
         }
 
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
+            if (Arguments != null)
+            {
+                key = Arguments.GetString("key");
+                pos = Arguments.GetInt("pos");
+            }
 
             viewModel = new ViewModelProvider(ParentFragment).Get(Java.Lang.Class.FromType(typeof(PremiumViewModel))) as PremiumViewModel;
             viewModel.SetupRankings();
