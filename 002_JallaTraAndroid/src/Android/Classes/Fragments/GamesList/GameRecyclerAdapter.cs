@@ -32,7 +32,7 @@ namespace JallaTra.Android.Classes.Fragments.GamesList
                 return;
             }
                 
-            vh.awayTeam.Text = mGames[position].TeamAway.Hashtag;
+            vh.awayTeam.Text = mGames[position].TeamAway?.Hashtag;
             vh.homeTeam.Text = mGames[position].TeamHome.Hashtag;
             var vegasLines = new List<IGameVegas>();
             if (mGames[position].Vegas != null) {
@@ -47,6 +47,8 @@ namespace JallaTra.Android.Classes.Fragments.GamesList
                 vh.overUnderLabel.Visibility = ViewStates.Visible;
             }
             else {
+                vh.awayProjection.Text = "";
+                vh.homeProjection.Text = "";
                 vh.overUnderValue.Visibility = ViewStates.Invisible;
                 vh.overUnderLabel.Visibility = ViewStates.Invisible;
             }
