@@ -58,7 +58,7 @@ namespace JallaTra.Android.Classes.Fragments.GamesList
             if (viewModel is not null)
             {
                 if (viewModel.projectionsBySport is not null && viewModel.gamesBySport is not null && ((viewModel.gamesBySport?.Count <= 0 && viewModel.projectionsBySport?.Count <= 0)
-                    || (viewModel?.GetProjectionsForSport(sport)?.ToList().Count <= 0 && viewModel?.GetGamesForSport(sport)?.ToList().Count <= 0)))
+                    || ((viewModel?.GetProjectionsForSport(sport)?.ToList().Count ?? 0) <= 0 && (viewModel?.GetGamesForSport(sport)?.ToList().Count ?? 0) <= 0)))
                 {
                     Activity?.RunOnUiThread(() => { if (progressBar is not null) progressBar.Visibility = ViewStates.Visible; });
                     await (viewModel?.UpdateData(sport));
