@@ -128,6 +128,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 projections = mPitcherSelected ? projections.Where(arg => arg.player.position.ToLower().Equals("sp")).ToList() : projections.Where(arg => !arg.player.position.ToLower().Equals("sp")).ToList();
             }
 
+            mGameList.Clear();
             // get salary for every player
             foreach (var doc in projections)
             {
@@ -210,6 +211,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 mGameList = mGameList.GroupBy(schedule => schedule.id)
                     .Select(group => group.First()).ToList();
 
+                mTeamList.Clear();
                 foreach (var projectionSlateGame in mGameList)
                 {
                     ProjectionTeam team1 = new ProjectionTeam();
