@@ -20,9 +20,12 @@ public class ProjectedOwnershipChildFragment : Fragment
 
     public static ProjectedOwnershipChildFragment NewInstance(string position)
     {
+        var args = new Bundle();
+        args.PutString("position", position);
         return new ProjectedOwnershipChildFragment
         {
-            position = position
+            position = position,
+            Arguments = args
         };
     }
 
@@ -35,6 +38,7 @@ public class ProjectedOwnershipChildFragment : Fragment
     {
         base.OnViewCreated(view, savedInstanceState);
 
+        position = Arguments?.GetString("position") ?? position;
         recyclerView = view.FindViewById<RecyclerView>(Resource.Id.recycler_view);
 
         List<IProjection> unCleanedOptimalList =
