@@ -50,8 +50,14 @@ namespace JallaTra.Android
         {
             var view = inflater.Inflate(Resource.Layout.fragment_push_topics_list, container, false);
 
-            var updateResult = Task.Run(() => UpdateTopics()).Result;
+            RefreshTopics(view);
             return view;
+        }
+
+        private async void RefreshTopics(View view)
+        {
+            await UpdateTopics();
+            view.FindViewById<RecyclerView>(Resource.Id.recyclerView)?.GetAdapter()?.NotifyDataSetChanged();
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
