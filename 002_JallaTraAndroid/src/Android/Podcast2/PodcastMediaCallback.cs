@@ -61,7 +61,6 @@ namespace JallaTra.Android.Classes.UI.Podcast2
 
             if (mediaUri != null && mediaUri.Equals(uri))
             {
-                newMedia = false;
                 mediaExtras = null;
             }
             else
@@ -243,6 +242,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2
             if (mediaPlayer != null && mediaPlayer.IsPlaying)
             {
                 mediaPlayer.Stop();
+                newMedia = true;
                 SetState(PlaybackStateCompat.StateStopped);
             }
             listener?.OnStopPlaying();
