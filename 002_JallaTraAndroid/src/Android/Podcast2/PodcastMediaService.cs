@@ -205,13 +205,20 @@ namespace JallaTra.Android.Classes.UI.Podcast2
             Notification notification = null;
             if (mediaDescription.IconUri != null)
             {
-                var iconUrl = new global::Java.Net.URL(mediaDescription.IconUri.ToString());
-
                 Bitmap bitmap = null;
-                await Task.Run(() =>
+                try
                 {
-                    bitmap = BitmapFactory.DecodeStreamAsync(iconUrl.OpenStream()).Result;
-                });
+                    var iconUrl = new global::Java.Net.URL(mediaDescription.IconUri.ToString());
+
+                    await Task.Run(() =>
+                    {
+                        bitmap = BitmapFactory.DecodeStreamAsync(iconUrl.OpenStream()).Result;
+                    });
+                }
+                catch (System.Exception)
+                {
+                    bitmap = null;
+                }
 
                 notification = CreateNotification(mediaDescription, bitmap);
                 ContextCompat.StartForegroundService(this, new Intent(this, typeof(PodcastMediaService)));
