@@ -23,6 +23,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2
         public ImageView premium_gear { get; set; }
 
         IPodcastAdapterListener podcastAdapterListener;
+        System.EventHandler clickHandler;
 
         public PodcastViewHolder(Activity activity, View itemView, IPodcastAdapterListener podcastAdapterListener) : base(itemView)
         {
@@ -78,10 +79,13 @@ namespace JallaTra.Android.Classes.UI.Podcast2
             }
 
 
-            ItemView.Click += (sender, args) =>
+            if (clickHandler != null)
+                ItemView.Click -= clickHandler;
+            clickHandler = (sender, args) =>
             {
                 podcastAdapterListener.OnSelectedPodcast(podcast);
             };
+            ItemView.Click += clickHandler;
         }
     }
 }
