@@ -76,6 +76,7 @@ namespace JallaTra.Android
         private FrameLayout mAdLayout;
         private ImageView mFullPageAd;
         private Button mExitButton;
+        private EventHandler mFullPageAdClick;
 
         protected readonly ISettingsManager SettingsManager = new JallaTra.Android.SettingsManager();
 
@@ -268,7 +269,8 @@ namespace JallaTra.Android
             }
             else
             {
-                var state = GetState(location.Latitude, location.Longitude);
+                var state = await Task.Run(() => GetState(location.Latitude, location.Longitude));
+                if (state == null) return;
                 SettingsManager.Write("STATE", state);
 
                 bool? read_location_sub = SettingsManager.Read<bool>("LOCATIONUNSUB");
@@ -285,7 +287,17 @@ namespace JallaTra.Android
 
             IList<Address> states = new List<Address>();
 
-            states = geocoder.GetFromLocation(latitude, longitude, 1);
+            try
+            {
+                states = geocoder.GetFromLocation(latitude, longitude, 1);
+            }
+            catch (Java.IO.IOException)
+            {
+                return null;
+            }
+
+            if (states == null || states.Count == 0)
+                return null;
 
             return SharedQB.LocationUtils.GetStateAbreviation(states[0].AdminArea).ToString().ToLower();
         }
@@ -578,7 +590,9 @@ namespace JallaTra.Android
             {
 
                 mFullPageAd.SetVisibility(ViewStates.Visible);
-                mFullPageAd.Click += delegate {
+                if (mFullPageAdClick != null)
+                    mFullPageAd.Click -= mFullPageAdClick;
+                mFullPageAdClick = delegate {
                     if (show_banner.destination.Equals("webview"))
                     {
                         Utilities.StartWebViewActivity(this, show_banner.url);
@@ -612,6 +626,7 @@ namespace JallaTra.Android
                     }
                     mAdLayout.SetVisibility(ViewStates.Gone);
                 };
+                mFullPageAd.Click += mFullPageAdClick;
 
                 var picasso = Picasso.With(this);
                 picasso.Load(url).Into(mFullPageAd);
