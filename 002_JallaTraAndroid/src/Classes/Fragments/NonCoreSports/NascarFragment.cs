@@ -86,9 +86,11 @@ namespace JallaTra.Android.Classes.Fragments.NonCoreSports
             mArticleList = newList;
 
             mAdapter = new ArticleRecyclerAdapter(this, mArticleList, true);
-            RecyclerView.LayoutManager layoutManager = new LinearLayoutManager(Activity);
+            var activity = Activity;
+            if (activity == null) return;
+            RecyclerView.LayoutManager layoutManager = new LinearLayoutManager(activity);
 
-            Activity.RunOnUiThread(() =>
+            activity.RunOnUiThread(() =>
             {
                 mRecyclerView.SetAdapter(mAdapter);
                 mRecyclerView.SetLayoutManager(layoutManager);
@@ -104,7 +106,7 @@ namespace JallaTra.Android.Classes.Fragments.NonCoreSports
             requestUrl += "?page=" + mCurrentPage.ToString();
             mAdapter.AddData(GetFeedItems(requestUrl));
 
-            Activity.RunOnUiThread(() =>
+            Activity?.RunOnUiThread(() =>
             {
                 mProgressBar.Visibility = ViewStates.Gone;
             });
@@ -116,7 +118,7 @@ namespace JallaTra.Android.Classes.Fragments.NonCoreSports
             var list = new List<IFeedItem>();
             try
             {
-                Stream xmlStream = System.Net.WebRequest.Create(url).GetResponse().GetResponseStream();
+                using Stream xmlStream = System.Net.WebRequest.Create(url).GetResponse().GetResponseStream();
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.Load(xmlStream);
