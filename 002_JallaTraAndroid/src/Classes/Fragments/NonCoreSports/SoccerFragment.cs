@@ -98,9 +98,14 @@ namespace JallaTra.Android.Classes.Fragments.NonCoreSports
             mArticleList = newList;
 
             mAdapter = new ArticleRecyclerAdapter(this, mArticleList, true);
-            RecyclerView.LayoutManager layoutManager = new LinearLayoutManager(Activity);
+            var activity = Activity;
+            if (activity == null)
+            {
+                return;
+            }
+            RecyclerView.LayoutManager layoutManager = new LinearLayoutManager(activity);
 
-            Activity.RunOnUiThread(() =>
+            activity.RunOnUiThread(() =>
             {
                 mRecyclerView.SetAdapter(mAdapter);
                 mRecyclerView.SetLayoutManager(layoutManager);
@@ -116,7 +121,7 @@ namespace JallaTra.Android.Classes.Fragments.NonCoreSports
             requestUrl += "?page=" + mCurrentPage.ToString();
             mAdapter.AddData(GetFeedItems(requestUrl));
 
-            Activity.RunOnUiThread(() =>
+            Activity?.RunOnUiThread(() =>
             {
                 mProgressBar.Visibility = ViewStates.Gone;
             });
@@ -128,7 +133,7 @@ namespace JallaTra.Android.Classes.Fragments.NonCoreSports
             var list = new List<IFeedItem>();
             try
             {
-                Stream xmlStream = System.Net.WebRequest.Create(url).GetResponse().GetResponseStream();
+                using Stream xmlStream = System.Net.WebRequest.Create(url).GetResponse().GetResponseStream();
                 XmlDocument doc = new XmlDocument();
                 doc.XmlResolver = null;
                 doc.Load(xmlStream);
