@@ -72,6 +72,11 @@ namespace Android.OS
 		}
 	}
 
+	public static partial class SystemClock
+	{
+		public static long ElapsedRealtime() => MainLooper.Now;
+	}
+
 	public partial class Environment : Java.Lang.Object { }
 
 	public partial class ParcelFileDescriptor : Java.Lang.Object

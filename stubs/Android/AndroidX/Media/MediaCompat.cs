@@ -98,12 +98,19 @@ namespace Android.Support.V4.Media.Session
 
         public int State { get; private set; }
         public long Position { get; private set; }
+        public float PlaybackSpeed { get; private set; }
+        public long LastPositionUpdateTime { get; private set; }
 
         public sealed partial class Builder : Java.Lang.Object
         {
             readonly PlaybackStateCompat s = new PlaybackStateCompat();
             public Builder SetActions(long actions) => this;
-            public Builder SetState(int state, long position, float playbackSpeed) { s.State = state; s.Position = position; return this; }
+            public Builder SetState(int state, long position, float playbackSpeed)
+            {
+                s.State = state; s.Position = position; s.PlaybackSpeed = playbackSpeed;
+                s.LastPositionUpdateTime = Android.OS.SystemClock.ElapsedRealtime();
+                return this;
+            }
             public PlaybackStateCompat Build() => s;
         }
     }

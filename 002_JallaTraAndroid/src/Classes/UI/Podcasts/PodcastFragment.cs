@@ -114,6 +114,8 @@ namespace JallaTra.Android.Classes.UI.Podcast2 {
 			if (mediaBrowser.IsConnected) {
 				if (MediaControllerCompat.GetMediaController (Activity) == null) {
 					RegisterMediaController (mediaBrowser.SessionToken);
+				} else if (mediaControllerCallback != null) {
+					MediaControllerCompat.GetMediaController (Activity).RegisterCallback (mediaControllerCallback);
 				}
 
 				UpdateControlsFromController ();
@@ -223,13 +225,17 @@ namespace JallaTra.Android.Classes.UI.Podcast2 {
 
 			pushManager.SubscribeToTopic (currentTopic.Identifier, userId)
 				.ContinueWith (task => {
+					if (task.IsFaulted || task.IsCanceled) {
+						Activity?.RunOnUiThread (() => mSubscribeDialog?.Dismiss ());
+						return;
+					}
 					var success = task.Result;
 					Activity?.RunOnUiThread (() => {
 						Xamarin.Essentials.Preferences.Set (grinders_live_topic.Identifier, success);
 
 						mSubscribeDialog?.Dismiss ();
 					});
-				}).Wait ();
+				});
 		}
 
 		public void PremiumPrompt () {
@@ -267,7 +273,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2 {
 			if (p0 is PodcastListWrapper podcasts) {
 				adapter.UpdateVideos (podcasts.podcasts);
 				
-				if(viewModel.activePodcast == null)
+				if(viewModel.activePodcast == null && podcasts.podcasts.Any ())
 				{
 					viewModel.activePodcast = podcasts.podcasts [0];
 					podcastTitle.Text = viewModel.activePodcast.Title;
@@ -373,7 +379,12 @@ namespace JallaTra.Android.Classes.UI.Podcast2 {
 			var controller = MediaControllerCompat.GetMediaController (Activity);
 
 			// Calculate the other position and jump there
-			var position = controller.PlaybackState.Position + seconds * 1000;
+			var playbackState = controller.PlaybackState;
+			var current = playbackState.Position;
+			if (playbackState.State == PlaybackStateCompat.StatePlaying) {
+				current += (long)((SystemClock.ElapsedRealtime () - playbackState.LastPositionUpdateTime) * playbackState.PlaybackSpeed);
+			}
+			var position = current + seconds * 1000;
 			controller.GetTransportControls ().SeekTo (position);
 		}
 
@@ -474,7 +485,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2 {
 			draggingScrubber = false;
 
 			var controller = MediaControllerCompat.GetMediaController (Activity);
-			if (controller.PlaybackState != null) {
+			if (controller?.PlaybackState != null) {
 				controller.GetTransportControls ().SeekTo (seekBar.Progress);
 			} else {
 				seekBar.Progress = 0;
