@@ -25,6 +25,10 @@ namespace JallaTra.Android
         {
             this.selectedPositionValue = selectedPositionValue;
             this.comingFromLineup = comingFromLineup;
+            var args = new Bundle();
+            args.PutString("selectedPositionValue", selectedPositionValue);
+            args.PutBoolean("comingFromLineup", comingFromLineup);
+            Arguments = args;
         }
 
         public override global::Android.Views.View ? OnCreateView(global::Android.Views.LayoutInflater inflater, global::Android.Views.ViewGroup ? container, global::Android.OS.Bundle ? savedInstanceState)
@@ -35,6 +39,11 @@ namespace JallaTra.Android
         public override void OnViewCreated(global::Android.Views.View view, global::Android.OS.Bundle ? savedInstanceState)
         {
             base.OnViewCreated(view, savedInstanceState);
+            if (Arguments != null)
+            {
+                selectedPositionValue = Arguments.GetString("selectedPositionValue");
+                comingFromLineup = Arguments.GetBoolean("comingFromLineup");
+            }
             (Activity as LHQPlayerPoolActivity).mUserLineupFragment = (LHQUserLineupFragment)ChildFragmentManager.FindFragmentById(Resource.Id.userLineupFragment);
 
             NonSwipingViewPager viewPager = view.FindViewById<NonSwipingViewPager>(Resource.Id.viewPager);
