@@ -131,13 +131,13 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
                         if (splitRow.Count > salary)
                         {
                             double data = match[0].fpts;
-                            double.TryParse(splitRow[salary], out data);
+                            if (!double.TryParse(splitRow[salary], out data)) data = match[0].fpts;
                             match[0].fpts = data;
                         }
                         if (splitRow.Count > punts)
                         {
                             var data = match[0].fpts;
-                            double.TryParse(splitRow[punts], out data);
+                            if (!double.TryParse(splitRow[punts], out data)) data = match[0].fpts;
                             match[0].fpts = data;
                         }
                     }
@@ -332,7 +332,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             return DataManager.Manager.UpdateGames(thisSport).ContinueWith(
                 (Task<IGame[]> task) =>
                 {
-                    var list = task.Result ?? new IGame[0];
+                    var list = (task.IsCompletedSuccessfully ? task.Result : null) ?? new IGame[0];
 
                     if (gamesDictionary.ContainsKey(sport))
                     {
@@ -436,7 +436,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             var channelItems = new List<IFeedItem>();
             try
             {
-                Stream stream = WebRequest.Create(url).GetResponse().GetResponseStream();
+                using Stream stream = WebRequest.Create(url).GetResponse().GetResponseStream();
                 XmlDocument xml = new XmlDocument();
                 xml.XmlResolver = null;
                 xml.Load(stream);
@@ -616,8 +616,8 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             DataManager.Manager.getAlerts(sportTag, 1, filter, "1").ContinueWith(
                 (Task<AlertData> task) =>
                 {
-                    var alert = task.Result ?? new AlertData();
-                    results = alert.data.results;
+                    var alert = (task.IsCompletedSuccessfully ? task.Result : null) ?? new AlertData();
+                    results = alert.data?.results ?? results;
 
                     if (alertsDictionary.ContainsKey(sport))
                     {
