@@ -171,7 +171,11 @@ namespace JallaTra.Android
                 alertHolder.source.Text = "As reported by " + mAlerts[position].source_name;
                 if (mAlerts[position].source_url != null)
                 {
-                    alertHolder.source.Click += (sender, args) => Utilities.StartWebViewActivity(global::Android.App.Application.Context, mAlerts[position].source_url);
+                    alertHolder.source.SetOnClickListener(new OnClickSource(mAlerts[position].source_url));
+                }
+                else
+                {
+                    alertHolder.source.SetOnClickListener(null);
                 }
             }
             else
@@ -235,10 +239,12 @@ namespace JallaTra.Android
                     else if (number == 0)
                     {
                         alertHolder.otherPlayerFirstLayout.AddView(other);
+                        width += newWidth;
                     }
                     else
                     {
                         rowSoFar.AddView(other);
+                        width += newWidth;
                     }
                     int currentplayer = i;
                     other.Click += (sender, args) =>
@@ -346,6 +352,7 @@ namespace JallaTra.Android
             //Display Expert Information
             if (mAlerts[position].user != null)
             {
+                alertHolder.expertLayout.SetVisibility(ViewStates.Visible);
                 if (mAlerts[position].user.name != null)
                 {
                     alertHolder.expertName.Text = mAlerts[position].user.name;
@@ -461,6 +468,21 @@ namespace JallaTra.Android
         private string getImageUrl(string xmlID, string sport)
         {
             return "https://images.example/players-" + sport.ToLower() + "/250x250/" + xmlID + ".jpg";
+        }
+
+        private class OnClickSource : Java.Lang.Object, View.IOnClickListener
+        {
+            string url;
+
+            public OnClickSource(string url)
+            {
+                this.url = url;
+            }
+
+            public void OnClick(View v)
+            {
+                Utilities.StartWebViewActivity(global::Android.App.Application.Context, url);
+            }
         }
 
 
