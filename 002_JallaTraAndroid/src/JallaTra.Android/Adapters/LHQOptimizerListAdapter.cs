@@ -68,6 +68,7 @@ namespace JallaTra.Android
 
             if (slots[position].proj != null)
             {
+                view.SetOnClickListener(null);
                 PopulateLockedPlayerCells(slots[position].proj);
             }
             else
