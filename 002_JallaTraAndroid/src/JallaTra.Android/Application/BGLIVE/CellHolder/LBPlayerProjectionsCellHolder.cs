@@ -254,6 +254,7 @@ namespace JallaTra.Android
                     listAdapter.listActivity.lblist.lockedPlayers.Remove(list[0]);
                 }
                 listAdapter.listActivity.lblist.lockedPlayers.Remove(thisProjection);
+                isLocked = false;
             } else
             {
                 // Set Locked
@@ -373,7 +374,8 @@ namespace JallaTra.Android
                 if (hsImage != null)
                 {
                     listAdapter.listActivity.headshotList[row].headshot = hsImage;
-                    headshot.SetImageBitmap(listAdapter.listActivity.headshotList[row].headshot);
+                    if (listPosition == row)
+                        headshot.SetImageBitmap(listAdapter.listActivity.headshotList[row].headshot);
                 }
             });
         }
@@ -539,10 +541,12 @@ namespace JallaTra.Android
                         }
                     }
 
+                    var view_position = 0;
                     for(int stat_position = 0; stat_position < model.last_two_seasons.Count; stat_position++) {
                         var stat = model.last_two_seasons[stat_position];
-                        if(stat_position < myStatViews.Count) {
-                            var statView = myStatViews[stat_position];
+                        if(listAdapter.listActivity.statsFilter.Contains(stat.name)) continue;
+                        if(view_position < myStatViews.Count) {
+                            var statView = myStatViews[view_position++];
                             statView.name.Text = stat.name;
                             statView.name.TextAlignment = global::Android.Views.TextAlignment.Center;
                             statView.name.SetTextColor(Color.DarkGray);
@@ -610,10 +614,15 @@ namespace JallaTra.Android
                     if (!listAdapter.listActivity.headshotList[listPosition].firsttime)
                     {
                         listAdapter.listActivity.headshotList[listPosition].firsttime = true;
-                        Task.Run(() => getData(model.player.xml_id, listPosition));
+                        headshot.SetImageBitmap(null);
+                        var row = listPosition;
+                        var xmlId = model.player.xml_id;
+                        Task.Run(() => getData(xmlId, row));
                     }
                     else if (listAdapter.listActivity.headshotList[listPosition].headshot != null)
                         headshot.SetImageBitmap(listAdapter.listActivity.headshotList[listPosition].headshot);
+                    else
+                        headshot.SetImageBitmap(null);
 
                     listAdapter.listActivity.headshotList[listPosition].proj = model;
                     listAdapter.cellArray[listPosition] = this;
