@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using Android.Content;
 using Android.Views;
 using JallaTra.Core.Models;
@@ -122,13 +123,13 @@ namespace JallaTra.Android
                 currentOrder = defaultOrder.ToList();
                 currentOrder.Remove(deviationString);
                 currentOrder.Insert(0, statString);
-                if (sortingStat == tempModelObject[0].last_two_seasons.Count - 1)
+                if (tempModelObject.Count > 0 && sortingStat == tempModelObject[0].last_two_seasons.Count - 1)
                 {
                     ModelObjects = tempModelObject.OrderBy(o => o.last_two_seasons[sortingStat].value.Contains("N/A") ? 9999f : float.Parse(o.last_two_seasons[sortingStat].value)).ToList();
                 }
                 else
                 {
-                    ModelObjects = tempModelObject.OrderByDescending(o => float.Parse(o.last_two_seasons[sortingStat].value)).ToList();
+                    ModelObjects = tempModelObject.OrderByDescending(o => float.TryParse(o.last_two_seasons[sortingStat].value, NumberStyles.Float, CultureInfo.InvariantCulture, out float statValue) ? statValue : float.MinValue).ToList();
                 }
             }
             else
