@@ -92,6 +92,8 @@ namespace Android.Content
 		public Intent SetAction(string action) { Action = action; return this; }
 		public Intent SetData(Android.Net.Uri data) { DataString = data?.ToString(); return this; }
 		public Intent SetType(string type) { Type = type; return this; }
+		public string Package { get; private set; }
+		public Intent SetPackage(string packageName) { Package = packageName; return this; }
 		public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
 		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 		public Intent AddCategory(string category) { Categories.Add(category); return this; }

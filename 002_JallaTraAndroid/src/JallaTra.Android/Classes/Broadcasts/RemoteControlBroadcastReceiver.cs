@@ -55,6 +55,7 @@ namespace JallaTra.Android
             }
 
             var intent2 = new Intent(action);
+            intent2.SetPackage(context.PackageName);
             if ((int)Build.VERSION.SdkInt >= 26)
                 context.StartForegroundService(intent2);
             else
