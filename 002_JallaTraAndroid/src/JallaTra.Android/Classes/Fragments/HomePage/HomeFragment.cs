@@ -82,9 +82,10 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             ShowAds();
         }
 
-        public void ShowAds()
+        public async void ShowAds()
         {
             var checkShowingAds = Task.Run(() => checkShowAds());
+            await checkShowingAds;
 
             if (checkShowingAds.Result != null && checkShowingAds.Result.showAds)
             {
