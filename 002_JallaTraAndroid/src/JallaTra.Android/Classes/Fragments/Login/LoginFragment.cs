@@ -216,6 +216,20 @@ namespace JallaTra.Android.Classes.Fragments.Login
 				builder.Show();
 			});
 		}
+		private void ShowRegisterErrorDialog(string message)
+		{
+			Activity?.RunOnUiThread(() =>
+			{
+				var builder = new AndroidX.AppCompat.App.AlertDialog.Builder(Activity);
+				builder.SetTitle("Error")
+				.SetMessage(message)
+				.SetCancelable(true)
+				.SetPositiveButton("Ok", delegate { });
+
+				builder.Show();
+			});
+		}
+
 		private bool validateUsername(String login)
 		{
 			var hasSpecialChar = new Regex(@"^[a-zA-Z0-9_]*$");
@@ -299,6 +313,15 @@ namespace JallaTra.Android.Classes.Fragments.Login
 					if (result.Contains("error"))
 					{
 						EventLogger.Logger.logEvent("login_page_register_error");
+						var errorObj = JsonConvert.DeserializeObject<ErrorObject>(result, DefaultSerializerSettings);
+						var message = result;
+
+						if (errorObj.errors.Values.Count > 0)
+						{
+							message = errorObj.errors.Values.ToList()[0];
+						}
+
+						this.ShowRegisterErrorDialog(message);
 						return false;
 					}
 
@@ -316,7 +339,14 @@ namespace JallaTra.Android.Classes.Fragments.Login
 				}
 				catch (Exception e)
 				{
-					using (var reader = new System.IO.StreamReader(((System.Net.WebException)e).Response.GetResponseStream()))
+					var webException = e as System.Net.WebException;
+					if (webException?.Response == null)
+					{
+						this.ShowRegisterErrorDialog(e.Message);
+						return false;
+					}
+
+					using (var reader = new System.IO.StreamReader(webException.Response.GetResponseStream()))
 					{
 						var responseText = reader.ReadToEnd();
 
@@ -327,6 +357,8 @@ namespace JallaTra.Android.Classes.Fragments.Login
 						{
 							message = errorObj.errors.Values.ToList()[0];
 						}
+
+						this.ShowRegisterErrorDialog(message);
 					}
 
 					return false;
