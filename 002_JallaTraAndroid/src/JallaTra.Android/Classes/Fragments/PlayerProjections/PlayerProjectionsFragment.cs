@@ -175,6 +175,23 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 
             return DataManager.Manager.GetAllProjectionsForSport(DataManager.Manager.GetSport(mSportId)).ContinueWith((task) =>
             {
+                var hostActivity = (Activity)Activity;
+                if (hostActivity == null)
+                {
+                    return;
+                }
+
+                if (task.IsFaulted || task.IsCanceled)
+                {
+                    Log.Error(Class.SimpleName, "Projection load failed: " + task.Exception?.ToString());
+                    hostActivity.RunOnUiThread(() =>
+                    {
+                        mProgressBar.Visibility = ViewStates.Gone;
+                        Toast.MakeText(hostActivity, "An error occurred. Please try again later.", ToastLength.Short).Show();
+                    });
+                    return;
+                }
+
                 bool hasProduct = DataManager.Manager.checkForProductIdBySiteAndSport((int)DataManager.Manager.PreferredSite.Id, (int)mSportId, true);
 
                 if (hasProduct)
@@ -333,7 +350,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 
                 break;
                 case "Proj. Pts":
-                    mOptimalList = mOptimalList.OrderByDescending(o => o.getPtsPerSalary(DataManager.Manager.PreferredSite.Id)).ToList();
+                    mOptimalList = mOptimalList.OrderByDescending(o => o.getProjection(DataManager.Manager.PreferredSite.Id)).ToList();
                     type = 2;
 
                 break;
