@@ -292,7 +292,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 SetSportButton();
                 mTeamFilter.Clear();
                 prefEditor.PutStringSet("teamFilters", mTeamFilter).Commit();
-                prefEditor.Clear().Apply();
+                prefEditor.Apply();
                 Task.Run(() => GetAllProjections());
             };
 
@@ -302,7 +302,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 SetSportButton();
                 mTeamFilter.Clear();
                 prefEditor.PutStringSet("teamFilters", mTeamFilter).Commit();
-                prefEditor.Clear().Apply();
+                prefEditor.Apply();
                 Task.Run(() => GetAllProjections());
             };
 
@@ -312,7 +312,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 SetSportButton();
                 mTeamFilter.Clear();
                 prefEditor.PutStringSet("teamFilters", mTeamFilter).Commit();
-                prefEditor.Clear().Apply();
+                prefEditor.Apply();
                 Task.Run(() => GetAllProjections());
             };
 
@@ -322,7 +322,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 SetSportButton();
                 mTeamFilter.Clear();
                 prefEditor.PutStringSet("teamFilters", mTeamFilter).Commit();
-                prefEditor.Clear().Apply();
+                prefEditor.Apply();
                 Task.Run(() => GetAllProjections());
             };
 
@@ -332,7 +332,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                 SetSportButton();
                 mTeamFilter.Clear();
                 prefEditor.PutStringSet("teamFilters", mTeamFilter).Commit();
-                prefEditor.Clear().Apply();
+                prefEditor.Apply();
                 Task.Run(() => GetAllProjections());
             };
             #endregion
@@ -351,6 +351,15 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             mProjList = new List<ILegacyProjection>();
             return DataManager.Manager.GetAllProjectionsForSport(null).ContinueWith(task =>
             {
+                if (task.IsFaulted || task.IsCanceled)
+                {
+                    Activity?.RunOnUiThread(() =>
+                    {
+                        mProgressBar.Visibility = ViewStates.Gone;
+                        Toast.MakeText(Activity, "An error occurred. Please try again later.", ToastLength.Short).Show();
+                    });
+                    return;
+                }
                 bool requestEcrData = Core.Data.DataManager.Manager.checkForProductIdBySiteAndSport((int)DataManager.Manager.PreferredSite.Id, (int)DataManager.Manager.PreferredSport.Id, true);
                 mMaxSalary = 0;
                 mMinSalary = 99999999;
@@ -461,13 +470,13 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
 
             if (Preferences.GetFloat("maxSalary", 0.25f) == 0.25f)
             {
-                mMaxSlider.Progress = (int)mMaxSalary;
+                mMaxSlider.Progress = (int)(mMaxSalary - mMinSalary);
                 prefEditor.PutFloat("maxSalary", mMaxSalary).Apply();
             }
             else
             {
-                mMaxSlider.Progress = (int)Preferences.GetFloat("maxSalary", 0.25f);
-                prefEditor.PutFloat("maxSalary", mMaxSalary).Apply();
+                mMaxSlider.Progress = (int)(Preferences.GetFloat("maxSalary", 0.25f) - mMinSalary);
+                prefEditor.PutFloat("maxSalary", mMaxSlider.Progress + mMinSalary).Apply();
             }
 
             global::Android.Util.Log.Debug(this.Class.SimpleName, "max Salary: " + mMaxSalary.ToString());
