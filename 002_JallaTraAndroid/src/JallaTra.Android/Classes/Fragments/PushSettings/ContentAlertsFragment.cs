@@ -98,15 +98,18 @@ namespace JallaTra.Android.Classes.Fragments.PushSettings
 
 		}
 
-		private void getContentData()
+		private async void getContentData()
 		{
+
+			var result = await GetPushOffers();
+			if (!IsAdded)
+				return;
 
 			this.offers.Clear();
 			this.offersDictionary.Clear();
 			this.offersList.Clear();
 
-			var task = System.Threading.Tasks.Task.Run(() => GetPushOffers());
-			pushOffers = task.Result;
+			pushOffers = result;
 
 			var preferredHashTag = DataManager.Manager.PreferredSport.Hashtag.ToLower();
 
