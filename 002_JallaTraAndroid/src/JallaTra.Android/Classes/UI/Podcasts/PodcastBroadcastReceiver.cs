@@ -32,7 +32,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
             var runningAppProcesses = activityManager?.RunningAppProcesses;
             if (runningAppProcesses == null)
                 return false;
-            return runningAppProcesses[0].Importance > Importance.Foreground;
+            return runningAppProcesses[0].Importance >= Importance.Foreground;
         }
     }
 }
