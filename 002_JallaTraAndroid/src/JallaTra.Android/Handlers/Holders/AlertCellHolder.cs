@@ -69,6 +69,10 @@ namespace JallaTra.Android
 
         WebView analysis { get; set; }
 
+        EventHandler nameClick;
+        EventHandler sourceClick;
+        string headshotXmlId;
+
         public override void SetSubviewsFromParentView(View parentView)
         {
             base.SetSubviewsFromParentView(parentView);
@@ -146,7 +150,10 @@ namespace JallaTra.Android
             Bitmap image = GetImageBitmapFromUrl(url);
 
             this.listAdapter.listActivity.Activity?.RunOnUiThread(() => {
-                this.headshot.SetImageBitmap(image);
+                if (xmlID == this.headshotXmlId)
+                {
+                    this.headshot.SetImageBitmap(image);
+                }
             });
         }
 
@@ -178,6 +185,8 @@ namespace JallaTra.Android
         public override void UpdateWithItem(IResult item)
         {
             base.UpdateWithItem(item);
+            this.headshotXmlId = null;
+            this.name.Click -= nameClick;
 
             if (item != null)
             {
@@ -227,9 +236,9 @@ namespace JallaTra.Android
                         sport = DataManager.Manager.GetSport(long.Parse(item.players[0].sport_id)).Hashtag; ;
                     }
 
-                    this.name.Click += (a, b) =>
+                    nameClick = (a, b) =>
                     {
-                        if (item.isSearch == null || (item.isSearch == false && item.players[0].slug != null && item.players[0].pivot != null && item.players[0].pivot.player_id != null))
+                        if (item.players[0].pivot != null && (item.isSearch == null || (item.isSearch == false && item.players[0].slug != null && item.players[0].pivot.player_id != null)))
                         {
                             var baseUrl = this.listAdapter.activity.ApplicationContext?.Resources?.GetString(Resource.String.base_url);
                             var playerPath = this.listAdapter.activity.ApplicationContext?.Resources?.GetString(Resource.String.player_path);
@@ -240,6 +249,7 @@ namespace JallaTra.Android
                             }
                         }
                     };
+                    this.name.Click += nameClick;
 
                     if (item.players[0].xml_id != null)
                     {
@@ -247,6 +257,7 @@ namespace JallaTra.Android
                         {
                             if (DataManager.Manager.thisUser != null && DataManager.Manager.hasAnyIncentives())
                             {
+                                this.headshotXmlId = item.players[0].xml_id;
                                 Task.Run(() => {
                                     this.getData(item.players[0].xml_id, sport);
                                 });
@@ -257,6 +268,7 @@ namespace JallaTra.Android
                             }
 						}
                         else {
+                            this.headshotXmlId = item.players[0].xml_id;
                             Task.Run(() => {
                                 this.getData(item.players[0].xml_id, sport);
                             });
@@ -267,8 +279,9 @@ namespace JallaTra.Android
                         this.headshot.SetImageDrawable(ContextCompat.GetDrawable(global::Android.App.Application.Context, Resource.Drawable.icon_alert_headshot));
                     }
                 }
-                else if(item.title != null){
-                    this.name.Text = item.title;
+                else {
+                    this.name.Text = item.title != null ? item.title : "";
+                    this.headshot.SetImageDrawable(ContextCompat.GetDrawable(global::Android.App.Application.Context, Resource.Drawable.icon_alert_headshot));
 				}
 
                 if (item.priority_tag_id != null)
@@ -311,11 +324,13 @@ namespace JallaTra.Android
                 {
                     sourceLayout.SetVisibility(ViewStates.Visible);
                     this.source.Text = "As reported by " + item.source_name;
+                    this.source.Click -= sourceClick;
                     if (item.source_url != null) {
-                        this.source.Click += (a, b) =>
+                        sourceClick = (a, b) =>
                         {
                             this.listAdapter.listActivity.StartWebViewActivity(item.source_url);
                         };
+                        this.source.Click += sourceClick;
 					}
                 }
                 else {
@@ -479,6 +494,7 @@ namespace JallaTra.Android
                 }
                 if (item.user != null)
                 {
+                    expertLayout.SetVisibility(ViewStates.Visible);
                     if (item.user.name != null)
                     {
                         this.expertName.Text = item.user.name;
