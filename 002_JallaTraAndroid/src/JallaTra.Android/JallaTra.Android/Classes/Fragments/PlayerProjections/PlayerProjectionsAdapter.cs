@@ -73,7 +73,7 @@ namespace JallaTra.Android
                 case 4:
                     if (sortPosition == this.mStats.Count - 1)
                     {
-                        mProjections = mProjections.OrderBy(o => !this.mStats[sortPosition].value.Contains("N/A") ? float.Parse(this.mStats[sortPosition].value) : 9999).ToList();
+                        mProjections = mProjections.OrderBy(o => !o.allStats[sortPosition].value.Contains("N/A") ? float.Parse(o.allStats[sortPosition].value) : 9999).ToList();
                     }
                     else
                     {
@@ -81,7 +81,7 @@ namespace JallaTra.Android
                         {
                             if (sortPosition >= this.mStats.Count) { return 0; }
 
-                            if (focusStat.name.Equals(o.allStats[sortPosition].value))
+                            if (focusStat.name.Equals(o.allStats[sortPosition].name))
                             {
                                 if (this.mStats[sortPosition].value.Contains("%"))
                                 {
@@ -89,7 +89,7 @@ namespace JallaTra.Android
                                 }
                                 else
                                 {
-                                    return float.Parse(focusStat.value);
+                                    return float.Parse(o.allStats[sortPosition].value);
                                 }
                             }
                             else
@@ -231,7 +231,7 @@ namespace JallaTra.Android
                 case "Stat":
                     if (sortPosition == this.mStats.Count - 1)
                     {
-                        this.mProjections = this.mProjections.OrderBy(o => !this.mStats[sortPosition].value.Contains("N/A") ? float.Parse(this.mStats[sortPosition].value) : 9999).ToList();
+                        this.mProjections = this.mProjections.OrderBy(o => !o.allStats[sortPosition].value.Contains("N/A") ? float.Parse(o.allStats[sortPosition].value) : 9999).ToList();
                     }
                     else
                     {
@@ -239,15 +239,15 @@ namespace JallaTra.Android
                      {
                          if (sortPosition >= this.mStats.Count) { return 0; }
 
-                         if (this.mStats[this.sortId].value.Contains("%"))
+                         if (this.mStats[sortPosition].value.Contains("%"))
                          {
-                             return float.Parse(o.allStats[this.sortId].value.Replace("%", ""));
+                             return float.Parse(o.allStats[sortPosition].value.Replace("%", ""));
                          }
                          else
                          {
                              float.Parse(focus.value);
                              mLayoutManager.FindViewByPosition(parentPosition);
-                             return float.Parse(focus.value);
+                             return float.Parse(o.allStats[sortPosition].value);
                          }
                      }).ToList();
                     }
