@@ -462,7 +462,7 @@ namespace JallaTra.Android.Classes.Fragments.Podcasts
             try
             {
 
-                System.IO.Stream stream = System.Net.WebRequest.Create(url).GetResponse().GetResponseStream();
+                using System.IO.Stream stream = System.Net.WebRequest.Create(url).GetResponse().GetResponseStream();
 
                 XmlDocument xDoc = new XmlDocument();
                 xDoc.XmlResolver = null;
@@ -627,7 +627,7 @@ namespace JallaTra.Android.Classes.Fragments.Podcasts
             }
             pushManager.SubscribeToTopic(currentTopic.Identifier, teamId, null).ContinueWith(task =>
             {
-                bool success = task.Result;
+                bool success = !task.IsFaulted && !task.IsCanceled && task.Result;
 
                 Activity?.RunOnUiThread(() =>
                 {
@@ -635,7 +635,7 @@ namespace JallaTra.Android.Classes.Fragments.Podcasts
                     mSettingsManager.Write(this.grinders_live_topic.Identifier, success);
                     this.mSubscribeDialog?.Dismiss();
                 });
-            }).Wait();
+            });
         }
 
         public void PremiumPrompt()
@@ -741,6 +741,7 @@ namespace JallaTra.Android.Classes.Fragments.Podcasts
 
         public void OnRefresh()
         {
+            currentPage = 1;
             loadFeed refreshTask = new loadFeed(this, null);
             refreshTask.Execute();
             mAdapter.NotifyDataSetChanged();
@@ -896,6 +897,8 @@ namespace JallaTra.Android.Classes.Fragments.Podcasts
                     String errorDesc = Logging.GetStackTrace(exc, this.Class.SimpleName);
                     Crashlytics.Crashlytics.Log(3, this.Class.SimpleName, errorDesc);
                     global::Android.Util.Log.Debug(this.Class.SimpleName, errorDesc);
+                    file.Delete();
+                    return null;
                 }
 
                 return fileRootPath;
@@ -908,7 +911,7 @@ namespace JallaTra.Android.Classes.Fragments.Podcasts
                     mProgressBar.Visibility = global::Android.Views.ViewStates.Gone;
                 });
 
-                if (mShouldPlay)
+                if (mShouldPlay && result != null)
                 {
                     mPodcastFragment.PlayPauseService(mDownloadItem);
                 }
@@ -1032,7 +1035,7 @@ namespace JallaTra.Android.Classes.Fragments.Podcasts
 
         async void PlayPauseService(IFeedItem item)
         {
-            if (item == null) { return; }
+            if (item == null || binder == null) { return; }
             global::Android.Util.Log.Debug(this.Class.SimpleName, item.Link);
 
             if (item.isLive)
