@@ -79,6 +79,7 @@ namespace JallaTra.Android
         private List<TextView> list_value = new List<TextView>();
         private List<Button> list_button = new List<Button>();
         private Button my_button = new Button(Application.Context);
+        private Dictionary<Button, EventHandler> statButtonHandlers = new Dictionary<Button, EventHandler>();
 
         public LinearLayout topSection { get; set; }
         public LinearLayout bottomSection { get; set; }
@@ -99,6 +100,7 @@ namespace JallaTra.Android
             list_name.Clear();
             list_value.Clear();
             list_button.Clear();
+            statButtonHandlers.Clear();
 
             float height = Application.Context.Resources.DisplayMetrics.Density;
             int width = Application.Context.Resources.DisplayMetrics.WidthPixels;
@@ -523,7 +525,7 @@ namespace JallaTra.Android
 
                     var valueLabel = list_value[i];
 
-                    my_button.Click += (sender, e) =>
+                    EventHandler handler = (sender, e) =>
                     {
                         this.listAdapter.listActivity.sortingStatName = stat.name;
                         this.listAdapter.listActivity.sortingPosition = 0;
@@ -547,6 +549,14 @@ namespace JallaTra.Android
                         this.listAdapter.sortingStat = (int)my_button.Tag;
                         this.sortBy("Stat");
                     };
+
+                    EventHandler oldHandler;
+                    if (statButtonHandlers.TryGetValue(my_button, out oldHandler))
+                    {
+                        my_button.Click -= oldHandler;
+                    }
+                    statButtonHandlers[my_button] = handler;
+                    my_button.Click += handler;
 
                     nameLabel.Text = stat.name;
                     valueLabel.Text = stat.value;
