@@ -15,15 +15,30 @@ namespace JallaTra.Android
         bool comingFromLineup;
         LinearLayout list;
 
+        public LHQPlayerPoolListFragment()
+        {
+        }
+
         public LHQPlayerPoolListFragment(string position, bool excluded, bool comingFromLineup)
         {
             this.position = position;
             this.excluded = excluded;
             this.comingFromLineup = comingFromLineup;
+            var args = new Bundle();
+            args.PutString("position", position);
+            args.PutBoolean("excluded", excluded);
+            args.PutBoolean("comingFromLineup", comingFromLineup);
+            Arguments = args;
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
         {
+            if (Arguments != null)
+            {
+                position = Arguments.GetString("position");
+                excluded = Arguments.GetBoolean("excluded");
+                comingFromLineup = Arguments.GetBoolean("comingFromLineup");
+            }
             list = new LinearLayout(Activity) { Orientation = Orientation.Vertical };
             var scroll = new ScrollView(Activity);
             scroll.AddView(list);
