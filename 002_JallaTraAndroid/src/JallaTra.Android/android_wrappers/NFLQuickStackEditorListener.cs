@@ -42,7 +42,7 @@ namespace JallaTra.Android {
 				if(v.Text == String.Empty) {
 					rules.value = 0;
 				} else {
-					rules.value = Int64.Parse(v.Text);
+					if(Int64.TryParse(v.Text, out var parsed)) rules.value = parsed;
 				}
 				imm.HideSoftInputFromWindow(v.WindowToken, 0);
 				Task.Run(() => LHQManager.Manager.saveSlateData());
@@ -64,7 +64,7 @@ namespace JallaTra.Android {
 				Task.Run(() => LHQManager.Manager.saveSlateData());
 				return;
 			}
-			rules.value = Int64.Parse(tv.Text ?? throw new Java.Lang.Throwable("null pointer"));
+			if(Int64.TryParse(tv.Text ?? throw new Java.Lang.Throwable("null pointer"), out var parsed)) rules.value = parsed;
 			imm.HideSoftInputFromWindow(tv.WindowToken, 0);
 			Task.Run(() => LHQManager.Manager.saveSlateData());
 		}
