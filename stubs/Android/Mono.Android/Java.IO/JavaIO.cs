@@ -29,6 +29,12 @@ namespace Java.IO
             if (Directory.Exists(Path)) return false;
             try { Directory.CreateDirectory(Path); return true; } catch (System.IO.IOException) { return false; }
         }
+        public bool Delete()
+        {
+            if (!System.IO.File.Exists(Path)) return false;
+            System.IO.File.Delete(Path);
+            return true;
+        }
         public override string ToString() => Path;
     }
 

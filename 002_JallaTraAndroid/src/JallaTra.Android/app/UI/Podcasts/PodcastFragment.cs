@@ -718,7 +718,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
             List<IFeedItem> items = new List<IFeedItem>();
             try
             {
-                var _stream = WebRequest.Create(url).GetResponse().GetResponseStream();
+                using var _stream = WebRequest.Create(url).GetResponse().GetResponseStream();
 
                 XmlDocument xmldoc = new XmlDocument();
                 xmldoc.XmlResolver = null;
@@ -871,14 +871,14 @@ namespace JallaTra.Android.Classes.UI.Podcasts
                 ContinueWith(task =>
                 {
 
-                    var success = task.Result;
+                    var success = task.Status == System.Threading.Tasks.TaskStatus.RanToCompletion && task.Result;
 
                     Activity?.RunOnUiThread(() =>
                     {
                         var isSubscribed = Preferences.Get(grinders_live_topic.Identifier, success);
                         mSubscribeDialog?.Dismiss();
                     });
-                }).Wait();
+                });
         }
         #endregion
 
@@ -1054,6 +1054,10 @@ namespace JallaTra.Android.Classes.UI.Podcasts
                 Log.Debug(Class.SimpleName, "podcast progress reset");
                 viewModel.SetCurrentPodcast(item);
             }
+            if (binder == null)
+            {
+                return;
+            }
             if (IsPlaying())
             {
                 await binder.GetMediaPlayerService().Pause();
@@ -1091,6 +1095,10 @@ namespace JallaTra.Android.Classes.UI.Podcasts
                 }
                 #pragma warning restore CA1416 // Validate platform compatibility
                 StartDownload(viewModel?.GetCurrentPodcast(), true);
+                return;
+            }
+            if (binder == null)
+            {
                 return;
             }
             if (mFeedItem != item)
@@ -1133,6 +1141,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
 
         public void OnRefresh()
         {
+            viewModel.currentPage = 1;
             loadFeed task = new loadFeed(this);
             task.Execute();
             mAdapter.NotifyDataSetChanged();
@@ -1210,7 +1219,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
                 base.OnPostExecute(result);
                 mActivity.RunOnUiThread(() =>
                 {
-                    this.mProgressBar.SetVisibility(ViewStates.Gone);
+                    this.mProgressBar?.SetVisibility(ViewStates.Gone);
                 });
                 if (this.mFragment.mRefresher.Refreshing)
                 {
@@ -1288,6 +1297,8 @@ namespace JallaTra.Android.Classes.UI.Podcasts
                 catch (Exception e)
                 {
                     EventLogger.Logger.logEvent(Logging.GetStackTrace(e, Class.SimpleName), null, null);
+                    file.Delete();
+                    return null;
                 }
 
                 return path;
@@ -1300,7 +1311,7 @@ namespace JallaTra.Android.Classes.UI.Podcasts
                 {
                     this.mProgressBar.SetVisibility(ViewStates.Gone);
                 });
-                if (this.mShouldPlay)
+                if (this.mShouldPlay && result != null)
                 {
                     mPodcastFragment.PlayPauseService(mDownloadItem);
                 }
