@@ -149,6 +149,10 @@ namespace JallaTra.Android
             player = player.Substring(first_par+1);
 
             var first_cl = player.IndexOf(")", StringComparison.OrdinalIgnoreCase);
+            if (first_par == -1 || first_cl == -1)
+            {
+                return null;
+            }
             player = player.Remove(first_cl);
             var list = optimalList.Where(arg => player.Equals(arg.schedule.GetPlayerIdForSiteAndSlate(currentSite, currentSlate.importId))).ToList();
             if (list.Count > 0)
@@ -179,7 +183,7 @@ namespace JallaTra.Android
 			{
 
                 foreach(var entry in enteredLineups[i].entries){
-                    string entryString = entry.id + "," + entry.contestID +","+ entry.contestName +",$"+ entry.entryFee.ToString();
+                    string entryString = entry.id + "," + entry.contestName +","+ entry.contestID +",$"+ entry.entryFee.ToString();
                     tempEnetyCSV += "\n" + entryString + lineupStrings[i];
                 }
 			}
