@@ -426,6 +426,15 @@ namespace JallaTra.Android
 			{
 				DataManager.Manager.getAlerts(url, currentPage, alerttype, "20").ContinueWith((task) =>
 				{
+					if (task.Status != TaskStatus.RanToCompletion || task.Result?.data?.results == null)
+					{
+						currActivity?.RunOnUiThread(() =>
+						{
+							progressDialog?.Dismiss();
+						});
+						gettingAlerts = false;
+						return;
+					}
 					var json = task.Result ?? new AlertData();
 
 					results = json.data.results;
