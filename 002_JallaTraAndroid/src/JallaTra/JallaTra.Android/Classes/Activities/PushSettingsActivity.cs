@@ -71,10 +71,15 @@ namespace JallaTra.Android
                     var subscription = pushManager.GetSubscriptionForTopic(grinders_live_topic);
                     var result = (subscription != null);
                     if (isSubscribedToTopic is bool) result = (bool)isSubscribedToTopic;
-                    if (result)
+                    if (!result)
                     {
-                        new System.Threading.Tasks.Task(() => subscribeToTopic(pushManager,grinders_live_topic)).Start();
+                        SettingsManager.Write<bool>(grinders_live_topic.Identifier, true);
+                        new System.Threading.Tasks.Task(() => {
+                            try { subscribeToTopic(pushManager,grinders_live_topic); }
+                            finally { RunOnUiThread(() => progressDialog.Dismiss()); }
+                        }).Start();
                     }
+                    else progressDialog.Dismiss();
 
                 }
                 else
@@ -83,9 +88,13 @@ namespace JallaTra.Android
                     var subscription2 = pushManager.GetSubscriptionForTopic(grinders_live_topic);
                     if (subscription2 != null)
                     {
-                        SettingsManager.Write<bool>(grinders_live_topic.Identifier, true);
-                        new System.Threading.Tasks.Task(() => unsubscribeFromTopic(pushManager, subscription2)).Start();
+                        SettingsManager.Write<bool>(grinders_live_topic.Identifier, false);
+                        new System.Threading.Tasks.Task(() => {
+                            try { unsubscribeFromTopic(pushManager, subscription2); }
+                            finally { RunOnUiThread(() => progressDialog.Dismiss()); }
+                        }).Start();
                     }
+                    else progressDialog.Dismiss();
                 }
             };
 
@@ -93,7 +102,11 @@ namespace JallaTra.Android
             {
                 string dateMuted = prefs.GetString("dateMuted", "");
                 DateTime current = DateTime.Now.Date;
-                DateTime parsedDateMuted = DateTime.Parse(dateMuted);
+                DateTime parsedDateMuted;
+                if (!DateTime.TryParseExact(dateMuted, "yyyy-MMM-dd", null, System.Globalization.DateTimeStyles.None, out parsedDateMuted))
+                {
+                    DateTime.TryParse(dateMuted, out parsedDateMuted);
+                }
                 if (current.CompareTo(parsedDateMuted) > 0)
                 {
                     var mutedNotifications = prefs.Edit();
