@@ -203,8 +203,10 @@ namespace JallaTra.Android
 
                     cellHolder.RemoveAllEventHandlers();
                     cellHolder.UpdateWithPushTopic(pushTopic, (bool)isSubscribed, false);
+                    var ignoreCheckedChange = false;
                     
                     cellHolder.CheckedChange += (sender, e) => {
+                        if (ignoreCheckedChange) return;
                         // update loading bar
                         var subscription = pushManager.GetSubscriptionForTopic(pushTopic);
                         var loadingVerb = (subscription != null) ? "Unsubscribing from" : "Subscribing to";
@@ -225,14 +227,18 @@ namespace JallaTra.Android
                                     pushManager.SubscribeToTopic(pushTopic.Identifier, currentUserId).ContinueWith(task => {
                                         var success = task.Result;
                                         activity?.RunOnUiThread(() => {
+                                            ignoreCheckedChange = true;
                                             cellHolder.CheckBoxView.Checked = success;
+                                            ignoreCheckedChange = false;
                                             SettingsManager.Write<bool>(pushTopic.Identifier, success);
                                             progressDialog?.Dismiss();
                                         });
                                     });
                                 } else {
                                     activity?.RunOnUiThread(() => {
+                                        ignoreCheckedChange = true;
                                         cellHolder.CheckBoxView.Checked = false;
+                                        ignoreCheckedChange = false;
                                         progressDialog?.Dismiss();
                                         string alertMessage = $"This feature isn't available for your account. Please login or subscribe on the premium page for access.";
                                         var builder = new AlertDialog.Builder(activity);
@@ -248,7 +254,9 @@ namespace JallaTra.Android
                                 pushManager.SubscribeToTopic(pushTopic.Identifier, currentUserId).ContinueWith(task => {
                                     var success = task.Result;
                                     activity?.RunOnUiThread(() => {
+                                        ignoreCheckedChange = true;
                                         cellHolder.CheckBoxView.Checked = success;
+                                        ignoreCheckedChange = false;
                                         SettingsManager.Write<bool>(pushTopic.Identifier, success);
                                         progressDialog?.Dismiss();
                                     });
@@ -260,7 +268,9 @@ namespace JallaTra.Android
                             pushManager.UnsubscribeFromTopic(subscription).ContinueWith(task => {
                                 var success = task.Result;
                                 activity?.RunOnUiThread(() => {
+                                    ignoreCheckedChange = true;
                                     cellHolder.CheckBoxView.Checked = !success;
+                                    ignoreCheckedChange = false;
                                     SettingsManager.Write<bool>(pushTopic.Identifier, !success);
                                     progressDialog?.Dismiss();
                                 });
