@@ -257,6 +257,8 @@ namespace JallaTra.Android
                     {
                         activity?.RunOnUiThread(() =>
                         {
+                            if (task.IsFaulted)
+                                progressDialog?.Dismiss();
                             ListAdapter.NotifyDataSetInvalidated();
                             ListAdapter.NotifyDataSetChanged();
                         });
@@ -516,6 +518,8 @@ namespace JallaTra.Android
             {
                 activity?.RunOnUiThread(() =>
                 {
+                    if (task.IsFaulted)
+                        progressDialog?.Dismiss();
                     ListAdapter.NotifyDataSetInvalidated();
                     ListAdapter.NotifyDataSetChanged();
                 });
@@ -565,7 +569,6 @@ namespace JallaTra.Android
                 teamList.Add(awayTeam);
             }
             team_adapter = new TeamsTableListAdapter(this.Activity, teamList);
-            teamsTableList.Adapter = team_adapter;
             team_adapter.imageList.Clear();
 
             System.Threading.Tasks.Task.Run(() =>
@@ -589,6 +592,7 @@ namespace JallaTra.Android
             {
                 this.Activity.RunOnUiThread(() =>
                 {
+                    teamsTableList.Adapter = team_adapter;
                     this.teamsTableList.ItemClick -= TeamListClick;
                     this.teamsTableList.ItemClick += TeamListClick;
                     team_adapter.NotifyDataSetChanged();
