@@ -199,10 +199,10 @@ namespace JallaTra.Android
                .ContinueWith(task =>
                {
 
-                   string str = task?.Result?.ResponseString;
+                   string str = (task.IsFaulted || task.IsCanceled) ? null : task.Result?.ResponseString;
 
                    //super easy way to see if there are no slates, and get out of doing anything
-                   if (str.Contains("data\":null")) //no slates here
+                   if (str == null || str.Contains("data\":null")) //no slates here
                    {
                        //add empty list
                        if(sport_id == 6)
@@ -214,9 +214,9 @@ namespace JallaTra.Android
                            DataManager.Manager.allSlates[sport_id - 1] = thisSportList;
                        }
                        
-                       count = count + 1;
+                       int doneEmpty = System.Threading.Interlocked.Increment(ref count);
 
-                       if (count >= DataManager.Manager.Sports.Count)
+                       if (doneEmpty >= DataManager.Manager.Sports.Count)
                        {
                            setupSlateTable();
                        }
@@ -242,9 +242,9 @@ namespace JallaTra.Android
                            DataManager.Manager.allSlates[sport_id - 1] = thisSportList;
                        }
                        
-                       count = count + 1;
+                       int doneError = System.Threading.Interlocked.Increment(ref count);
 
-                       if (count >= DataManager.Manager.Sports.Count)
+                       if (doneError >= DataManager.Manager.Sports.Count)
                        {
                            setupSlateTable();
                        }
@@ -317,10 +317,10 @@ namespace JallaTra.Android
                         DataManager.Manager.allSlates[sport_id - 1] = thisSportList;
                     }
 
-                    count = count + 1;
+                    int doneSlates = System.Threading.Interlocked.Increment(ref count);
 
 
-                   if (count >= DataManager.Manager.Sports.Count)
+                   if (doneSlates >= DataManager.Manager.Sports.Count)
                    {
                        setupSlateTable();
                    }
