@@ -28,6 +28,7 @@ namespace JallaTra.Android
         ArticleRecyclerAdapter mAdapter;
 
         public int currentPage = 1;
+        private volatile bool loadingMore;
 
         public static ArticleListFragment NewInstance(string sport)
         {
@@ -60,7 +61,7 @@ namespace JallaTra.Android
 
 
             string url = baseUrl + currentSport + ".rss";
-            List<IFeedItem> items = GetFeedItems(url);
+            List<IFeedItem> items = new List<IFeedItem>();
             this.mAdapter = new ArticleRecyclerAdapter(this, items, false);
             RecyclerView.LayoutManager mLayoutManager = new LinearLayoutManager(Activity);
 
@@ -69,6 +70,14 @@ namespace JallaTra.Android
 
             DividerItemDecoration divider = new DividerItemDecoration(Activity, DividerItemDecoration.Vertical);
             articleList.AddItemDecoration(divider);
+
+            var uiContext = Activity;
+            Task.Run(() => GetFeedItems(url)).ContinueWith((task) => {
+                if (uiContext != null)
+                    uiContext.RunOnUiThread(() => {
+                        this.mAdapter.UpdateData(task.Result);
+                    });
+            });
             
 
         }
@@ -97,6 +106,9 @@ namespace JallaTra.Android
 
         public void GetMoreArticles()
         {
+            if (loadingMore)
+                return;
+            loadingMore = true;
             progressDialog = ProgressDialog.Show(Activity, "Loading Articles", "Please wait while loading...");
             Task.Run(() => {
                 addMoreArticlesAsync();
@@ -104,7 +116,10 @@ namespace JallaTra.Android
                 if (Activity != null)
                     Activity.RunOnUiThread(() => {
                         this.progressDialog?.Dismiss();
+                        loadingMore = false;
                     });
+                else
+                    loadingMore = false;
             });
 
         }
@@ -130,7 +145,7 @@ namespace JallaTra.Android
             List<IFeedItem> feedItems = new List<IFeedItem>();
             try
             {
-                Stream stream = WebRequest.Create(url).GetResponse().GetResponseStream();
+                using Stream stream = WebRequest.Create(url).GetResponse().GetResponseStream();
                 XmlDocument myxml = new XmlDocument();
                 myxml.XmlResolver = null;
                 myxml.Load(stream);
@@ -166,7 +181,7 @@ namespace JallaTra.Android
                         {
                             item.PubDate = Convert.ToDateTime(nodeList[i].SelectSingleNode("pubDate").InnerText);
 
-                            var nowTime = DateTime.Now.ToUniversalTime();
+                            var nowTime = DateTime.Now;
 
                             if (item.PubDate.ToString().Equals("0000-00-00 00:00:00") || item.PubDate > nowTime)
                             {
