@@ -87,9 +87,14 @@ namespace JallaTra.Android.Classes.Fragments.NonCoreSports
 
             mArticleList = feedItems;
             mAdapter = new ArticleRecyclerAdapter(this, mArticleList, true);
-            RecyclerView.LayoutManager mLayoutManager = new LinearLayoutManager(Activity);
+            var activity = Activity;
+            if (activity == null)
+            {
+                return;
+            }
+            RecyclerView.LayoutManager mLayoutManager = new LinearLayoutManager(activity);
 
-            Activity.RunOnUiThread(() => {
+            activity.RunOnUiThread(() => {
                 mRecyclerView.SetAdapter(mAdapter);
                 mRecyclerView.SetLayoutManager(mLayoutManager);
                 mProgressBar.Visibility = ViewStates.Gone;
@@ -107,7 +112,7 @@ namespace JallaTra.Android.Classes.Fragments.NonCoreSports
 
             mAdapter.AddData(feedItems);
 
-            Activity.RunOnUiThread(() =>
+            Activity?.RunOnUiThread(() =>
             {
                 mProgressBar.Visibility = ViewStates.Gone;
             });
@@ -118,7 +123,7 @@ namespace JallaTra.Android.Classes.Fragments.NonCoreSports
             List<IFeedItem> feedItems = new List<IFeedItem>();
             try
             {
-                Stream requestStream = WebRequest.Create(url).GetResponse().GetResponseStream();
+                using Stream requestStream = WebRequest.Create(url).GetResponse().GetResponseStream();
                 XmlDocument document = new XmlDocument();
                 document.XmlResolver = null;
 
