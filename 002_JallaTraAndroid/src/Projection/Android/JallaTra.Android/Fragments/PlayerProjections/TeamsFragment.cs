@@ -48,7 +48,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             //player filter settings
             if ((Preferences.GetStringSet("teamFilters", null)) != null)
             {
-                mTeamsToRemoveFilter = Preferences.GetStringSet("teamFilters", null);
+                mTeamsToRemoveFilter = new HashSet<string>(Preferences.GetStringSet("teamFilters", null));
                 foreach (var team in mTeamsToRemoveFilter)
                 {
                     Log.Debug(Class.SimpleName, "team filter: " + team);
@@ -64,9 +64,9 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             base.OnViewCreated(view, savedInstanceState);
             //Lets find our list view
             mTeamList = view.FindViewById<ListView>(Resource.Id.list_items);
-            SetupTeamList();
             team_adapter = new TeamsTableListAdapter(Activity, teamList);
             mTeamList.Adapter = team_adapter;
+            SetupTeamList();
             Button selectButton = view.FindViewById<Button>(Resource.Id.filter_button);
 
             selectButton.Click += delegate
@@ -124,6 +124,8 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
         private void SetupTeamList()
         {
             List<LegacyProjection> nullList = new List<LegacyProjection>();
+            teamList.Clear();
+            gameList.Clear();
             foreach (var proj in mProjections)
             {
                 //prevent null
