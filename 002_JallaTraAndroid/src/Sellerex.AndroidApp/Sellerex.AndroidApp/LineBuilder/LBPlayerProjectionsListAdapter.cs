@@ -6,6 +6,7 @@ using JallaTra.Core.Models;
 using JallaTra.Core.Networking;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace JallaTra.Android
@@ -100,12 +101,12 @@ namespace JallaTra.Android
                 currentOrder = defaultOrder.ToList();
                 currentOrder.Remove(statString);
                 currentOrder.Insert(0, statString);
-                if (sortingStat == playerProjections[0].last_two_seasons.Count-1) {
+                if (playerProjections.Count > 0 && sortingStat == playerProjections[0].last_two_seasons.Count-1) {
                     ModelObjects = playerProjections.OrderBy(o => !o.last_two_seasons[sortingStat].value.Contains("N/A") ? float.Parse(o.last_two_seasons[sortingStat].value) : 9999).ToList();
                 }
                 else
                 {
-                    ModelObjects = playerProjections.OrderByDescending(o => float.Parse(o.last_two_seasons[sortingStat].value)).ToList();
+                    ModelObjects = playerProjections.OrderByDescending(o => float.TryParse(o.last_two_seasons[sortingStat].value, NumberStyles.Float, CultureInfo.InvariantCulture, out float statValue) ? statValue : float.MinValue).ToList();
                 }
 
             }
