@@ -39,6 +39,7 @@ namespace JallaTra.Android
         ImageButton clearButton;
         string mLineupListJson;
         string mPositionListJson;
+        bool mClickHandlersSet;
         private static JsonSerializerSettings DefaultSerializerSettings = new JsonSerializerSettings
         {
             ContractResolver = new Newtonsoft.Json.Serialization.CamelCasePropertyNamesContractResolver()
@@ -60,6 +61,7 @@ namespace JallaTra.Android
             listView = view.FindViewById<ListView>(Resource.Id.lhqOptimizerList);
             filterListAdapter = new LHQOptimizerListAdapter(this.Activity, this);
             listView.Adapter = filterListAdapter;
+            mClickHandlersSet = false;
 
             mSiteIcon = view.FindViewById<ImageView>(Resource.Id.site_image);
             optimizeButton = view.FindViewById<Button>(Resource.Id.optimize_button);
@@ -86,8 +88,14 @@ namespace JallaTra.Android
                 {
                     try
                     {
-                        userLineupFragment = (LHQUserLineupFragment)fragment.ChildFragmentManager.FindFragmentById(Resource.Id.user_lineup_fragment);
+                        var found = (LHQUserLineupFragment)fragment.ChildFragmentManager.FindFragmentById(Resource.Id.user_lineup_fragment);
+                        if (found == null)
+                        {
+                            continue;
+                        }
+                        userLineupFragment = found;
                         Log.Debug(Tag, "userLineupFragment found in " + fragment.Class.SimpleName);
+                        break;
                     }
                     catch (Exception e)
                     {
@@ -103,6 +111,9 @@ namespace JallaTra.Android
         {
             base.OnResume();
             EventLogger.Logger.setCurrentScreen(Activity, "LHQCurrentLineupPage");
+            if (!mClickHandlersSet)
+            {
+            mClickHandlersSet = true;
             optimizeButton.Click += (a, b) =>
             {
                 if (LHQManager.Manager.lockedPlayers.Count + LHQManager.Manager.likedPlayers.Count + LHQManager.Manager.excludedPlayers.Count < 2
@@ -195,6 +206,7 @@ namespace JallaTra.Android
                     transaction.Commit();
                 }
             };
+            }
 
             switch (DataManager.Manager.PreferredSite.Id)
             {
@@ -251,6 +263,7 @@ namespace JallaTra.Android
                     string res = await result.Content.ReadAsStringAsync();
                     if (res.Equals(""))
                     {
+                        Activity?.RunOnUiThread(() => mProgressBar.Visibility = ViewStates.Gone);
                         return;
                     }
                     bool success = LHQManager.Manager.parseLineup(res);
@@ -258,6 +271,7 @@ namespace JallaTra.Android
                     {
                         Activity.RunOnUiThread(() =>
                         {
+                            mProgressBar.Visibility = ViewStates.Gone;
                             Toast.MakeText(Activity, "Unable to make a lineup with these settings. Please change your settings and try again.", ToastLength.Long).Show();
                         });
                         return;
@@ -274,9 +288,11 @@ namespace JallaTra.Android
                 catch (Exception e)
                 {
                     Log.Debug(this.Class.SimpleName, e.Message);
-                    Activity.RunOnUiThread(() =>
+                    var activity = Activity;
+                    activity?.RunOnUiThread(() =>
                     {
-                        Toast.MakeText(Activity, "Can't optimize Right Now", ToastLength.Long).Show();
+                        mProgressBar.Visibility = ViewStates.Gone;
+                        Toast.MakeText(activity, "Can't optimize Right Now", ToastLength.Long).Show();
                     });
                 }
             }
