@@ -279,6 +279,10 @@ namespace JallaTra.Android
             Button selectButton = teamsListView.FindViewById<Button>(Resource.Id.selectButton);
             selectButton.Click += (object sender, EventArgs e) =>
             {
+                if (team_adapter == null)
+                {
+                    return;
+                }
                 if (teamAllSelected)
                 {
                     teamFilter.Clear();
@@ -998,6 +1002,10 @@ namespace JallaTra.Android
 
         public void UpdateSearchFilter(string searchString)
         {
+            if (cleanProjections == null)
+            {
+                return;
+            }
             if (searchString.Equals(""))
             {
                 UpdateFilter();
@@ -1611,6 +1619,10 @@ namespace JallaTra.Android
         }
         private void useExpertProjections(int post_id)
         {
+            if (cleanProjections == null)
+            {
+                return;
+            }
             List<ILegacyProjection> projections = cleanProjections.ToList();
 
             List<string> expertList = new List<string>();
@@ -1889,7 +1901,6 @@ namespace JallaTra.Android
                         }
 
                         team_adapter = new TeamsTableListAdapter(activity, teamList);
-                        teamsTableList.Adapter = team_adapter;
 
                         team_adapter.imageList.Clear();
 
@@ -1916,6 +1927,7 @@ namespace JallaTra.Android
 
                         activity?.RunOnUiThread(() =>
                         {
+                            teamsTableList.Adapter = team_adapter;
                             teamsTableList.ItemClick -= TeamListClick;
                             teamsTableList.ItemClick += TeamListClick;
                             UpdateFilter();
@@ -1941,6 +1953,7 @@ namespace JallaTra.Android
 
                         listAdapter.ModelObjects = local_projections.ToArray();
                         ListAdapter.sortBy(ListAdapter.currentSort);
+                        UpdateFilter();
 
                         listAdapter.NotifyDataSetInvalidated();
                         listAdapter.NotifyDataSetChanged();
@@ -1954,13 +1967,19 @@ namespace JallaTra.Android
         private global::Android.Graphics.Bitmap GetImageBitmapFromUrl(string url)
         {
             global::Android.Graphics.Bitmap imageBitmap = null;
-            using (var webClient = new WebClient())
+            try
             {
-                var imageBytes = webClient.DownloadData(url);
-                if (imageBytes != null && imageBytes.Length > 0)
+                using (var webClient = new WebClient())
                 {
-                    imageBitmap = global::Android.Graphics.BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
+                    var imageBytes = webClient.DownloadData(url);
+                    if (imageBytes != null && imageBytes.Length > 0)
+                    {
+                        imageBitmap = global::Android.Graphics.BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
+                    }
                 }
+            }
+            catch (WebException)
+            {
             }
             return imageBitmap;
         }
