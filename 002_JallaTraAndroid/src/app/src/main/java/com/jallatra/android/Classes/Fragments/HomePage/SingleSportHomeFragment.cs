@@ -232,8 +232,8 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
 
             DataManager.Manager.getAlerts(url, 1, sprt, "1").ContinueWith((task) =>
             {
-                AlertData alertData = task.Result ?? new AlertData();
-                results = alertData.data.results;
+                AlertData alertData = (task.IsCompletedSuccessfully ? task.Result : null) ?? new AlertData();
+                results = alertData.data?.results ?? results;
 
                 AlertRecyclerViewAdapter alertRecyclerViewAdapter = new AlertRecyclerViewAdapter(results, null, Activity);
                 RecyclerView.LayoutManager layoutManager = new LinearLayoutManager(Activity, LinearLayoutManager.Vertical, false);
@@ -420,7 +420,7 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             {
                 return DataManager.Manager.UpdateGames(thisSport).ContinueWith((task) =>
                 {
-                    IGame[] gameData = task.Result ?? new IGame[0];
+                    IGame[] gameData = (task.IsCompletedSuccessfully ? task.Result : null) ?? new IGame[0];
 
                     JallaTra.Android.Classes.Fragments.GamesList.GameRecyclerAdapter gameRecyclerAdapter =
                         new GamesList.GameRecyclerAdapter(gameData.ToList());
@@ -558,8 +558,8 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             try
             {
                 var request = WebRequest.Create(url);
-                var response = request.GetResponse();
-                var stream = response.GetResponseStream();
+                using var response = request.GetResponse();
+                using var stream = response.GetResponseStream();
 
                 var xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
