@@ -130,6 +130,15 @@ namespace JallaTra.Android
                 }
                 else
                 {
+                    //add salary back
+                    listAdapter.listActivity.salaryInt = listAdapter.listActivity.salaryInt + (int) thisProjection.schedule.GetSalaryFloatForSlate(DataManager.Manager.PreferredSite.Id, DataManager.Manager.currentSlate.importId);
+
+                    long maxCap = 35000;
+                    DataManager.Manager.PreferredSite.salary_caps.TryGetValue(DataManager.Manager.PreferredSport.Hashtag.ToLower(), out maxCap);
+
+                    //update remaining salary
+                    listAdapter.listActivity.salaryRemaining.Text = '$'.ToString() + (maxCap - listAdapter.listActivity.salaryInt).ToString() + " Remaining";
+
                     listAdapter.listActivity.excludedPlayers.Remove(thisProjection);
 
                     isExcluded = false;
