@@ -118,6 +118,10 @@ namespace JallaTra.Android
                     {
                         P_own.Text = projectionsWithPlayerId[0].getOwnership(DataManager.Manager.PreferredSite.Id).ToString() + "%";
                     }
+                    else
+                    {
+                        P_own.Text = "";
+                    }
                 }
 
                 this.HandTextView.Visibility = handedness ? ViewStates.Visible : ViewStates.Gone;
