@@ -33,27 +33,27 @@ namespace JallaTra.Android
             }
             pushManager.SubscribeToTopic(currentTopic.Identifier, userId).ContinueWith(task =>
             {
-                var success = task.Result;
+                var success = task.Status == TaskStatus.RanToCompletion && task.Result;
 
                 this.Activity?.RunOnUiThread(() =>
                 {
                     this.SettingsManager.Write(currentTopic.Identifier, success);
                     this.progressDialog?.Dismiss();
                 });
-            }).Wait();
+            });
         }
 
         public void unsubscribeFromTopic(PushManager pushManager, PushTopicSubscription subscription, PushTopic currentTopic) {
             pushManager.UnsubscribeFromTopic(subscription).ContinueWith(task =>
             {
-                var success = task.Result;
+                var success = task.Status == TaskStatus.RanToCompletion && task.Result;
 
                 this.Activity?.RunOnUiThread(() =>
                 {
                     this.SettingsManager.Write(currentTopic.Identifier, !success);
                     this.progressDialog?.Dismiss();
                 });
-            }).Wait();
+            });
         }
 
         public override void OnViewCreated(View view, Bundle savedInstanceState)
@@ -116,7 +116,11 @@ namespace JallaTra.Android
             {
                 var muteDateString = prefs.GetString("dateMuted", "");
                 var currentDate = DateTime.Now.Date;
-                var muteDate = DateTime.Parse(muteDateString);
+                DateTime muteDate;
+                if (!DateTime.TryParseExact(muteDateString, "yyyy-MMM-dd", null, System.Globalization.DateTimeStyles.None, out muteDate))
+                {
+                    DateTime.TryParse(muteDateString, out muteDate);
+                }
                 // after one day you should stop muting the notifications
                 // so check if the current date it one day later
 
