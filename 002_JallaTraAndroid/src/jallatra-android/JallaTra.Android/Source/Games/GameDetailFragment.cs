@@ -199,6 +199,12 @@ namespace JallaTra.Android
 			DataManager.Manager.UpdateGames(sport).ContinueWith(
 				task =>
 				{
+					if (task.IsFaulted || task.IsCanceled)
+					{
+						System.Diagnostics.Debug.WriteLine(task.Exception?.GetBaseException());
+						context?.RunOnUiThread(() => progressDialog?.Dismiss());
+						return;
+					}
 					var games = task.Result;
 					context?.RunOnUiThread(() =>
 					{
