@@ -81,8 +81,10 @@ namespace JallaTra.Android
 						AwayTeamNameTextView.SetTextColor (model.TeamAway.IsUnconfirmed ? Constants.Colors.Unconfirmed : Constants.Colors.Confirmed);
 					}
 					if (model.TeamHome != null) {
-						AwayTeamNameTextView.SetText (model.TeamAway.Hashtag, TextView.BufferType.Normal);
-						AwayTeamNameTextView.SetTextColor (model.TeamAway.IsUnconfirmed ? Constants.Colors.Unconfirmed : Constants.Colors.Confirmed);
+						if (model.TeamAway != null) {
+							AwayTeamNameTextView.SetText (model.TeamAway.Hashtag, TextView.BufferType.Normal);
+							AwayTeamNameTextView.SetTextColor (model.TeamAway.IsUnconfirmed ? Constants.Colors.Unconfirmed : Constants.Colors.Confirmed);
+						}
 						HomeTeamNameTextView.SetText (model?.TeamHome.Hashtag, TextView.BufferType.Normal);
 						HomeTeamNameTextView.SetTextColor (model.TeamHome.IsUnconfirmed ? Constants.Colors.Unconfirmed : Constants.Colors.Confirmed);
 					}
