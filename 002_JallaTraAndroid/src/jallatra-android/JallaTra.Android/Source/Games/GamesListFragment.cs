@@ -104,8 +104,16 @@ namespace JallaTra.Android
 			EventLogger.Logger.logEvent ("lineups_page_updated_lineups", null, null);
 			return DataManager.Manager.UpdateGames(sport).ContinueWith(task =>
 			{
-				projectionsList = gameProjections.Result;
-				mGames = task.Result;
+				try {
+					projectionsList = gameProjections.Result;
+				} catch (Exception e) {
+					Log.Error ("GamesListFragment", e.ToString ());
+				}
+				try {
+					mGames = task.Result;
+				} catch (Exception e) {
+					Log.Error ("GamesListFragment", e.ToString ());
+				}
 				context?.RunOnUiThread(() =>
 				{
 					progressDialog?.Dismiss();
