@@ -131,7 +131,7 @@ namespace JallaTra.Android
                         }
                         else if (offer.type.Equals("article"))
                         {
-                            var intIDL = Java.Lang.Long.ValueOf(post_id);
+                            var intIDL = Java.Lang.Long.ValueOf(offer.post_id ?? post_id);
                             clickIntent = CreateArticleIntent((long)intIDL);
                         }
                         else if (offer.type.Equals("tool"))
@@ -150,9 +150,9 @@ namespace JallaTra.Android
 
                         }
                     }
-                    else if (offer.sport_id != null && gameId != null)
+                    else if (offer != null && offer.sport_id != null && gameId != null)
                     {
-                        clickIntent = CreateGameDetailIntent(long.Parse(leagueID), long.Parse(gameId), long.Parse(teamID));
+                        clickIntent = CreateGameDetailIntent(Convert.ToInt64(leagueID ?? offer.sport_id), long.Parse(gameId), teamID != null ? long.Parse(teamID) : (long?)null);
                     }
                     else if (audio != null)
                     {    //show audio
@@ -162,7 +162,7 @@ namespace JallaTra.Android
                     {
                         clickIntent = CreateMarketingIntent(marketing);
                     }
-                    else if (offer.url != null) { clickIntent = CreateWebViewIntent(urlString); }
+                    else if (offer != null && offer.url != null) { clickIntent = CreateWebViewIntent(offer.url); }
                 }
 
                 if (!string.IsNullOrEmpty(appID))
@@ -229,7 +229,7 @@ namespace JallaTra.Android
                 }
                 else if (!string.IsNullOrEmpty(leagueID) && !string.IsNullOrEmpty(gameId))
                 {
-                    clickIntent = CreateGameDetailIntent(long.Parse(leagueID), long.Parse(gameId), long.Parse(teamID));
+                    clickIntent = CreateGameDetailIntent(long.Parse(leagueID), long.Parse(gameId), teamID != null ? long.Parse(teamID) : (long?)null);
                 }
                 else if (audio != null)
                 {    //show audio
@@ -239,7 +239,7 @@ namespace JallaTra.Android
                 {
                     clickIntent = CreateMarketingIntent(marketing);
                 }
-                else if (offer != null && offer.url != null) { clickIntent = CreateWebViewIntent(urlString); }
+                else if (offer != null && offer.url != null) { clickIntent = CreateWebViewIntent(offer.url); }
 
                 if (timestamp != null)
                 {
