@@ -593,8 +593,13 @@ namespace JallaTra.Core.Data
                     {
                         List<IProjection> list = this.optimalList.Where<IProjection>((Func<IProjection, bool>)(arg => arg.player.id.Equals(player.id) && arg.player.last_name.Equals(player.lastname))).ToList<IProjection>();
                         if (list.Count > 0)
-                            this.addPlayer(list[0]);
+                        {
+                            if (!this.lockedPlayers.Contains(list[0]))
+                                this.findSlotForPlayer(list[0]);
+                            this.excludedPlayers.Remove(list[0]);
+                        }
                     }
+                    this.setCurrentLineup(false);
                     foreach (PlayerExposure exposure in slateDataSaveObject.playerExposures)
                     {
                         List<IProjection> list = this.optimalList.Where<IProjection>((Func<IProjection, bool>)(arg => arg.player.id.Equals(exposure.player.id) && arg.player.last_name.Equals(exposure.player.lastname))).ToList<IProjection>();
@@ -1106,7 +1111,7 @@ namespace JallaTra.Core.Data
                 {
                     ++num1;
                     double projection = surrogate2[0].getProjection(this.currentSite);
-                    double.TryParse(thisList[index].fpts, out projection);
+                    if (!double.TryParse(thisList[index].fpts, out projection)) projection = surrogate2[0].getProjection(this.currentSite);
                     surrogate2[0].fpts = projection;
                     string str = "0";
                     if (thisList[index]?.ownership != null)
@@ -1149,7 +1154,7 @@ namespace JallaTra.Core.Data
                 {
                     ++num1;
                     double projection = surrogate2[0].getProjection(this.currentSite);
-                    double.TryParse(thisList[index].fpts, out projection);
+                    if (!double.TryParse(thisList[index].fpts, out projection)) projection = surrogate2[0].getProjection(this.currentSite);
                     surrogate2[0].fpts = projection;
                     string str = "0";
                     if (thisList[index]?.ownership != null)
@@ -1466,6 +1471,8 @@ namespace JallaTra.Core.Data
             int followingIndex = player.IndexOf("(", StringComparison.Ordinal);
             player = player.Substring(followingIndex + 1);
             int length = player.IndexOf(")", StringComparison.Ordinal);
+            if (followingIndex == -1 || length == -1)
+                return (IProjection)null;
             player = player.Remove(length);
             List<IProjection> list = this.optimalList.Where<IProjection>((Func<IProjection, bool>)(arg => player.Equals(arg.schedule.GetPlayerIdForSiteAndSlate(this.currentSite, this.currentSlate.importId)))).ToList<IProjection>();
             if (list.Count > 0)
@@ -1478,6 +1485,8 @@ namespace JallaTra.Core.Data
             int followingIndex = player.IndexOf("(", StringComparison.Ordinal);
             player = player.Substring(followingIndex + 1);
             int length = player.IndexOf(")", StringComparison.Ordinal);
+            if (followingIndex == -1 || length == -1)
+                return player;
             player = player.Remove(length);
             List<IProjection> list = this.optimalList.Where<IProjection>((Func<IProjection, bool>)(arg => player.Equals(arg.schedule.GetPlayerIdForSiteAndSlate(this.currentSite, this.currentSlate.importId)))).ToList<IProjection>();
             if (list.Count > 0)
@@ -1592,7 +1601,7 @@ namespace JallaTra.Core.Data
             {
                 foreach (Entry entry in this.enteredLineups[index].entries)
                 {
-                    string str = entry.id + "," + entry.contestID + "," + entry.contestName + ",$" + (object)entry.entryFee;
+                    string str = entry.id + "," + entry.contestName + "," + entry.contestID + ",$" + (object)entry.entryFee;
                     str1 = str1 + str + stringList[index] + "\n";
                 }
             }
