@@ -183,7 +183,7 @@ namespace JallaTra.Core.Data
             HttpRequest req = new HttpRequest(mypath);
             req.QueryParameters = new Dictionary<string, string>();
             req.QueryParameters.Add("key", "YOUR_API_KEY");
-            if (sport == 1 || sport == 7)
+            if ((sport == 1 || sport == 7) && date != null)
             {
                 Sport cSport = (Sport)GetSport(sport);
                 DateTime start = DateTime.Parse(date);
@@ -260,9 +260,9 @@ namespace JallaTra.Core.Data
                 def += (gamestatus.outs!=null)?gamestatus.outs.ToString():"0";
                 def += " Outs";
             }else if(PreferredSport.Id == 1 || PreferredSport.Id == 7){
-                def = gamestatus.state.Replace("And", "&");
+                def = gamestatus?.state?.Replace("And", "&") ?? def;
             }else{
-                def = gamestatus.state;
+                def = gamestatus?.state ?? def;
             }
             return def;
         }
@@ -317,7 +317,8 @@ namespace JallaTra.Core.Data
             if(game?.possessions!=null){
                 
                 foreach(SAOPossession possession in game?.possessions){
-                    totalplays.AddRange(possession.plays);
+                    if(possession?.plays != null)
+                        totalplays.AddRange(possession.plays);
                     
                 }
 
