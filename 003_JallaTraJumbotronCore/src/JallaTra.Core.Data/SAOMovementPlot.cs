@@ -38,6 +38,11 @@ namespace JallaTra.Core.Data
                 s.Points.Add(new DataPoint(DateTimeAxis.ToDouble(dates[i]), value));
             }
             model.Series.Add(s);
+            if (values.Count == 0)
+            {
+                minValue = 0;
+                maxValue = 0;
+            }
             minValue -=0.5F;
             maxValue +=0.5F;
 
