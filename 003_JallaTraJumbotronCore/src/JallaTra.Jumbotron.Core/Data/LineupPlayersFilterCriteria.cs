@@ -98,7 +98,7 @@ namespace JallaTra.Core.Data
                     predicates.Add(lineupPlayer =>
                     {
                         var playerPositions = lineupPlayer?.Player?.GetPositionString(siteId);
-                        return playerPositions != null && Positions.Any(playerPositions.Contains);
+                        return playerPositions != null && Positions.Any(playerPositions.Split(playerPositions.Where(c => !char.IsLetterOrDigit(c)).ToArray(), StringSplitOptions.RemoveEmptyEntries).Contains);
                     });
 
                 return predicates.ToArray();
