@@ -47,7 +47,7 @@ namespace JallaTra.Core.Data
             request.QueryParameters.Add("key", "YOUR_SLATES_API_KEY");
             if (request.QueryParameters.ContainsKey("key"))
             {
-                service += "?" + request.QueryParameters["key"];
+                service += "?key=" + Uri.EscapeDataString(request.QueryParameters["key"]);
             }
 
             return new HttpRequest(service);
