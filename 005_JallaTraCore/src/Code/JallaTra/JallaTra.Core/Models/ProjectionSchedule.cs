@@ -53,7 +53,8 @@ namespace JallaTra.Core.Models {
 		}
 
 		public float GetSalaryFloat(long site_id) {
-			float? sal = float.Parse(GetSalary(site_id)?.salary);
+			string raw_sal = GetSalary(site_id)?.salary;
+			float? sal = raw_sal != null ? float.Parse(raw_sal) : (float?)null;
 			if (!sal.HasValue) {
 				return 0.0f;
 			}
@@ -64,7 +65,7 @@ namespace JallaTra.Core.Models {
 			if ((site_id == 20 || site_id == 2) && slate_id != null) {
 				string salary = "";
 				var temp_salary = GetSalary(site_id);
-				if (temp_salary.import_id != null) {
+				if (temp_salary?.import_id != null) {
 					var type = temp_salary.import_id.GetType();
 					if (temp_salary.import_id != null && typeof(Newtonsoft.Json.Linq.JArray) == temp_salary.import_id.GetType()) {
 						var import = JsonConvert.DeserializeObject<List<ImportId>>(temp_salary.import_id.ToString(), DefaultSerializerSettings).FirstOrDefault(arg => arg.slate_id == int.Parse(slate_id));
@@ -87,7 +88,7 @@ namespace JallaTra.Core.Models {
 		public string GetPlayerIdForSiteAndSlate(long site, string slate_id) {
 			string player_id = "";
 			var raw_player = GetSalary(site);
-			if (raw_player.import_id != null) {
+			if (raw_player?.import_id != null) {
 				var type = raw_player.import_id.GetType();
 				if (raw_player.import_id != null && (typeof(Newtonsoft.Json.Linq.JArray) == raw_player.import_id.GetType() || typeof(List<ImportId>) == raw_player.import_id.GetType())) {
 					List<ImportId> id_list = new List<ImportId>();
@@ -109,7 +110,7 @@ namespace JallaTra.Core.Models {
 		public string GetFanduelPlayerIdForSlate(string slate_id) {
 			string player_id = "";
 			var raw_player = GetSalary(2L);
-			if (raw_player.import_id != null) {
+			if (raw_player?.import_id != null) {
 				var type = raw_player.import_id.GetType();
 				if (raw_player.import_id != null && (typeof(Newtonsoft.Json.Linq.JArray) == raw_player.import_id.GetType() || typeof(List<ImportId>) == raw_player.import_id.GetType())) {
 					List<ImportId> id_list = new List<ImportId>();
