@@ -67,7 +67,7 @@ namespace JallaTra.Core.Models {
                 last_two_seasons.Add(stat);
             }
 
-            if (so.HasValue) {
+            if (so.HasValue && ab.HasValue) {
                 var stat = new Stat();
                 stat.name = "K%";
                 stat.value = ((float)so.Value / (float)ab.Value).ToString("0.000");
@@ -78,7 +78,7 @@ namespace JallaTra.Core.Models {
                 stat.value = "0.000";
                 last_two_seasons.Add(stat);
             }
-            if (bb.HasValue) {
+            if (bb.HasValue && ab.HasValue) {
                 var stat = new Stat();
                 stat.name = "BB%";
                 stat.value = ((float)bb.Value / (float)ab.Value).ToString("0.000");
