@@ -25,7 +25,7 @@ namespace JallaTra.Core.Models
         {
             get
             {
-                if (Weather.Values.Count() == 0)
+                if (Weather == null || Weather.Values.Count() == 0)
                 {
                     return 0.0;
                 }
