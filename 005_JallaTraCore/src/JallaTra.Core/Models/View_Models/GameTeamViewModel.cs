@@ -42,7 +42,7 @@ namespace JallaTra.Core.Models
             _IsHomeTeam = Team == Game.TeamHome;
             _RunTotal = (IsHomeTeam ? Game.HomeVegas : Game.AwayVegas);
             _OpposingTeam = (IsHomeTeam ? Game.TeamAway : Game.TeamHome);
-            _OpposingPitcher = OpposingTeam.Pitcher;
+            _OpposingPitcher = OpposingTeam?.Pitcher;
 
             if (OpposingPitcher?.Player != null)
             {
@@ -54,7 +54,7 @@ namespace JallaTra.Core.Models
 
         private static string ShortName(string firstName, string lastName)
         {
-            return $"{firstName[0]}. {lastName}";
+            return string.IsNullOrEmpty(firstName) ? lastName : $"{firstName[0]}. {lastName}";
         }
     }
 }
