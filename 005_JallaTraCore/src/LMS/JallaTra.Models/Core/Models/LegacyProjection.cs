@@ -458,7 +458,7 @@ namespace JallaTra.Core.Models
 
         public float? getDeviationFloat(long site_id)
         {
-            if (null != deviation && !deviation.Contains("0.0"))
+            if (null != deviation && (!deviation.Contains("0.0") || float.Parse(deviation) != 0.0f))
             {
                 double proj = 0.0;
                 fpts.TryGetValue(site_id + "", out proj);
