@@ -30,7 +30,7 @@ namespace JallaTra.Core.Models
         {
             if (slate_id == null && GetSalary(site_id) != null)
             {
-                var salary = float.Parse(GetSalary(site_id)?.salary);
+                float? salary = GetSalary(site_id).salary == null ? (float?)null : float.Parse(GetSalary(site_id).salary);
                 if (null == salary)
                 {
                     return "";
@@ -43,7 +43,7 @@ namespace JallaTra.Core.Models
 
         public float GetSalaryFloat(long site_id)
         {
-            float? salary = float.Parse(GetSalary(site_id)?.salary);
+            float? salary = GetSalary(site_id)?.salary == null ? (float?)null : float.Parse(GetSalary(site_id).salary);
             if (null == salary)
             {
                 return 0;
@@ -58,7 +58,7 @@ namespace JallaTra.Core.Models
             {
                 var arcadeSalary = "";
                 var foundSite = GetSalary(site_id);
-                if (null != foundSite.import_id)
+                if (null != foundSite?.import_id)
                 {
                    
                     foundSite.import_id.GetType();
@@ -95,7 +95,7 @@ namespace JallaTra.Core.Models
         public string GetPlayerIdForSiteAndSlate(long site, string slate_id) {
             var playerId = "";
             var foundSite = GetSalary(site);
-            if (null != foundSite.import_id)
+            if (null != foundSite?.import_id)
             {
                 foundSite.import_id.GetType();
                 if (null != foundSite.import_id && (typeof(JArray) == foundSite.import_id.GetType() || typeof(List<ImportId>) == foundSite.import_id.GetType()))
@@ -123,7 +123,7 @@ namespace JallaTra.Core.Models
         {
             var playerId = "";
             var foundSite = GetSalary(2);
-            if (null != foundSite.import_id)
+            if (null != foundSite?.import_id)
             {
                 foundSite.import_id.GetType();
                 if (null != foundSite.import_id && (typeof(JArray) == foundSite.import_id.GetType() || typeof(List<ImportId>) == foundSite.import_id.GetType()))
