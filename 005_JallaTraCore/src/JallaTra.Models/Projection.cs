@@ -604,7 +604,7 @@ namespace JallaTra.Core.Models
 
         public float? getDeviationFloat(long site_id)
         {
-            if (this.deviation != null && !this.deviation.Contains("0.0"))
+            if (this.deviation != null && (!this.deviation.Contains("0.0") || float.Parse(deviation) != 0.0f))
             {
                 return (float)((double)fpts * float.Parse(deviation));
             }
