@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using Android.App;
 using Android.Content;
 using Android.Views;
@@ -118,13 +119,13 @@ namespace JallaTra.Android
                 currentOrder.Remove(deviationString);
                 currentOrder.Insert(0, statString);
 
-                if (sortingStat == projectionList[0].last_two_seasons.Count - 1)
+                if (projectionList.Count > 0 && sortingStat == projectionList[0].last_two_seasons.Count - 1)
                 {
                     this.ModelObjects = projectionList.OrderBy(o => !o.last_two_seasons[sortingStat].value.Contains("N/A") ? float.Parse(o.last_two_seasons[sortingStat].value) : 9999f).ToList();
                 }
                 else
                 {
-                    this.ModelObjects = projectionList.OrderByDescending(o => float.Parse(o.last_two_seasons[sortingStat].value)).ToList();
+                    this.ModelObjects = projectionList.OrderByDescending(o => float.TryParse(o.last_two_seasons[sortingStat].value, NumberStyles.Float, CultureInfo.InvariantCulture, out float statValue) ? statValue : float.MinValue).ToList();
                 }
 
             }
