@@ -362,7 +362,7 @@ namespace JallaTra.Android
             List<IFeedItem> myList = new List<IFeedItem>();
             try
             {
-                var webStream = WebRequest.Create(url).GetResponse().GetResponseStream();
+                using var webStream = WebRequest.Create(url).GetResponse().GetResponseStream();
 
                 var xmlDoc = new XmlDocument();
                 xmlDoc.XmlResolver = null;
