@@ -296,13 +296,13 @@ namespace JallaTra.Android
 
             pushManager.SubscribeToTopic(currentTopic.Identifier, userId).ContinueWith(task =>
             {
-                var success = task.Result;
+                var success = task.Status == TaskStatus.RanToCompletion && task.Result;
                 this.Activity?.RunOnUiThread(delegate
                 {
                     this.SettingsManager.Write<bool>(grinders_live_topic.Identifier, success);
                     mSubscribeDialog?.Dismiss();
                 });
-            }).Wait();
+            });
 
         }
 
@@ -597,7 +597,7 @@ namespace JallaTra.Android
 
             try
             {
-                var stream = System.Net.WebRequest.Create(url)
+                using var stream = System.Net.WebRequest.Create(url)
                     .GetResponse().GetResponseStream();
 
                 var xmlDoc = new XmlDocument();
