@@ -1679,7 +1679,6 @@ namespace JallaTra.Android
                             teamList.Add(team2);
                         }
 						team_adapter = new TeamsTableListAdapter(activity,teamList);
-						teamsTableList.Adapter = team_adapter;
 						team_adapter.imageList.Clear();
 						for (int i = 0; i < teamList.Count; i++)
 						{
@@ -1702,6 +1701,7 @@ namespace JallaTra.Android
 						}
 						activity?.RunOnUiThread(() =>
 						 {
+							 teamsTableList.Adapter = team_adapter;
 							 teamsTableList.ItemClick -= TeamListClick;
 							 teamsTableList.ItemClick += TeamListClick;
 							 listAdapter.cellArray = new PlayerProjectionsCellHolder[cleanProjections.Length];
@@ -1722,6 +1722,7 @@ namespace JallaTra.Android
 						listAdapter.cellArray = new PlayerProjectionsCellHolder[thisProjList.Count];
 						listAdapter.ModelObjects = thisProjList.ToArray();
 						this.ListAdapter.sortBy(ListAdapter.currentSort);
+						UpdateFilter();
 						listAdapter.NotifyDataSetInvalidated();
 						listAdapter.NotifyDataSetChanged();
 						progressDialog?.Dismiss();
@@ -1734,13 +1735,19 @@ namespace JallaTra.Android
         {
 			Bitmap imageBitmap = null;
 
-			using (var webClient = new WebClient())
+			try
 			{
-				var imageBytes = webClient.DownloadData(url);
-				if (imageBytes != null && imageBytes.Length > 0)
+				using (var webClient = new WebClient())
 				{
-                    imageBitmap = BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
+					var imageBytes = webClient.DownloadData(url);
+					if (imageBytes != null && imageBytes.Length > 0)
+					{
+	                    imageBitmap = BitmapFactory.DecodeByteArray(imageBytes, 0, imageBytes.Length);
+					}
 				}
+			}
+			catch (WebException)
+			{
 			}
 			return imageBitmap;
         }
