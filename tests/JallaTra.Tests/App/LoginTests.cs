@@ -38,6 +38,13 @@ namespace JallaTra.Tests.App
 			s = p.Do("tap register_button");
 			Assert.Contains("Username can only include letters, numbers, and underscores", s);
 			p.Do("tap Ok");
+			p.Do("type register_username demo");
+			p.Do("type register_email demo2@example.com");
+			p.Do("type register_password pass12");
+			p.Do("type register_repeat pass12");
+			s = p.Do("tap register_button");                                   // a name the server has: its message
+			Assert.Contains("already been taken", s);
+			p.Do("tap Ok");
 			p.Do("type register_username new_grinder");
 			p.Do("type register_email new@example.com");
 			p.Do("type register_password pass12");

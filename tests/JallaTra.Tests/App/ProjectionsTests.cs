@@ -54,6 +54,10 @@ namespace JallaTra.Tests.App
 			Assert.True(s.IndexOf("Ike Nwosu") < s.IndexOf("Theo Marchetti"));
 			s = p.Do("tap Proj. Pts");
 			Assert.True(s.IndexOf("Theo Marchetti") < s.IndexOf("Ike Nwosu"));
+
+			p.Do("tap settings_icon");
+			p.Do("tap nbaButton");                                    // the filter's sport keeps the other settings: the saved login
+			Assert.Contains("USERNAME", File.ReadAllText(Directory.GetFiles(Path.Combine(dir, "shared_prefs"), "*rg_lineups_preferences*").Single()));
 		}
 	}
 }

@@ -22,6 +22,11 @@ namespace JallaTra.Tests.App
 			Assert.Contains("=== ArticleDetailActivity", s);
 			p.Do("back");
 
+			p.Do("push {\"message\":\"Lineups are in\",\"sport_id\":\"1\",\"schedule_id\":\"9001\",\"_timestamp\":\"1003\"}");   // a game, no team
+			s = p.Do("open " + Numbered(p.Do("notifications"), "RG Lineups: Lineups are in"));
+			Assert.Contains("=== GameDetailActivity", s);
+			p.Do("back");
+
 			p.Do("push {\"message\":\"New episode is up\",\"app_id\":\"podcast\",\"_timestamp\":\"1002\"}");
 			s = p.Do("open " + Numbered(p.Do("notifications"), "RG Lineups: New episode is up"));
 			Assert.Contains("[Podcasts]* #podcastFragment", s);
