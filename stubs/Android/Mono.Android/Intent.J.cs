@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android (Android.Content.Intent): the member LineupHQ's player pool reads (job J).
+// Stand-in for Mono.Android (Android.Content.Intent): the member LineupHQ's player pool reads.
 namespace Android.Content
 {
 	public partial class Intent

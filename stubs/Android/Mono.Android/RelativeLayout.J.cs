@@ -1,4 +1,4 @@
-// Stand-in for Mono.Android (Android.Widget.RelativeLayout): a child added without params gets RelativeLayout params (job J).
+// Stand-in for Mono.Android (Android.Widget.RelativeLayout): a child added without params gets RelativeLayout params.
 namespace Android.Widget
 {
 	public partial class RelativeLayout

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job E: home "view all alerts" -> the alert feed (ALL + a tab per sport) from the servers' stand-in: premium takes stay
+	// home "view all alerts" -> the alert feed (ALL + a tab per sport) from the servers' stand-in: premium takes stay
 	// collapsed behind the code's Login / Learn More prompt, the priority menu filters, the player search offers nobody for a
 	// wrong name and opens a player's updates from its popup.
 	public class AlertsTests

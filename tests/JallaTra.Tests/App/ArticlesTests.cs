@@ -5,7 +5,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job F: home "view all articles" -> the per-sport article lists (RSS) -> the article page. A premium post read without
+	// home "view all articles" -> the per-sport article lists (RSS) -> the article page. A premium post read without
 	// a product shows only its teaser.
 	public class ArticlesTests
 	{

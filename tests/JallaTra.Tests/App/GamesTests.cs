@@ -3,7 +3,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job K: More -> Today's Lineups opens a game's detail on any sport's tab; home "View all games" lists today's games with their Vegas totals (LineupsActivity); the game deep link opens
+	// More -> Today's Lineups opens a game's detail on any sport's tab; home "View all games" lists today's games with their Vegas totals (LineupsActivity); the game deep link opens
 	// the game detail: the away/home lineups with each player's salary on the chosen site;
 	// projected ownership stays locked for a user without the product (the code's Login / Learn More prompt).
 	public class GamesTests

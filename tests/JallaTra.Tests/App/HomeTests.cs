@@ -3,7 +3,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-    // Job D: the home feed per sport (articles, alerts, core plays, audio, games) from the servers' stand-in; the core plays
+    // the home feed per sport (articles, alerts, core plays, audio, games) from the servers' stand-in; the core plays
     // stay locked without a product, and the code's upsell leads to login.
     public class HomeTests
     {

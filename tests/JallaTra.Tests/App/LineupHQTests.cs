@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job J: the bottom "LineupHQ" item offers only the purchase pages (login first) without a LineupHQ product; a user with
+	// the bottom "LineupHQ" item offers only the purchase pages (login first) without a LineupHQ product; a user with
 	// a granted product (the test's own call) logs in, picks a sport and lets the optimizer fill the lineup within the cap,
 	// then builds multiple lineups: the build rules' number of distinct lineups comes back from the optimizer.
 	public class LineupHQTests

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job L: More -> Login/Logout: a wrong password gets the code's error dialog; the stored user logs in (kept in DataManager
+	// More -> Login/Logout: a wrong password gets the code's error dialog; the stored user logs in (kept in DataManager
 	// and in settings) and reopening the screen logs out; an invalid registration gets its error, a valid one logs the new user in.
 	public class LoginTests
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job Q: More -> Podcasts is the media-browser player; an episode played there goes through PodcastMediaService, whose
+	// More -> Podcasts is the media-browser player; an episode played there goes through PodcastMediaService, whose
 	// now-playing notification opens the older MainActivity with its action-bar tabs (alerts, podcasts, projections, games,
 	// premium, chat, push topics, QuickBuild, login), each screen on the servers' stand-in.
 	public class MainActivityTests

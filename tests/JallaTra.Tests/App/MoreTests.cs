@@ -3,7 +3,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job O: the bottom "More" item. Its items open their screens; the old QuickBuild buttons stay hidden after their date;
+	// the bottom "More" item. Its items open their screens; the old QuickBuild buttons stay hidden after their date;
 	// Premium shows the upsell.
 	public class MoreTests
 	{

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job G: the Podcasts tab lists the episodes (podcasts.rss + the premium feed) and the upcoming live shows, asks once about
+	// the Podcasts tab lists the episodes (podcasts.rss + the premium feed) and the upcoming live shows, asks once about
 	// Grinders Live pushes, downloads and plays an episode (forward, pause), and a premium episode asks to log in.
 	public class PodcastsTests
 	{

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job M: a logged-out user opens More -> Projections; the screen's premium gate offers "Learn More", which opens the
+	// a logged-out user opens More -> Projections; the screen's premium gate offers "Learn More", which opens the
 	// sales page (PremiumUpsellActivity). "GET ACCESS NOW" first asks for a login; logged in, it starts the Play purchase,
 	// which the billing stand-in ends unpaid: the sales page stays and no premium opens.
 	public class PremiumTests

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job I: a premium user (the test's own grant) opens NBA projections from the Tools hub. On a site without an NBA
+	// a premium user (the test's own grant) opens NBA projections from the Tools hub. On a site without an NBA
 	// slate (Yahoo) the screen says there is nothing to show; on FanDuel it lists the players, sortable by a stat. An expert
 	// source (The BLITZ, its product granted) gives each NFL player its own points: ids are not read as points, none is skipped.
 	public class ProjectionsTests

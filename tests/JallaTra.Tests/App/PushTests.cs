@@ -3,7 +3,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job P: a Firebase data message becomes a notification whose tap goes where the payload says (podcast -> the Podcasts tab,
+	// a Firebase data message becomes a notification whose tap goes where the payload says (podcast -> the Podcasts tab,
 	// article -> the article page); a repeated message (same _timestamp) is not shown twice; unplugging the headphones pauses
 	// the podcast player.
 	public class PushTests

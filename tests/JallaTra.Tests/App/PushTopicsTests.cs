@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job N: More -> My Settings: the alerts API's topics with a check box each; checking one subscribes through the push
+	// More -> My Settings: the alerts API's topics with a check box each; checking one subscribes through the push
 	// API and shows again when the screen reopens; a premium topic without a product gets the code's "isn't available".
 	public class PushTopicsTests
 	{

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job R: QuickBuild from More: the slates of the site (FanDuel), a slate's optimal lineup under the salary cap; the user
+	// QuickBuild from More: the slates of the site (FanDuel), a slate's optimal lineup under the salary cap; the user
 	// throws a player out, picks his replacement from the position's list, and the lineup is rebuilt around the locked pick.
 	public class QuickBuildTests
 	{
@@ -42,7 +42,7 @@ namespace JallaTra.Tests.App
 			Assert.Contains("123.5 FP", s);
 		}
 
-		// Job Z: QuickBuild Lineup Pro (More) with NFL and NBA granted: the pool by points per $1000, its filters and search,
+		// QuickBuild Lineup Pro (More) with NFL and NBA granted: the pool by points per $1000, its filters and search,
 		// DraftKings and NBA pools, an unpaid sport's prompt, a player's page.
 		[AppFact]
 		public void QuickBuildLineupPro_ListsThePool_FiltersIt_AndOpensAPlayer()

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-    // Job A: the launcher opens MainTabActivity; its start logs the saved user in again, keeps the news topic ("marketing")
+    // the launcher opens MainTabActivity; its start logs the saved user in again, keeps the news topic ("marketing")
     // subscribed on the push device and subscribes the location topic of the phone's state; Premium offers that state's deal.
     public class StartTests
     {

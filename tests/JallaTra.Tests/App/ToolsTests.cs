@@ -4,7 +4,7 @@ using Xunit;
 
 namespace JallaTra.Tests.App
 {
-	// Job H: the bottom "Tools" item is gated by the premium sales page; a user with a granted product (the test's own call)
+	// the bottom "Tools" item is gated by the premium sales page; a user with a granted product (the test's own call)
 	// logs in and gets the Premium Tools hub (a tab per sport, the tool rows), staying logged in; its first row
 	// opens the consensus value rankings, the slate's players once each.
 	public class ToolsTests
