@@ -334,7 +334,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2 {
 				var controller = MediaControllerCompat.GetMediaController (Activity);
 				if (controller.PlaybackState != null) {
 					var state = controller.PlaybackState.State;
-					if (state == 3) {
+					if (state == PlaybackStateCompat.StatePlaying) {
 						controller.GetTransportControls ().Pause ();
 					} else {
 						StartPlaying (feedItem);
@@ -365,7 +365,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2 {
 			if (controller.PlaybackState != null) {
 				// Toggle play / pause depending on value
 				var state = controller.PlaybackState.State;
-				if (state == 3) {
+				if (state == PlaybackStateCompat.StatePlaying) {
 					controller.GetTransportControls ().Pause ();
 				} else {
 					StartPlaying (viewModel.activePodcast);
@@ -405,7 +405,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2 {
 			progressAnimator?.Cancel ();
 			progressAnimator = null;
 
-			var controllerIsPlaying = state == 3;
+			var controllerIsPlaying = state == PlaybackStateCompat.StatePlaying;
 
 			playPauseBtn.Activated = controllerIsPlaying;
 
