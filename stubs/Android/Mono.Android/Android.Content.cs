@@ -107,6 +107,7 @@ namespace Android.Content
 		public Intent PutExtras(Bundle extras) { X.PutAll(extras); return this; }
 		public Intent PutExtra(string name, Java.Lang.Object value) { X.Map[name] = value; return this; }
 		public string GetStringExtra(string name) => extras?.GetString(name);
+		public bool GetBooleanExtra(string name, bool def) => extras != null && extras.Map.TryGetValue(name, out var v) && v is bool b ? b : def;
 		public long GetLongExtra(string name, long def) => extras != null && extras.Map.TryGetValue(name, out var v) ? v is long l ? l : v is int i ? i : def : def;
 		public Java.Lang.Object GetParcelableExtra(string name) => extras?.Get(name) as Java.Lang.Object;
 		public override string ToString() => $"Intent {{ act={Action} dat={DataString} cmp={Component?.ClassName} }}";

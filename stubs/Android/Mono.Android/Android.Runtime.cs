@@ -33,8 +33,13 @@ namespace Android.Runtime
 		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => d.GetEnumerator();
 	}
 
-	public partial class JavaList<T> : Java.Lang.Object
+	public partial class JavaList<T> : Java.Lang.Object, IEnumerable<T>
 	{
 		public readonly List<T> Items = new List<T>();
+		public JavaList() { }
+		public JavaList(IEnumerable<T> items) { Items.AddRange(items); }
+		public int Count => Items.Count;
+		public IEnumerator<T> GetEnumerator() => Items.GetEnumerator();
+		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => Items.GetEnumerator();
 	}
 }

@@ -54,6 +54,7 @@ namespace Android.Widget
 		public RelativeLayout(Context context) : base(context) { }
 		public RelativeLayout(Context context, IAttributeSet attrs) : base(context) { }
 		public void SetGravity(GravityFlags gravity) { }
+		internal override Android.Views.ViewGroup.LayoutParams DefaultLayoutParams() => new LayoutParams(LayoutParams.WrapContent, LayoutParams.WrapContent);
 		public new partial class LayoutParams : MarginLayoutParams
 		{
 			public LayoutParams(int width, int height) : base(width, height) { }
@@ -156,6 +157,8 @@ namespace Android.Widget
 		public ImageView(Context context, IAttributeSet attrs) : base(context) { }
 		/// <summary>What the image shows: a drawable name or an image url (Picasso/Glide set it).</summary>
 		public string ImageSource { get; set; }
+		/// <summary>The image url Picasso/Glide loaded into this view (null: none or a drawable resource).</summary>
+		public string ImageUrl { get; set; }
 		public void SetImageResource(int resId) => ImageSource = "@" + Resx.IdName(resId);
 		public void SetImageBitmap(Bitmap bm) => ImageSource = "bitmap";
 		public void SetImageDrawable(Drawable drawable) => ImageSource = drawable == null ? null : "drawable";

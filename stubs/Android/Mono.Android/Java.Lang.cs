@@ -77,6 +77,7 @@ namespace Java.Lang
 	{
 		public long Value;
 		public Long(long v) { Value = v; }
+		public static Long ValueOf(string s) => new Long(long.Parse(s));
 		public override string ToString() => Value.ToString();
 	}
 

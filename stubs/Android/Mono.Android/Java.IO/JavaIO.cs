@@ -42,6 +42,7 @@ namespace Java.IO
     {
         protected OutputStream() { }
         public abstract void Write(byte[] buffer);
+        public virtual void Write(byte[] buffer, int offset, int count) => Write(buffer[offset..(offset + count)]);
         public abstract void Close();
     }
 
