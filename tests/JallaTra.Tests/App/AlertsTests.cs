@@ -12,7 +12,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void ViewAllAlerts_PremiumTakeLocked_PriorityFilter_PlayerSearch()
 		{
-			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("j1-alerts").FullName);
+			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("jallatra-alerts").FullName);
 
 			var s = p.Do("tap viewAllAlertsBtn");
 			Assert.Contains("RecyclerView #alert_recyclerView (9 items)", s);
@@ -46,7 +46,7 @@ namespace JallaTra.Tests.App
 		{
 			using var api = ApiServer.Start();
 			api.GrantProduct("demo", 500);
-			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: Directory.CreateTempSubdirectory("j1-alerts-paid").FullName);
+			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: Directory.CreateTempSubdirectory("jallatra-alerts-paid").FullName);
 
 			p.Do("tap viewAllAlertsBtn");
 			p.Do("tap RG Premium Members");

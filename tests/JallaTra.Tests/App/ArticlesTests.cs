@@ -14,7 +14,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void ViewAllArticles_OpensAnArticle_PremiumPostShowsOnlyItsTeaser()
 		{
-			var dir = Directory.CreateTempSubdirectory("j2-articles").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-articles").FullName;
 			using var p = Phone.Start(apiUrl: null, dataDir: dir);
 
 			var s = p.Do("tap viewAllArticlesBtn");

@@ -11,7 +11,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void GameDeepLink_ShowsLineupsAndSalariesPerSite_OwnershipStaysLocked()
 		{
-			var dir = Directory.CreateTempSubdirectory("j4-games").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-games").FullName;
 			using var p = Phone.Start(apiUrl: null, dataDir: dir);
 
 			p.Do("tap moreFragment");                                    // More -> Today's Lineups: a game on a later tab opens its detail

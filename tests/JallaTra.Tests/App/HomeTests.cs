@@ -10,7 +10,7 @@ namespace JallaTra.Tests.App
         [AppFact]
         public void HomeFeed_ShowsRowsPerSport_CorePlaysLockedBehindUpsell()
         {
-            using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("jd-home").FullName);
+            using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("jallatra-home").FullName);
 
             var s = p.Screen();
             Assert.Contains("[ALL]*", s);

@@ -12,7 +12,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void LineupHQ_NeedsAProduct_ThenTheOptimizerBuildsALineup()
 		{
-			var dir = Directory.CreateTempSubdirectory("j4-lhq").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-lhq").FullName;
 			using var api = ApiServer.Start();
 			api.GrantProduct("demo", 599);                                // LineupHQ FanDuel
 			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: dir);

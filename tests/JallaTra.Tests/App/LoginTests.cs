@@ -12,7 +12,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void MoreLogin_WrongPassword_ThenLogsInAndOut_AndRegisters()
 		{
-			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("j1-login").FullName);
+			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("jallatra-login").FullName);
 
 			p.Do("tap moreFragment");
 			var s = p.Do("tap login_button");

@@ -30,7 +30,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void NowPlayingNotification_OpensTheTabs_PremiumAsksToLogIn()
 		{
-			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("jq-tabs").FullName);
+			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("jallatra-tabs").FullName);
 			var s = OpenFromNowPlaying(p);
 			Assert.Contains("Okafor cleared, no limitations #title", s);
 			s = p.Do("tap premium_layout");                             // a premium take: the code's premium prompt
@@ -65,7 +65,7 @@ namespace JallaTra.Tests.App
 		{
 			using var api = ApiServer.Start();
 			api.GrantProduct("demo", 501);
-			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: Directory.CreateTempSubdirectory("jq-premium").FullName);
+			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: Directory.CreateTempSubdirectory("jallatra-premium").FullName);
 			p.Do("tap moreFragment");
 			p.Do("tap login_button");
 			p.Do("type login_username demo");

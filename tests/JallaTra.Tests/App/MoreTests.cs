@@ -10,7 +10,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void MoreMenu_OpensItsScreens()
 		{
-			var dir = Directory.CreateTempSubdirectory("j5-more").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-more").FullName;
 			using var p = Phone.Start(apiUrl: null, dataDir: dir);
 
 			var s = p.Do("tap moreFragment");

@@ -11,7 +11,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void PodcastsTab_PlaysAnEpisode_PremiumEpisodeAsksToLogIn()
 		{
-			var dir = Directory.CreateTempSubdirectory("j2-podcasts").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-podcasts").FullName;
 			using var p = Phone.Start(apiUrl: null, dataDir: dir);
 
 			var s = p.Do("tap podcastFragment");
@@ -50,7 +50,7 @@ namespace JallaTra.Tests.App
 		{
 			using var api = ApiServer.Start();
 			api.GrantProduct("demo", 503);
-			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: Directory.CreateTempSubdirectory("j2-podcasts-paid").FullName);
+			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: Directory.CreateTempSubdirectory("jallatra-podcasts-paid").FullName);
 
 			p.Do("tap moreFragment");
 			p.Do("tap login_button");

@@ -11,7 +11,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void LearnMore_GetAccessNow_AsksToLogIn_ThenThePurchaseEndsUnpaid()
 		{
-			var dir = Directory.CreateTempSubdirectory("j3-premium").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-premium").FullName;
 			using var p = Phone.Start(apiUrl: null, dataDir: dir);
 
 			p.Do("tap moreFragment");

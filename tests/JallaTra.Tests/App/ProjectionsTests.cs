@@ -16,7 +16,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void NbaProjections_WarnOnASiteWithoutSalaries_ThenListAndSortOnFanDuel()
 		{
-			var dir = Directory.CreateTempSubdirectory("j3-proj").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-proj").FullName;
 			using var api = ApiServer.Start();
 			api.GrantProduct("demo", 500);
 			api.GrantProduct("demo", 380);                            // The BLITZ

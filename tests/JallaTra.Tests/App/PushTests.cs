@@ -14,7 +14,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void PushRoutes_RepeatIsDropped_UnplugPausesThePlayer()
 		{
-			var dir = Directory.CreateTempSubdirectory("j2-push").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-push").FullName;
 			using var p = Phone.Start(apiUrl: null, dataDir: dir);
 
 			p.Do("push {\"message\":\"Read the NFL primer\",\"type\":\"article\",\"post_id\":\"5101\",\"_timestamp\":\"1001\"}");

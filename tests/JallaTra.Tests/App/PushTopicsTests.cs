@@ -13,7 +13,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void MySettings_SubscribeToATopic_PremiumTopicRefused_StateKept()
 		{
-			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("j1-push").FullName);
+			using var p = Phone.Start(dataDir: Directory.CreateTempSubdirectory("jallatra-push").FullName);
 
 			p.Do("tap moreFragment");
 			var s = p.Do("tap my_settings_button");

@@ -14,7 +14,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void QuickBuild_BuildsALineup_AndRebuildsAroundAReplacement()
 		{
-			var dir = Directory.CreateTempSubdirectory("j5-quickbuild").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-quickbuild").FullName;
 			using var p = Phone.Start(apiUrl: null, dataDir: dir);
 
 			p.Do("tap moreFragment");
@@ -47,7 +47,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void QuickBuildLineupPro_ListsThePool_FiltersIt_AndOpensAPlayer()
 		{
-			var dir = Directory.CreateTempSubdirectory("jz-builder").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-builder").FullName;
 			using var api = ApiServer.Start();
 			api.GrantProduct("demo", 501);
 			api.GrantProduct("demo", 503);

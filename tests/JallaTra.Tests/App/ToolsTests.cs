@@ -12,7 +12,7 @@ namespace JallaTra.Tests.App
 		[AppFact]
 		public void ToolsTab_GatesUntilLogin_ThenShowsTheToolsHubForAPremiumUser()
 		{
-			var dir = Directory.CreateTempSubdirectory("j3-tools").FullName;
+			var dir = Directory.CreateTempSubdirectory("jallatra-tools").FullName;
 			using var api = ApiServer.Start();
 			api.GrantProduct("demo", 500);
 			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: dir);
