@@ -24,7 +24,7 @@ namespace JallaTra.Api
 			_ => new[] { slot }
 		};
 
-		sealed class P { public JToken Src; public string Id; public double Fpts, Score, Salary; public string[] Pos; public bool Locked; public int Left; }
+		sealed class PoolPlayer { public JToken Src; public string Id; public double Fpts, Score, Salary; public string[] Pos; public bool Locked; public int LineupsLeft; }
 
 		/// <summary>The top-level rules (LBObject: slots, salaryCap, outputCount; a run of `total` lineups comes back whole) or the multiple-lineups form (LBGenObject: the rules in
 		/// `data`, its slots in data.lineup.positions, each lineup's players given whole).</summary>
@@ -40,11 +40,11 @@ namespace JallaTra.Api
 			var raw = request["pool"] as JArray ?? new JArray();
 			bool limits = raw.Any(p => ((int?)p["maxLiked"] ?? 0) > 0);
 			var random = new Random(raw.Count * 31 + randomness);
-			var pool = raw.Where(p => !limits || ((int?)p["maxLiked"] ?? 100) > 0).Select(p => new P
+			var pool = raw.Where(p => !limits || ((int?)p["maxLiked"] ?? 100) > 0).Select(p => new PoolPlayer
 			{
 				Src = p, Id = (string)p["id"], Fpts = (double?)p["fpts"] ?? 0, Salary = (double?)p["salary"] ?? 0, Locked = (bool?)p["locked"] ?? false,
 				Pos = p["pos"]?.Select(x => (string)x).ToArray() ?? new string[0],
-				Left = (int)Math.Ceiling(count * Math.Min(limits ? (int?)p["maxLiked"] ?? 100 : 100, maxExposure > 0 ? maxExposure : 100) / 100.0)
+				LineupsLeft = (int)Math.Ceiling(count * Math.Min(limits ? (int?)p["maxLiked"] ?? 100 : 100, maxExposure > 0 ? maxExposure : 100) / 100.0)
 			}).ToList();
 			foreach (var p in pool) p.Score = p.Fpts * (1 + (random.NextDouble() * 2 - 1) * randomness / 200.0);
 			var lineups = new List<object>();
@@ -52,13 +52,13 @@ namespace JallaTra.Api
 			while (lineups.Count < count)
 			{
 				// the best lineup not given yet among the players still under their exposure
-				var picked = Best(slots, pool.Where(p => p.Left > 0).ToList(), cap, seen.Count + 1).FirstOrDefault(l => !seen.Contains(Key(l)));
+				var picked = Best(slots, pool.Where(p => p.LineupsLeft > 0).ToList(), cap, seen.Count + 1).FirstOrDefault(l => !seen.Contains(Key(l)));
 				// allowRelaxedExposures: when the limits leave no new lineup, the best new one with the fewest players past their limit
 				for (int over = 1; picked == null && ((bool?)rules["allowRelaxedExposures"] ?? false) && over <= slots.Count; over++)
 					picked = Best(slots, pool, cap, seen.Count + 1, over).FirstOrDefault(l => !seen.Contains(Key(l)));
 				if (picked == null) break;
 				seen.Add(Key(picked));
-				foreach (var p in picked) p.Left--;
+				foreach (var p in picked) p.LineupsLeft--;
 				lineups.Add(new
 				{
 					positions = picked.Select((p, i) => new { player = gen != null ? p.Src : (object)p.Id, posName = slots[i].name, posOpts = slots[i].opts }),
@@ -69,12 +69,12 @@ namespace JallaTra.Api
 			return Reply.Json(new { status = lineups.Count > 0 ? "success" : "failed", lineups });
 		}
 
-		static string Key(P[] lineup) => string.Join(",", lineup.Select(p => p.Id).OrderBy(x => x));
+		static string Key(PoolPlayer[] lineup) => string.Join(",", lineup.Select(p => p.Id).OrderBy(x => x));
 
 		/// <summary>The `top` highest-scoring distinct lineups (one player per slot, same order as the slots) within the cap that hold
 		/// every locked player and at most `over` players past their exposure, best first: an exact search over the pool, bounded by
 		/// the best score each open slot could still add.</summary>
-		static List<P[]> Best(List<(string name, string[] opts)> slots, List<P> pool, double cap, int top, int over = 0)
+		static List<PoolPlayer[]> Best(List<(string name, string[] opts)> slots, List<PoolPlayer> pool, double cap, int top, int over = 0)
 		{
 			var fits = slots.Select(s => pool.Where(p => p.Pos.Any(s.opts.Contains)).OrderByDescending(p => p.Score).ToList()).ToList();
 			// scarcest slots first; slots alike stand next to each other and take their players in pool order, so a set is tried once per arrangement
@@ -87,9 +87,9 @@ namespace JallaTra.Api
 				cheapestAfter[k] = cheapestAfter[k + 1] + (fits[order[k]].Count > 0 ? fits[order[k]].Min(p => p.Salary) : 0);
 			}
 			int locks = pool.Count(p => p.Locked);
-			var found = new List<(double score, P[] lineup)>();
-			var lineup = new P[slots.Count];
-			var used = new HashSet<P>();
+			var found = new List<(double score, PoolPlayer[] lineup)>();
+			var lineup = new PoolPlayer[slots.Count];
+			var used = new HashSet<PoolPlayer>();
 			void Search(int k, double score, double salary, int locked, int past)
 			{
 				if (past > over) return;
@@ -99,7 +99,7 @@ namespace JallaTra.Api
 				{
 					var key = Key(lineup);
 					if (found.Any(f => Key(f.lineup) == key)) return;
-					found.Insert(found.Count(f => f.score >= score), (score, (P[])lineup.Clone()));
+					found.Insert(found.Count(f => f.score >= score), (score, (PoolPlayer[])lineup.Clone()));
 					if (found.Count > top) found.RemoveAt(top);
 					return;
 				}
@@ -109,7 +109,7 @@ namespace JallaTra.Api
 				{
 					if (used.Contains(p) || (alike && fits[slot].IndexOf(p) < fits[slot].IndexOf(lineup[order[k - 1]]))) continue;
 					lineup[slot] = p; used.Add(p);
-					Search(k + 1, score + p.Score, salary + p.Salary, locked + (p.Locked ? 1 : 0), past + (p.Left > 0 ? 0 : 1));
+					Search(k + 1, score + p.Score, salary + p.Salary, locked + (p.Locked ? 1 : 0), past + (p.LineupsLeft > 0 ? 0 : 1));
 					used.Remove(p); lineup[slot] = null;
 				}
 			}

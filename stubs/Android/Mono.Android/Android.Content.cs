@@ -88,7 +88,7 @@ namespace Android.Content
 		public string Type { get; set; }
 		public readonly List<string> Categories = new List<string>();
 		public Bundle Extras => extras;
-		Bundle X => extras ??= new Bundle();
+		Bundle ExtrasOrNew => extras ??= new Bundle();
 		public Intent SetAction(string action) { Action = action; return this; }
 		public Intent SetData(Android.Net.Uri data) { DataString = data?.ToString(); return this; }
 		public Intent SetType(string type) { Type = type; return this; }
@@ -97,15 +97,15 @@ namespace Android.Content
 		public Intent SetFlags(ActivityFlags flags) { Flags = flags; return this; }
 		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 		public Intent AddCategory(string category) { Categories.Add(category); return this; }
-		public static Intent CreateChooser(Intent target, string title) { var i = new Intent(ActionChooser); i.X.Map[ExtraIntent] = target; i.X.PutString(ExtraTitle, title); return i; }
-		public Intent PutExtra(string name, string value) { X.PutString(name, value); return this; }
-		public Intent PutExtra(string name, int value) { X.PutInt(name, value); return this; }
-		public Intent PutExtra(string name, bool value) { X.PutBoolean(name, value); return this; }
-		public Intent PutExtra(string name, long value) { X.PutLong(name, value); return this; }
-		public Intent PutExtra(string name, string[] value) { X.Map[name] = value; return this; }
-		public Intent PutExtra(string name, Bundle value) { X.PutBundle(name, value); return this; }
-		public Intent PutExtras(Bundle extras) { X.PutAll(extras); return this; }
-		public Intent PutExtra(string name, Java.Lang.Object value) { X.Map[name] = value; return this; }
+		public static Intent CreateChooser(Intent target, string title) { var i = new Intent(ActionChooser); i.ExtrasOrNew.Map[ExtraIntent] = target; i.ExtrasOrNew.PutString(ExtraTitle, title); return i; }
+		public Intent PutExtra(string name, string value) { ExtrasOrNew.PutString(name, value); return this; }
+		public Intent PutExtra(string name, int value) { ExtrasOrNew.PutInt(name, value); return this; }
+		public Intent PutExtra(string name, bool value) { ExtrasOrNew.PutBoolean(name, value); return this; }
+		public Intent PutExtra(string name, long value) { ExtrasOrNew.PutLong(name, value); return this; }
+		public Intent PutExtra(string name, string[] value) { ExtrasOrNew.Map[name] = value; return this; }
+		public Intent PutExtra(string name, Bundle value) { ExtrasOrNew.PutBundle(name, value); return this; }
+		public Intent PutExtras(Bundle extras) { ExtrasOrNew.PutAll(extras); return this; }
+		public Intent PutExtra(string name, Java.Lang.Object value) { ExtrasOrNew.Map[name] = value; return this; }
 		public string GetStringExtra(string name) => extras?.GetString(name);
 		public bool GetBooleanExtra(string name, bool def) => extras != null && extras.Map.TryGetValue(name, out var v) && v is bool b ? b : def;
 		public long GetLongExtra(string name, long def) => extras != null && extras.Map.TryGetValue(name, out var v) ? v is long l ? l : v is int i ? i : def : def;

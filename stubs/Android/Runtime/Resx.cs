@@ -23,15 +23,15 @@ namespace Android.StandIn
 		static void Load()
 		{
 			if (names != null) return;
-			var n = new Dictionary<int, (string, string)>(); var d = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase); var exactIds = new Dictionary<string, int>();
+			var namesById = new Dictionary<int, (string, string)>(); var idsByName = new Dictionary<string, int>(StringComparer.OrdinalIgnoreCase); var exactIds = new Dictionary<string, int>();
 			var res = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("JallaTra.Android.Resource")).FirstOrDefault(t => t != null);
 			if (res == null) try { res = Assembly.Load("JallaTra.Android").GetType("JallaTra.Android.Resource"); } catch { }
 			foreach (var kind in res?.GetNestedTypes() ?? Type.EmptyTypes)
 				foreach (var f in kind.GetFields(BindingFlags.Public | BindingFlags.Static))
-					if (f.FieldType == typeof(int)) { int v = (int)f.GetValue(null); n[v] = (kind.Name, f.Name); d[kind.Name + "/" + f.Name] = v; exactIds[kind.Name + "/" + f.Name] = v; }
+					if (f.FieldType == typeof(int)) { int v = (int)f.GetValue(null); namesById[v] = (kind.Name, f.Name); idsByName[kind.Name + "/" + f.Name] = v; exactIds[kind.Name + "/" + f.Name] = v; }
 			foreach (var kind in typeof(Android.Resource).GetNestedTypes())
-				foreach (var f in kind.GetFields()) n[(int)f.GetValue(null)] = (kind.Name, "android:" + f.Name.ToLowerInvariant());
-			names = n; ids = d; exact = exactIds;
+				foreach (var f in kind.GetFields()) namesById[(int)f.GetValue(null)] = (kind.Name, "android:" + f.Name.ToLowerInvariant());
+			names = namesById; ids = idsByName; exact = exactIds;
 		}
 
 		/// <summary>Resource name of a number ("layout/x" style kind and name), or null.</summary>
