@@ -305,7 +305,7 @@ namespace JallaTra.Android
             }
         }
 
-        private string getValueForPostion(int stat_position, ILegacyProjection model, ViewGroup view, bool sorted)
+        private string getValueForPosition(int stat_position, ILegacyProjection model, ViewGroup view, bool sorted)
         {
             var highestPtPerSalary = this.listAdapter.highestPtPerSalary;
             var highestFloor = this.listAdapter.highestFloor;
@@ -420,7 +420,7 @@ namespace JallaTra.Android
 
             myTV.SetTextColor(Color.DarkGray);
 
-            myTV2.Text = this.getValueForPostion(position, model, newLayout, false);
+            myTV2.Text = this.getValueForPosition(position, model, newLayout, false);
             myTV2.TextAlignment = TextAlignment.Center;
 
             myTV2.SetTextColor(Color.DarkGray);
@@ -623,7 +623,7 @@ namespace JallaTra.Android
                 salary.Text = model.schedule.GetSalaryString(siteId);
                 opponent.Text = opp_hashtag;
 
-                position1Value.Text = this.getValueForPostion(0, model, position1View, true);
+                position1Value.Text = this.getValueForPosition(0, model, position1View, true);
 
                 if (listAdapter.currentOrder[0].Equals(this.statString))
                 {

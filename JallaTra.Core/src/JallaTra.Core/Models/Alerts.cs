@@ -4,10 +4,10 @@ namespace JallaTra.Core.Models
 {
     public class AlertData
     {
-        public Data3 data { get; set; }
+        public AlertResults data { get; set; }
     }
 
-    public class Data3
+    public class AlertResults
     {
         public List<Result> results { get; set; }
     }

@@ -1036,7 +1036,7 @@ namespace JallaTra.Core.Data
             this.slots = obj.slots;
         }
 
-        public void setupBattingOder(GenericSportsOrderObject battingorder)
+        public void setupBattingOrder(GenericSportsOrderObject battingorder)
         {
             foreach (IProjection proj1 in this.optimalList.ToList<IProjection>())
             {

@@ -56,7 +56,7 @@ namespace JallaTra.Core.Data
         public AlertData getAlertDataFromSearch(AlertSearch search)
         {
             AlertData ret = new AlertData(); 
-            ret.data = new Data3();
+            ret.data = new AlertResults();
             ret.data.results = new List<Result>();
             // parse object
             for (int a = 0; a < search.hits.Count; a++)
@@ -155,7 +155,7 @@ namespace JallaTra.Core.Data
                     var wrapper = (JObject)JsonConvert.DeserializeObject(result, typeof(JObject));
                     Post post = JsonConvert.DeserializeObject<Post>(wrapper.GetValue("data").ToString(), DefaultSerializerSettings);
                     String csv = getNumberballCSV(post.results.link).Result;
-                    parseNumnberball(csv);
+                    parseNumberball(csv);
 
                 }
                 catch (Exception)
@@ -164,7 +164,7 @@ namespace JallaTra.Core.Data
             }));
         }
 
-        private void parseNumnberball(String split_string)
+        private void parseNumberball(String split_string)
         {
             List<string> split_strings = split_string.Split(new[] { Environment.NewLine }, StringSplitOptions.RemoveEmptyEntries).ToList();
             int origin = 5;

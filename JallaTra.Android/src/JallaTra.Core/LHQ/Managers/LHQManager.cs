@@ -164,7 +164,7 @@ namespace JallaTra.Android
 
 		public string getManageEntryCSV(List<List<IProjection>> thisLineupList)
 		{
-			string tempEnetyCSV = firstEntryRow??"";
+			string manageEntryCsv = firstEntryRow??"";
             var lineupStrings = new List<string>();
 			for (int i = 0; i < thisLineupList.Count; i++)
 			{
@@ -184,10 +184,10 @@ namespace JallaTra.Android
 
                 foreach(var entry in enteredLineups[i].entries){
                     string entryString = entry.id + "," + entry.contestName +","+ entry.contestID +",$"+ entry.entryFee.ToString();
-                    tempEnetyCSV += "\n" + entryString + lineupStrings[i];
+                    manageEntryCsv += "\n" + entryString + lineupStrings[i];
                 }
 			}
-			return tempEnetyCSV;
+			return manageEntryCsv;
 		}
 	}
 }

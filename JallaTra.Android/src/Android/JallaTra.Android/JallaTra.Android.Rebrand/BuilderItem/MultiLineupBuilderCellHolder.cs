@@ -257,7 +257,7 @@ namespace JallaTra.Android
             return 0;
         }
 
-        private string getValueForPostion(
+        private string getValueForPosition(
             int stat_position, ILegacyProjection model, ViewGroup view, bool sorted)
         {
             var highestPtPerSalary = (float) listAdapter.highestPtPerSalary;
@@ -402,7 +402,7 @@ namespace JallaTra.Android
             label.TextAlignment = global::Android.Views.TextAlignment.Center;
             label.SetTextColor(Color.DarkGray);
 
-            value.Text = getValueForPostion(position, model, theView, false);
+            value.Text = getValueForPosition(position, model, theView, false);
             value.TextAlignment = global::Android.Views.TextAlignment.Center;
             value.SetTextColor(Color.DarkGray);
 
@@ -616,7 +616,7 @@ namespace JallaTra.Android
                 salary.Text = model.schedule.GetSalaryString(site_id);
                 opponent.Text = opponentString;
 
-                position1Value.Text = getValueForPostion(0, model, position1View, true);
+                position1Value.Text = getValueForPosition(0, model, position1View, true);
 
                 if (listAdapter.currentOrder[0].Equals(statString))
                 {

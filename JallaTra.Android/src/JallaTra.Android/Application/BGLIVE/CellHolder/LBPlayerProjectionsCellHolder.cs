@@ -312,7 +312,7 @@ namespace JallaTra.Android
             }
             return 0.0f;
         }
-        string getValueForPostion(int stat_position, ILegacyProjection model)
+        string getValueForPosition(int stat_position, ILegacyProjection model)
         {
             var highestPtPerSalary = listAdapter.highestPtPerSalary;
             var highestFloor = listAdapter.highestFloor;
@@ -599,7 +599,7 @@ namespace JallaTra.Android
                         salary.SetTextColor(Color.DarkGray);
                     }
 
-                    sortingStatValue.Text = getValueForPostion(0, model);
+                    sortingStatValue.Text = getValueForPosition(0, model);
                     teamNames.Text = hashtagHolder2 + versusTextHolder + hashtagHolder1;
                     position1Label.Text = "Salary";
                     position2Label.Text = "Proj. Pts";

@@ -180,9 +180,9 @@ namespace JallaTra.Android.Classes.Fragments.Premium
                     separatorTextView.SetTextColor(Color.ParseColor("#94a1a9"));
                     separatorTextView.SetTypeface(global::Android.Graphics.Typeface.DefaultBold, global::Android.Graphics.TypefaceStyle.Bold);
                     separatorTextView.Gravity = GravityFlags.Center;
-                    var seperatorLayoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
-                    seperatorLayoutParams.Gravity = GravityFlags.Center;
-                    separatorTextView.LayoutParameters = seperatorLayoutParams;
+                    var separatorLayoutParams = new LinearLayout.LayoutParams(LinearLayout.LayoutParams.WrapContent, LinearLayout.LayoutParams.WrapContent);
+                    separatorLayoutParams.Gravity = GravityFlags.Center;
+                    separatorTextView.LayoutParameters = separatorLayoutParams;
 
                     weatherLabel.AddView(separatorTextView);
                 }

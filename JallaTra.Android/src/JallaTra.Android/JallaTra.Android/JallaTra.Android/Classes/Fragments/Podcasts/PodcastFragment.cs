@@ -874,12 +874,12 @@ namespace JallaTra.Android.Classes.Fragments.Podcasts
 
                 try {
                     URL url = new URL(@params[0]);
-                    URLConnection conexion = url.OpenConnection();
-                    conexion.Connect();
+                    URLConnection connection = url.OpenConnection();
+                    connection.Connect();
 
-                    int lenghtOfFile = conexion.ContentLength;
-                    global::Android.Util.Log.Debug("ANDRO_ASYNC", "Length of file: " + lenghtOfFile);
-                    System.IO.Stream input = conexion.InputStream;
+                    int fileLength = connection.ContentLength;
+                    global::Android.Util.Log.Debug("ANDRO_ASYNC", "Length of file: " + fileLength);
+                    System.IO.Stream input = connection.InputStream;
                     OutputStream output = new FileOutputStream(file);
                     byte[] data = new byte[4096];
                     int count;

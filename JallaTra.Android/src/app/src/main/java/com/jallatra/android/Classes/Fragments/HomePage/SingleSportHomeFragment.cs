@@ -223,14 +223,14 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
 
             var url = "tags/" + sport.ToLower() + "/alerts";
             List<Result> results = new System.Collections.Generic.List<Result>();
-            string sprt = "";
+            string sportSlug = "";
 
             if (!sport.ToLower().Equals("all"))
             {
-                sprt = sport.ToLower();
+                sportSlug = sport.ToLower();
             }
 
-            DataManager.Manager.getAlerts(url, 1, sprt, "1").ContinueWith((task) =>
+            DataManager.Manager.getAlerts(url, 1, sportSlug, "1").ContinueWith((task) =>
             {
                 AlertData alertData = (task.IsCompletedSuccessfully ? task.Result : null) ?? new AlertData();
                 results = alertData.data?.results ?? results;
