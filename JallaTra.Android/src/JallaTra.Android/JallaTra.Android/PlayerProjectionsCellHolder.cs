@@ -334,8 +334,8 @@ namespace JallaTra.Android
             {
                 if (model.floor != null)
                 {
-                    var test = model.getFloor(DataManager.Manager.PreferredSite.Id);
-                    var curValue = (float)test.Value;
+                    var floor = model.getFloor(DataManager.Manager.PreferredSite.Id);
+                    var curValue = (float)floor.Value;
                     var pct = this.getPercentile((float)highestFloor, (float)floorRange, curValue);
                     return curValue.ToString("0.00");
                 }
@@ -349,8 +349,8 @@ namespace JallaTra.Android
             {
                 if (model.ceiling != null)
                 {
-                    var test = model.getCeiling(DataManager.Manager.PreferredSite.Id);
-                    var curValue = (float)test.Value;
+                    var ceiling = model.getCeiling(DataManager.Manager.PreferredSite.Id);
+                    var curValue = (float)ceiling.Value;
                     var pct = this.getPercentile((float)highestCeiling, (float)ceilingRange, curValue);
                     return curValue.ToString("0.00");
                 }
@@ -383,10 +383,10 @@ namespace JallaTra.Android
             }
             else if (typestr.Equals(this.ptsPerSalaryString))
             {
-                var tmpDbl = model.getPtsPerSalary(siteId);
-                var curValue = (float)tmpDbl;
+                var ptsPerSalary = model.getPtsPerSalary(siteId);
+                var curValue = (float)ptsPerSalary;
                 var pct = this.getPercentile(highestPtPerSalary, ptsPerSalaryRange, curValue);
-                return tmpDbl.ToString("0.00");
+                return ptsPerSalary.ToString("0.00");
             }
             else if (typestr.Equals(this.statString))
             {
@@ -405,33 +405,33 @@ namespace JallaTra.Android
 
             FrameLayout newLayout = new FrameLayout(Application.Context);
             newLayout.LayoutParameters = myparams3;
-            TextView myTV = new TextView(Application.Context);
-            myTV.LayoutParameters = myparams;
-            TextView myTV2 = new TextView(Application.Context);
-            myTV2.LayoutParameters = myparams2;
+            TextView labelTextView = new TextView(Application.Context);
+            labelTextView.LayoutParameters = myparams;
+            TextView valueTextView = new TextView(Application.Context);
+            valueTextView.LayoutParameters = myparams2;
 
             Button my_button = new Button(Application.Context);
             my_button.LayoutParameters = myparams3;
             my_button.Tag = positionString;
             my_button.SetBackgroundColor(Color.Transparent);
 
-            myTV.Text = positionString;
-            myTV.TextAlignment = TextAlignment.Center;
+            labelTextView.Text = positionString;
+            labelTextView.TextAlignment = TextAlignment.Center;
 
-            myTV.SetTextColor(Color.DarkGray);
+            labelTextView.SetTextColor(Color.DarkGray);
 
-            myTV2.Text = this.getValueForPosition(position, model, newLayout, false);
-            myTV2.TextAlignment = TextAlignment.Center;
+            valueTextView.Text = this.getValueForPosition(position, model, newLayout, false);
+            valueTextView.TextAlignment = TextAlignment.Center;
 
-            myTV2.SetTextColor(Color.DarkGray);
+            valueTextView.SetTextColor(Color.DarkGray);
 
             my_button.Click += (sender, e) =>
             {
                 this.sortBy((string)my_button.Tag);
             };
 
-            newLayout.AddView(myTV);
-            newLayout.AddView(myTV2);
+            newLayout.AddView(labelTextView);
+            newLayout.AddView(valueTextView);
             newLayout.AddView(my_button);
 
             return newLayout;

@@ -109,7 +109,7 @@ namespace JallaTra.Android
             int dpHeight4 = (int)(130.0f * scale + 0.5f);
             int buttonHeight = (int)(45.0f * scale + 0.5f);
             int buttonY = (int)(-15.0f * scale + 0.5f);
-            int position2 = (int)(70.0f * scale + 0.5f);
+            int labelsY = (int)(70.0f * scale + 0.5f);
             int optimalPosition = (int)(56.0f * scale + 0.5f);
             listParams.Height = metrics.HeightPixels - dpHeight4;
             ListView.LayoutParameters = listParams;
@@ -207,7 +207,7 @@ namespace JallaTra.Android
             salaryRemaining.TextSize = 17.0f;
             salaryRemaining.SetTextColor(Color.White);
             salaryRemaining.SetBackgroundColor(Color.Transparent);
-            salaryRemaining.SetY((float)position2);
+            salaryRemaining.SetY((float)labelsY);
 
             projectedPoints = new TextView(global::Android.App.Application.Context);
             FrameLayout.LayoutParams projParams = new FrameLayout.LayoutParams(ViewGroup.LayoutParams.WrapContent, ViewGroup.LayoutParams.WrapContent);
@@ -220,7 +220,7 @@ namespace JallaTra.Android
             projectedPoints.TextSize = 17.0f;
             projectedPoints.SetTextColor(Color.White);
             projectedPoints.SetBackgroundColor(Color.Transparent);
-            projectedPoints.SetY((float)position2);
+            projectedPoints.SetY((float)labelsY);
 
             headerContainer.AddView(salaryRemaining);
             headerContainer.AddView(projectedPoints);
@@ -401,14 +401,14 @@ namespace JallaTra.Android
         public void goToProjections(int position, ILegacyProjection thisProjection)
         {
 
-            int position2 = salaryLeft;
+            int salaryAvailable = salaryLeft;
             if (thisProjection != null)
-                position2 = salaryLeft + (int)thisProjection.schedule.GetSalaryFloatForSlate(DataManager.Manager.PreferredSite.Id, DataManager.Manager.currentSlate.importId);
+                salaryAvailable = salaryLeft + (int)thisProjection.schedule.GetSalaryFloatForSlate(DataManager.Manager.PreferredSite.Id, DataManager.Manager.currentSlate.importId);
             LBPlayerProjectionsListFragment nextFragment = null;
 
             List<ILegacyProjection> posList = getListForPosition(rowPositions[position]);
 
-            nextFragment = new LBPlayerProjectionsListFragment(rowPositions[position], position2, posList);
+            nextFragment = new LBPlayerProjectionsListFragment(rowPositions[position], salaryAvailable, posList);
             nextFragment.lblist = this;
 
             if (!nextFragment.IsAdded)
@@ -430,10 +430,10 @@ namespace JallaTra.Android
         {
             long max_salary = 35000;
             DataManager.Manager.PreferredSite.salary_caps.TryGetValue(DataManager.Manager.PreferredSport.Hashtag.ToLower(), out max_salary);
-            int position2 = (int)max_salary;
+            int salaryCap = (int)max_salary;
             LBPlayerProjectionsListFragment nextFragment = null;
 
-            nextFragment = new LBPlayerProjectionsListFragment(null, position2, myOptimalList);
+            nextFragment = new LBPlayerProjectionsListFragment(null, salaryCap, myOptimalList);
             nextFragment.lblist = this;
 
             if (!nextFragment.IsAdded)
@@ -535,8 +535,8 @@ namespace JallaTra.Android
             for (int i = 0; i < teamList.Count; i++)
             {
                 ProjectionTeam projectionTeam = teamList[i];
-                string url0 = "https://images.example/team_logos/" + Sport.Hashtag.ToLower() + "/" + projectionTeam.id + ".png";
-                Bitmap teamImage = GetImageBitmapFromUrl(url0);
+                string teamLogoUrl = "https://images.example/team_logos/" + Sport.Hashtag.ToLower() + "/" + projectionTeam.id + ".png";
+                Bitmap teamImage = GetImageBitmapFromUrl(teamLogoUrl);
                 team_adapter.imageList.Add(teamImage);
             }
             if (this.Activity != null)

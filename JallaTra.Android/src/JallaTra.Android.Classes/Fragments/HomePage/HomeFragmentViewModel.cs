@@ -111,33 +111,33 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
 
         List<Projection> setProjections(GridExpertSlotObject gridslots, List<Projection> optimalList)
         {
-            var hlist = new List<IProjection>();
+            var gridProjections = new List<IProjection>();
             var bodyrows = gridslots.thisList;
-            var pIndex = gridslots.player_id_slot;
-            var salary = gridslots.fanduel_slot;
-            var punts = gridslots.draftkings_slot;
+            var playerIdColumn = gridslots.player_id_slot;
+            var fanDuelColumn = gridslots.fanduel_slot;
+            var draftKingsColumn = gridslots.draftkings_slot;
             int count = 0;
             List<Projection> clonedList = JsonConvert.DeserializeObject<List<Projection>>(JsonConvert.SerializeObject(optimalList));
             for (int i = 1; i < bodyrows.Count; i++)
             {
                 var splitRow = bodyrows[i].Split(",").ToList();
-                if (splitRow.Count > pIndex)
+                if (splitRow.Count > playerIdColumn)
                 {
-                    var temp = splitRow[pIndex];
-                    var match = clonedList.Where(proj2 => proj2.player.id.Equals(temp)).ToList();
+                    var playerId = splitRow[playerIdColumn];
+                    var match = clonedList.Where(proj2 => proj2.player.id.Equals(playerId)).ToList();
                     if (match.Count > 0)
                     {
                         count++;
-                        if (splitRow.Count > salary)
+                        if (splitRow.Count > fanDuelColumn)
                         {
                             double data = match[0].fpts;
-                            if (!double.TryParse(splitRow[salary], out data)) data = match[0].fpts;
+                            if (!double.TryParse(splitRow[fanDuelColumn], out data)) data = match[0].fpts;
                             match[0].fpts = data;
                         }
-                        if (splitRow.Count > punts)
+                        if (splitRow.Count > draftKingsColumn)
                         {
                             var data = match[0].fpts;
-                            if (!double.TryParse(splitRow[punts], out data)) data = match[0].fpts;
+                            if (!double.TryParse(splitRow[draftKingsColumn], out data)) data = match[0].fpts;
                             match[0].fpts = data;
                         }
                     }
@@ -145,17 +145,17 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
             }
             if (count > 0)
             {
-                hlist = new List<IProjection>(clonedList);
+                gridProjections = new List<IProjection>(clonedList);
             }
             count = 0;
             foreach (var proj in optimalList)
             {
-                var matchedList = hlist?.Where(proj2 => object.Equals(proj2.player.id, proj.player.id) || (proj?.player?.rg_id != null && object.Equals(proj2.player.id, proj.player.rg_id)))
+                var matchedList = gridProjections?.Where(proj2 => object.Equals(proj2.player.id, proj.player.id) || (proj?.player?.rg_id != null && object.Equals(proj2.player.id, proj.player.rg_id)))
                                             .ToList();
                 if (matchedList != null && matchedList.Count > 0)
                 {
-                    var nodeepClone = DeepClone(matchedList);
-                    proj.fpts = nodeepClone[0].fpts;
+                    var clonedMatches = DeepClone(matchedList);
+                    proj.fpts = clonedMatches[0].fpts;
 
                     if (proj.isShowdown)
                     {
