@@ -1468,12 +1468,12 @@ namespace JallaTra.Core.Data
 
         private IProjection getProjection(string player)
         {
-            int followingIndex = player.IndexOf("(", StringComparison.Ordinal);
-            player = player.Substring(followingIndex + 1);
-            int length = player.IndexOf(")", StringComparison.Ordinal);
-            if (followingIndex == -1 || length == -1)
+            int openParenIndex = player.IndexOf("(", StringComparison.Ordinal);
+            player = player.Substring(openParenIndex + 1);
+            int closeParenIndex = player.IndexOf(")", StringComparison.Ordinal);
+            if (openParenIndex == -1 || closeParenIndex == -1)
                 return (IProjection)null;
-            player = player.Remove(length);
+            player = player.Remove(closeParenIndex);
             List<IProjection> list = this.optimalList.Where<IProjection>((Func<IProjection, bool>)(arg => player.Equals(arg.schedule.GetPlayerIdForSiteAndSlate(this.currentSite, this.currentSlate.importId)))).ToList<IProjection>();
             if (list.Count > 0)
                 return list[0];
@@ -1482,15 +1482,15 @@ namespace JallaTra.Core.Data
 
         public string matchPlayer(string player)
         {
-            int followingIndex = player.IndexOf("(", StringComparison.Ordinal);
-            player = player.Substring(followingIndex + 1);
-            int length = player.IndexOf(")", StringComparison.Ordinal);
-            if (followingIndex == -1 || length == -1)
+            int openParenIndex = player.IndexOf("(", StringComparison.Ordinal);
+            player = player.Substring(openParenIndex + 1);
+            int closeParenIndex = player.IndexOf(")", StringComparison.Ordinal);
+            if (openParenIndex == -1 || closeParenIndex == -1)
                 return player;
-            player = player.Remove(length);
+            player = player.Remove(closeParenIndex);
             List<IProjection> list = this.optimalList.Where<IProjection>((Func<IProjection, bool>)(arg => player.Equals(arg.schedule.GetPlayerIdForSiteAndSlate(this.currentSite, this.currentSlate.importId)))).ToList<IProjection>();
             if (list.Count > 0)
-                return ((object)list[0].player.id).ToString();
+                return list[0].player.id.ToString();
             return player;
         }
 
@@ -1583,29 +1583,29 @@ namespace JallaTra.Core.Data
 
         public string getManageEntryCSV(List<List<IProjection>> thisLineupList)
         {
-            string str1 = this.firstEntryRow ?? "";
-            List<string> stringList = new List<string>();
+            string manageEntryCsv = this.firstEntryRow ?? "";
+            List<string> lineupStrings = new List<string>();
             for (int index1 = 0; index1 < thisLineupList.Count; ++index1)
             {
                 List<IProjection> list = thisLineupList[index1];
-                string str2 = "";
+                string lineupString = "";
                 for (int index2 = 0; index2 < list.Count; ++index2)
                 {
                     IProjection iprojection = list[index2];
-                    string str3 = iprojection.player.first_name + " " + iprojection.player.last_name + " (" + iprojection.schedule.GetPlayerIdForSiteAndSlate(this.currentSite, this.currentSlate.importId) + ")";
-                    str2 = str2 + "," + str3;
+                    string playerCell = iprojection.player.first_name + " " + iprojection.player.last_name + " (" + iprojection.schedule.GetPlayerIdForSiteAndSlate(this.currentSite, this.currentSlate.importId) + ")";
+                    lineupString = lineupString + "," + playerCell;
                 }
-                stringList.Add(str2);
+                lineupStrings.Add(lineupString);
             }
-            for (int index = 0; index < this.enteredLineups.Count && index < stringList.Count; ++index)
+            for (int index = 0; index < this.enteredLineups.Count && index < lineupStrings.Count; ++index)
             {
                 foreach (Entry entry in this.enteredLineups[index].entries)
                 {
-                    string str = entry.id + "," + entry.contestName + "," + entry.contestID + ",$" + (object)entry.entryFee;
-                    str1 = str1 + str + stringList[index] + "\n";
+                    string entryString = entry.id + "," + entry.contestName + "," + entry.contestID + ",$" + entry.entryFee;
+                    manageEntryCsv = manageEntryCsv + entryString + lineupStrings[index] + "\n";
                 }
             }
-            return str1;
+            return manageEntryCsv;
         }
 
         private BuildGroup makeOpponentGroup(IProjection proj)
@@ -1832,11 +1832,11 @@ namespace JallaTra.Core.Data
         {
             LBObject lbObject = new LBObject();
             IList<LBPlayer> lbPlayerList = (IList<LBPlayer>)new List<LBPlayer>();
-            long num1 = (long)this.salaryTotal;
-            bool flag = false;
+            long salaryCap = (long)this.salaryTotal;
+            bool isTeamless = false;
             lbObject.opponentSettingMax = 10L;
             if ((int)thisSport.Id == 6 || (int)thisSport.Id == 5 || ((int)thisSport.Id == 10 || (int)thisSport.Id == 116))
-                flag = true;
+                isTeamless = true;
             lbObject.maxExposure = this.max_exposure;
             lbObject.useHitterStacksLegacyMode = false;
             if ((int)thisSport.Id == 111)
@@ -1863,26 +1863,26 @@ namespace JallaTra.Core.Data
                     lbObject.groups = this.groups;
                 }
             }
-            if (!flag)
+            if (!isTeamless)
                 lbObject.playersPerTeam = this.makePlayersPerTeam();
             else
                 lbObject.playersPerTeam = (Dictionary<string, BuildRule>)null;
-            string lower1 = thisSite.Name.ToLower();
-            string lower2 = thisSport.Hashtag.ToLower();
+            string siteName = thisSite.Name.ToLower();
+            string sportName = thisSport.Hashtag.ToLower();
             lbObject.minSalary = (long)((double)this.salaryTotal * 0.5);
-            if (lower2.Equals("nba-pre") && lower1.ToLower().Equals("fanduel"))
+            if (sportName.Equals("nba-pre") && siteName.ToLower().Equals("fanduel"))
                 lbObject.minSalary = 0L;
             if (this.slateType.Equals("pickem"))
                 lbObject.minSalary = 0L;
-            if (lower2.Contains("-"))
-                lower2 = lower2.Remove(lower2.IndexOf("-"));
+            if (sportName.Contains("-"))
+                sportName = sportName.Remove(sportName.IndexOf("-"));
             if ((int)thisSport.Id == 10)
             {
                 lbObject.opponentSetting = (IList<string>)new List<string>();
                 lbObject.opponentSetting.Add("F");
                 lbObject.opponentSettingMax = 0L;
             }
-            long num2 = num_lineups;
+            long lineupCount = num_lineups;
             lbObject.allowRelaxedExposures = true;
             if ((int)thisSport.Id == 2 || (int)thisSport.Id == 117)
             {
@@ -1961,8 +1961,8 @@ namespace JallaTra.Core.Data
             lbObject.slateType = this.slateType;
             lbObject.pool = lbPlayerList;
             lbObject.slots = this.slots;
-            lbObject.salaryCap = (double)num1;
-            lbObject.isTeamless = flag;
+            lbObject.salaryCap = (double)salaryCap;
+            lbObject.isTeamless = isTeamless;
             lbObject.useRunningExposurePct = true;
             if (!isMultiple)
                 lbObject.nflLimitNonPairedPlayers = false;
@@ -1971,12 +1971,12 @@ namespace JallaTra.Core.Data
             else
                 lbObject.nflLimitNonPairedPlayers = true;
             lbObject.enteredLineups = this.enteredLineups;
-            lbObject.site = lower1;
+            lbObject.site = siteName;
             lbObject.randomness = randomness;
             lbObject.variability = (long)this.variability;
-            lbObject.sport = lower2;
-            if (num2 < (long)this.requestChunk)
-                lbObject.outputCount = num2;
+            lbObject.sport = sportName;
+            if (lineupCount < (long)this.requestChunk)
+                lbObject.outputCount = lineupCount;
             else
                 lbObject.outputCount = (long)this.requestChunk;
             if (this.isManage)
@@ -1985,7 +1985,7 @@ namespace JallaTra.Core.Data
                 num_lineups = (long)this.enteredLineups.Count<EnteredLineup>();
             }
             else
-                lbObject.total = num2;
+                lbObject.total = lineupCount;
             return JsonConvert.SerializeObject((object)lbObject);
         }
     }
