@@ -29,7 +29,7 @@ namespace SharedQB
             {
                 return false;
             }
-            if ((int) Android.OS.Build.VERSION.SdkInt >= 23)
+            if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.M)
             {
                 var network = connectivityManager.ActiveNetwork;
                 var capabilities = connectivityManager.GetNetworkCapabilities(network);

@@ -120,7 +120,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2
         {
             var audioManager = context.GetSystemService("audio") as AudioManager;
             AudioFocusRequest request;
-            if ((int)Build.VERSION.SdkInt > 26)
+            if (Build.VERSION.SdkInt > BuildVersionCodes.O)
             {
                 request = audioManager.RequestAudioFocus(new AudioFocusRequestClass.Builder(AudioFocus.Gain)
                    .SetAudioAttributes(new AudioAttributes.Builder().SetLegacyStreamType(Stream.Music).Build())
@@ -145,7 +145,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2
         void RemoveAudioFocus()
         {
             var audioManager = context.GetSystemService("audio") as AudioManager;
-            if ((int)Build.VERSION.SdkInt > 26)
+            if (Build.VERSION.SdkInt > BuildVersionCodes.O)
             {
                 audioManager.AbandonAudioFocus(this);
             }

@@ -109,7 +109,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2
             PendingIntentFlags flags = PendingIntentFlags.UpdateCurrent;
 
             //https://stackoverflow.com/questions/45460202/java-lang-unsupportedoperationexception-pendingintent-cannot-be-m
-            if ((int)Build.VERSION.SdkInt >= 23) // if Android M or up
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.M) // if Android M or up
             {
                 flags = PendingIntentFlags.Immutable | PendingIntentFlags.CancelCurrent;
             }
@@ -196,7 +196,7 @@ namespace JallaTra.Android.Classes.UI.Podcast2
                 return;
             }
 
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
             {
                 CreatNotificationChannel();
             }

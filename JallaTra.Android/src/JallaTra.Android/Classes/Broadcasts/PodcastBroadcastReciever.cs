@@ -19,7 +19,7 @@ namespace JallaTra.Android
 			Intent intent2 = new Intent(context, typeof(PodcastService));
 			intent2.SetAction("JallaTra.Android.action.PAUSE");
 
-			if ((int)Build.VERSION.SdkInt >= 26)
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
 				context.StartForegroundService(intent2);
 			else
 				context.StartService(intent2);

@@ -56,7 +56,7 @@ namespace JallaTra.Android
 
             var intent2 = new Intent(action);
             intent2.SetPackage(context.PackageName);
-            if ((int)Build.VERSION.SdkInt >= 26)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.O)
                 context.StartForegroundService(intent2);
             else
                 context.StartService(intent2);
