@@ -91,18 +91,18 @@ namespace JallaTra.Android
         private void SetHeaderColors(View view)
         {
 			//first tab
-            TextView t = (TextView)view.FindViewById<TextView>(Resource.Id.top_filter_text);
-            t.SetBackgroundResource(Resource.Drawable.selected_tst_background_image);
-            t.SetTextColor(Color.Black);
+            TextView filterTab = view.FindViewById<TextView>(Resource.Id.top_filter_text);
+            filterTab.SetBackgroundResource(Resource.Drawable.selected_tst_background_image);
+            filterTab.SetTextColor(Color.Black);
 
             //second tab
-            TextView t2 = (TextView)view.FindViewById<TextView>(Resource.Id.top_rankings_text);
-            t2.SetBackgroundResource(Resource.Drawable.selected_tst_background_image);
-            t2.SetTextColor(ColorHelper.GetColor(Activity, Resource.Color.very_dark_grey));
+            TextView rankingsTab = view.FindViewById<TextView>(Resource.Id.top_rankings_text);
+            rankingsTab.SetBackgroundResource(Resource.Drawable.selected_tst_background_image);
+            rankingsTab.SetTextColor(ColorHelper.GetColor(Activity, Resource.Color.very_dark_grey));
 
             //third tab
-			TextView t3 = (TextView)view.FindViewById<TextView>(Resource.Id.top_excluded_text);
-            t3.SetBackgroundResource(Resource.Drawable.selected_right_tst_background_image);
+			TextView excludedTab = view.FindViewById<TextView>(Resource.Id.top_excluded_text);
+            excludedTab.SetBackgroundResource(Resource.Drawable.selected_right_tst_background_image);
         }
 	}
 }

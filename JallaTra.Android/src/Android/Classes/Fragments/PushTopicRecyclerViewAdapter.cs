@@ -58,9 +58,9 @@ namespace JallaTra.Android
 
                 var existingSubscription = pushManager.GetSubscriptionForTopic(GetTopicByTitle(item.Title));
                 var isSubscribed = existingSubscription != null;
-                var tempAction = isSubscribed ? "Unsubscribing from" : "Subscribing to";
-                var tempAction2 = $"{tempAction} {item.Title}";
-                var progressDialog = ProgressDialog.Show(activity, "Please wait", tempAction2);
+                var actionVerb = isSubscribed ? "Unsubscribing from" : "Subscribing to";
+                var progressMessage = $"{actionVerb} {item.Title}";
+                var progressDialog = ProgressDialog.Show(activity, "Please wait", progressMessage);
 
                 if (vh.checkBox.Checked && !isSubscribed) {
                     EventLogger.Logger.logEvent("push_settings_subscribe_to_alert", stringKey, stringValue);
