@@ -1505,7 +1505,7 @@ namespace JallaTra.Android
                         if (tempList.Count > 0)
 						{
 							tempList[0].fpts.Remove("20");
-							tempList[0].fpts.Add("20", double.Parse(projData[DataManager.Manager.fdProjSlot[slotCount]]));
+							tempList[0].fpts.Add("20", double.Parse(projData[DataManager.Manager.dkProjSlot[slotCount]]));
 						}
 					}
 				}

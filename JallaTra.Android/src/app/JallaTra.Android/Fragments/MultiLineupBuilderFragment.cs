@@ -1703,7 +1703,7 @@ namespace JallaTra.Android
                         if (foundIterMon.Count > 0)
                         {
                             foundIterMon[0].fpts.Remove("20");
-                            foundIterMon[0].fpts.Add("20", double.Parse(value[DataManager.Manager.fdProjSlot[index]]));//same as fd id for some reason
+                            foundIterMon[0].fpts.Add("20", double.Parse(value[DataManager.Manager.dkProjSlot[index]]));
                         }
                     }
                 }

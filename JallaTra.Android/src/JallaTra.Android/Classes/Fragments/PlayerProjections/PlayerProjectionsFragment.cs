@@ -840,7 +840,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
                             if (list.Count > 0)
                             {
                                 list[0].fpts.Remove("20");
-                                list[0].fpts.Add("20", double.Parse(temp[DataManager.Manager.fdProjSlot[sportSlot]]));
+                                list[0].fpts.Add("20", double.Parse(temp[DataManager.Manager.dkProjSlot[sportSlot]]));
                             }
                         }
                     }
