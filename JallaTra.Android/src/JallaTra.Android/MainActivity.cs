@@ -116,11 +116,16 @@ namespace JallaTra.Android
 
                     break;
                 case 6:
+                    // Lineup builder
+                    fragment = new LBMainFragment(null);
+
+                    break;
+                case 7:
                     // PUSH
                     fragment = new PushTopicsListFragment();
 
                     break;
-                case 7:
+                case 8:
                     // Lineup builder
                     DataManager.Manager.PreferredSite = DataManager.Manager.GetSite(2);
                     fragment = new LBMainFragment(null);
@@ -128,7 +133,7 @@ namespace JallaTra.Android
 
                     break;
 
-                case 8:
+                case 9:
                     // Lineup builder
                     DataManager.Manager.PreferredSite = DataManager.Manager.GetSite(20);
                     fragment = new LBMainFragment(null);
@@ -136,14 +141,14 @@ namespace JallaTra.Android
 
                     break;
 
-                case 9:
+                case 10:
                     // Lineup builder
                     DataManager.Manager.PreferredSite = DataManager.Manager.GetSite(43);
                     fragment = new LBMainFragment(null);
 
 
                     break;
-                case 10:
+                case 11:
                     // Login
                     fragment = new LoginFragment();
 

@@ -6,7 +6,7 @@ namespace JallaTra.Tests.App
 {
 	// More -> Podcasts is the media-browser player; an episode played there goes through PodcastMediaService, whose
 	// now-playing notification opens the older MainActivity with its action-bar tabs (alerts, podcasts, projections, games,
-	// premium, chat, push topics, QuickBuild, login), each screen on the servers' stand-in.
+	// premium, chat, lineup builder, push topics, QuickBuild, login), each screen on the servers' stand-in.
 	public class MainActivityTests
 	{
 		static string OpenFromNowPlaying(Phone p)
@@ -50,10 +50,13 @@ namespace JallaTra.Tests.App
 			Assert.Contains("[RMC Lineup]*", s);
 			Assert.Contains("Dex Morrow #player_name_text_view", s);
 
-			s = p.Do("tap Lineup Builder");                             // the tab the code fills with the push topics
+			s = p.Do("tap Settings");                                   // the push topics
 			Assert.Contains("[ ] NHL Urgent Alerts", s);
 			s = p.Do("tap NHL Urgent Alerts");
 			Assert.Contains("[x] NHL Urgent Alerts", s);
+
+			s = p.Do("tap Login");
+			Assert.Contains("#login_username", s);
 
 			s = p.Do("tap Premium");                                    // no user: the code's login prompt
 			Assert.Contains("#login_username", s);
