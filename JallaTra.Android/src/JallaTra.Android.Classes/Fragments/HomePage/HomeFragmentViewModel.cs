@@ -128,13 +128,13 @@ namespace JallaTra.Android.Classes.Fragments.HomePage
                     if (match.Count > 0)
                     {
                         count++;
-                        if (splitRow.Count > fanDuelColumn)
+                        if (DataManager.Manager.PreferredSite.Id == 2 && splitRow.Count > fanDuelColumn)
                         {
                             double data = match[0].fpts;
                             if (!double.TryParse(splitRow[fanDuelColumn], out data)) data = match[0].fpts;
                             match[0].fpts = data;
                         }
-                        if (splitRow.Count > draftKingsColumn)
+                        if (DataManager.Manager.PreferredSite.Id == 20 && splitRow.Count > draftKingsColumn)
                         {
                             var data = match[0].fpts;
                             if (!double.TryParse(splitRow[draftKingsColumn], out data)) data = match[0].fpts;
