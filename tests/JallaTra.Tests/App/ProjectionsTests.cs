@@ -7,7 +7,7 @@ namespace JallaTra.Tests.App
 {
 	// a premium user (the test's own grant) opens NBA projections from the Tools hub. On a site without an NBA
 	// slate (Yahoo) the screen says there is nothing to show; on FanDuel it lists the players, sortable by a stat. An expert
-	// source (The BLITZ, its product granted) gives each NFL player its own points: ids are not read as points, none is skipped.
+	// source (The BLITZ, its product granted) gives each NFL player its own points: ids are not read as points, none is skipped; the default source brings back its own.
 	public class ProjectionsTests
 	{
 		static string Points(string screen, string player) =>
@@ -33,6 +33,9 @@ namespace JallaTra.Tests.App
 			Assert.Contains("(18 items)", s);
 			Assert.Equal("24.3", Points(s, "Cal Brennan"));             // The BLITZ's own points
 			Assert.DoesNotContain("125.38", s);                       // Tobin Vale's id 1003 / $8.0K
+			p.Do("tap source_icon");
+			p.Do("tap JallaTra");
+			Assert.Equal("23.4", Points(p.Do("tap OK"), "Cal Brennan"));   // back to the default source's points
 			p.Do("back");
 			p.Do("tap toolsFragment");
 

@@ -758,7 +758,7 @@ namespace JallaTra.Android.Classes.Fragments.PlayerProjections
             }
             else
             {
-                mAdapter.UpdateData(mOptimalList);
+                System.Threading.Tasks.Task.Run(GetAllProjections);
             }
         }
 
