@@ -1578,6 +1578,15 @@ namespace JallaTra.Android
 
 			return DataManager.Manager.GetAllProjectionsForSport(null).ContinueWith(task =>
 			{
+				if (task.IsFaulted)
+				{
+					activity?.RunOnUiThread(() =>
+					{
+						progressDialog?.Dismiss();
+						Toast.MakeText(activity, "An error occurred. Please try again later.", ToastLength.Short).Show();
+					});
+					return;
+				}
 				List<ILegacyProjection> myProjections = task.Result;
 				this.myProjections = myProjections.ToArray();
                 ILegacyProjection[] projections = this.myProjections.ToArray();

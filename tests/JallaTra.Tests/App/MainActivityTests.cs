@@ -62,6 +62,20 @@ namespace JallaTra.Tests.App
 			Assert.Contains("#login_username", s);
 		}
 
+		// The projections tab when the servers can't be reached: the loading dialog goes and the error is said.
+		[AppFact]
+		public void ProjectionsTab_ServerUnreachable_EndsTheLoadingWithAnError()
+		{
+			var api = ApiServer.Start();
+			using var p = Phone.Start(apiUrl: api.BaseUrl, dataDir: Directory.CreateTempSubdirectory("jallatra-tabs-offline").FullName);
+			p.Do("tap NBA");
+			OpenFromNowPlaying(p);
+			api.Dispose();
+			var s = p.Do("tap Projections");
+			Assert.DoesNotContain("Retrieving Player Projections", s);
+			Assert.Contains("An error occurred. Please try again later.", s);
+		}
+
 		// The premium rule: a user holding the sport's product gets the premium hub's tools instead of the prompt.
 		[AppFact]
 		public void PremiumTab_UserWithTheSportsProduct_OpensATool()
