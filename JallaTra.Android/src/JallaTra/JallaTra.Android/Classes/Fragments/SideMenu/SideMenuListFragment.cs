@@ -47,7 +47,7 @@ namespace JallaTra.Android
             sideMenuItems.Add(new SideMenuItem(++sideMenuCounter, "Articles", Resource.Drawable.baseball,
                 "Articles", () => new ArticleListFragment()));
 
-            sideMenuItems.Add(new SideMenuItem(++sideMenuCounter, "Player Projections", 2131230944, "Player Projections", () =>
+            sideMenuItems.Add(new SideMenuItem(++sideMenuCounter, "Player Projections", Resource.Drawable.ic_projection, "Player Projections", () =>
             {
                 return new PlayerProjectionsListFragment();
             }));
