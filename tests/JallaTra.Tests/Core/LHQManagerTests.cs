@@ -70,5 +70,15 @@ namespace JallaTra.Tests.Core
             Assert.Equal(34000f, m.salaryRemaining);
             Assert.False(m.parseLineup("{\"lineups\":[]}"));
         }
+
+        [Fact]
+        public void APlayerWithoutASalaryOnTheSiteFitsNoSlot()
+        {
+            var m = Slate();
+            var fanDuelOnly = Proj("15", "Elsewhere", "PG", "6000", 25, "1", null, null);
+            fanDuelOnly.schedule.salaries[0].site_id = 2;
+            Assert.False(m.checkForSlotForPlayer(fanDuelOnly));
+            Assert.True(m.checkForSlotForPlayer(m.allProjections[0]));
+        }
     }
 }

@@ -192,11 +192,11 @@ namespace JallaTra.Core.Models {
 		}
 
 		public string GetPositionString(long site_id) {
-			return GetSalary(site_id).position;
+			return GetSalary(site_id)?.position ?? "";
 		}
 
 		public List<string> GetPositionArray(long site_id) {
-			string position = GetSalary(site_id).position;
+			string position = GetSalary(site_id)?.position ?? "";
 			if (position.Contains(",")) {
 				return position.Split(',').ToList();
 			} else if (position.Contains("/")) {
