@@ -200,7 +200,18 @@ namespace JallaTra.Android.Classes.UI.Podcast2
             {
                 mediaPlayer.Reset();
                 mediaPlayer.SetDataSource(context, mediaUri);
-                mediaPlayer.Prepare();
+                try
+                {
+                    mediaPlayer.Prepare();
+                }
+                catch (Java.IO.IOException)
+                {
+                    mediaPlayer.Release();
+                    mediaPlayer = null;
+                    newMedia = true;
+                    SetState(PlaybackStateCompat.StateError);
+                    return;
+                }
             }
 
 

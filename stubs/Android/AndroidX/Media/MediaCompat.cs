@@ -94,7 +94,7 @@ namespace Android.Support.V4.Media.Session
     {
         public const long ActionStop = 1, ActionPause = 2, ActionPlay = 4, ActionRewind = 8, ActionSkipToPrevious = 16,
             ActionSkipToNext = 32, ActionFastForward = 64, ActionSeekTo = 256, ActionPlayPause = 512;
-        public const int StateNone = 0, StateStopped = 1, StatePaused = 2, StatePlaying = 3;
+        public const int StateNone = 0, StateStopped = 1, StatePaused = 2, StatePlaying = 3, StateError = 7;
 
         public int State { get; private set; }
         public long Position { get; private set; }
