@@ -1697,17 +1697,20 @@ namespace JallaTra.Android
 							team_adapter.imageList.Add(thisBitmap);
 						}
 
-						for (int i = 0; i < teamList.Count; i++){
-							ProjectionTeam proj = teamList[i];
-							DateTime projTime = DateTime.ParseExact(proj.date, "yyyy-MM-dd HH:mm:ss", null);
-							projTime = DateTime.SpecifyKind(projTime, DateTimeKind.Utc);
-							projTime = projTime.ToLocalTime();
-							if (projTime.CompareTo(DateTime.Now) < 0)
-							{
-								teamFilter.Add(proj.hashtag);
-								team_adapter.isSelected[i] = false;
+						activity?.RunOnUiThread(() =>
+						{
+							for (int i = 0; i < teamList.Count; i++){
+								ProjectionTeam proj = teamList[i];
+								DateTime projTime = DateTime.ParseExact(proj.date, "yyyy-MM-dd HH:mm:ss", null);
+								projTime = DateTime.SpecifyKind(projTime, DateTimeKind.Utc);
+								projTime = projTime.ToLocalTime();
+								if (projTime.CompareTo(DateTime.Now) < 0)
+								{
+									teamFilter.Add(proj.hashtag);
+									team_adapter.isSelected[i] = false;
+								}
 							}
-						}
+						});
 						activity?.RunOnUiThread(() =>
 						 {
 							 teamsTableList.Adapter = team_adapter;
